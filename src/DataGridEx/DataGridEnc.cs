@@ -1,0 +1,63 @@
+using System;
+using System.Windows.Forms;
+using System.Data;
+using System.Drawing;
+using System.Reflection;
+using ME.Ut;
+
+namespace ME.DataGridEx
+{
+	public class DataGridEnc : DataGrid
+	{
+		public DataGridEnc() {
+		}
+
+		private EditRow funEditRow = null;
+		public EditRow EditRow {
+			set { funEditRow = value; }
+		}
+
+		public int FirstVisibleRow {
+			get { 
+				Type _type            = typeof(System.Windows.Forms.DataGrid);
+				return (int)_type.InvokeMember("firstVisibleRow", BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.GetField, null, this, null);
+			}
+			set { 
+				Type _type            = typeof(System.Windows.Forms.DataGrid);
+				_type.InvokeMember("firstVisibleRow", BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.SetField, null, this, new object[] {value});
+			}
+		}
+
+
+
+		protected override void OnKeyDown(KeyEventArgs e)
+		{
+			base.OnKeyDown(e);
+		}
+
+		protected override void OnKeyPress(KeyPressEventArgs e)
+		{
+			base.OnKeyPress(e);
+		}
+
+		protected override void OnDoubleClick(EventArgs e)
+		{
+			base.OnDoubleClick(e);
+		}
+
+		protected override void OnClick(EventArgs e)
+		{
+			base.OnClick(e);
+		}
+
+		protected override void OnMouseUp(MouseEventArgs e)
+		{
+			if(e.Button == MouseButtons.Right) {
+				Point _pos = new Point(e.X, e.Y);
+				DataGrid.HitTestInfo _hit = this.HitTest(_pos);
+				this.CurrentRowIndex = _hit.Row;
+				if(_hit.Row >= 0 && funEditRow != null) funEditRow(_hit.Row);
+			} else base.OnMouseUp(e);
+		}
+	}
+}

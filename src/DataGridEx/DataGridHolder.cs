@@ -1,0 +1,23 @@
+#region Imports
+
+using System;
+using System.Windows.Forms;
+using ME.Settings;
+using ME.DB;
+using ME.SkEx;
+using ME.Reklama;
+using ME.Misc;
+using ME.Attachment;
+using ME.SkEx.KeyEvent;
+
+
+#endregion
+
+namespace ME.DataGridEx
+{
+    /// <summary>
+    /// Callback that receives the object being edited; EditRow receives the grid row index instead.
+    /// </summary>
+    public delegate void EditFunction(Object obj);
+    public delegate void EditRow(int nRow);
+}
