@@ -11,8 +11,8 @@ namespace ME.DB
     /// </summary>
     public class DataBaseEnumeratorRaw : IEnumerable, IEnumerator, IDisposable
     {
-		private DataBaseRaw database;
-		public DataBaseEnumeratorRaw (DataBaseRaw database)
+		private DataBase database;
+		public DataBaseEnumeratorRaw (DataBase database)
 		{
             this.database = database;
 		}

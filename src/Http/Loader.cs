@@ -357,7 +357,7 @@ namespace ME.Http
 					response = request.GetResponse() as HttpWebResponse;
 					ME.Settings.Manager.WriteToLog("ME.Http.Loader.Upload - GetResponse() SUCCESS: "+strURL);
 					Stream sResponse = response.GetResponseStream();
-					byte[] arrData2 = ME.Ut.Stream.ReadToByteArray(sResponse);
+					byte[] arrData2 = ME.Ut.File.ReadToBinary(sResponse);
 					switch(response.ContentType)
 					{
 						case "text/xml; charset=utf-8":

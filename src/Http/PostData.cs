@@ -9,7 +9,6 @@ using System.Text;
 using ME;
 using ME.Html;
 using ME.Ut;
-using ME.Web;
 
 namespace ME.Http
 {

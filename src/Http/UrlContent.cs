@@ -154,7 +154,7 @@ namespace ME.Http
 			}
 		}
 
-		private CookieCollection Cookies = null;
+		private System.Net.CookieCollection Cookies = null;
 		public WebHeaderCollection Headers = null;
 		private DateTime dtLastModified;
 		public DateTime LastModified

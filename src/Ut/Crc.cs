@@ -192,6 +192,15 @@ namespace ME.Ut
 	  return s ^ 0xFFFFFFFF;
 	}
 
+    /// <summary>
+    /// Zapocita jeden bajt do prubezneho CRC-32 (bez uvodniho a zaverecneho xor).
+    /// </summary>
+    public static uint UpdateCrc32(uint nCrc, byte b)
+    {
+      CrcTabsInit();
+      return crc32tab[(nCrc ^ b) & 0xFF] ^ (nCrc >> 8);
+    }
+
     // ===================================================================    
     // ===================================================================    
     /// <summary>

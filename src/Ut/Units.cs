@@ -1,12 +1,7 @@
 using System;
 using System.Web;
-using ME.Dom;
 using ME.Ut;
-using ME.XML.Dom;
-using ME.XML;
-using ME.XML.XPath;
 using System.Web.UI;
-using ME.DNS.ResourceRecord;
 using System.Security.Cryptography.X509Certificates;
 
 namespace ME.Ut

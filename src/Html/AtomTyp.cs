@@ -1,0 +1,10 @@
+namespace ME.Html
+{
+	public enum AtomTyp
+	{
+		TypElement,
+		TypData,
+		TypRemark,
+		TypDoctype
+	}
+}
