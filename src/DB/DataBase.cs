@@ -208,7 +208,7 @@ namespace ME.DB
 					
 					if (bIsArchived)
 					{
-						dbArchive = new DataBase();
+						if (dbArchive == null) dbArchive = new DataBase();
 						string strArchiveTable = strTable + "_Archived";
 						dbArchive.Init(strDatabasePath, strArchiveTable, typeObject, ArchiveType.ArchiveNO);
 					}
@@ -229,6 +229,7 @@ namespace ME.DB
 				{
 					//Zavření výsledné množiny
 					CloseCommandReader();
+					if (dbArchive != null) dbArchive.Close();
 
 					if (connSelect != null)
 					{
@@ -333,7 +334,7 @@ namespace ME.DB
 					}
 
 					typeObject.InvokeMember(info.strName, BindingFlags.SetProperty | BindingFlags.Public
-						| BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly, null, objCurrent, new object[] { o });
+						| BindingFlags.NonPublic | BindingFlags.Instance, null, objCurrent, new object[] { o });
 				}
 
 				return objCurrent;
@@ -348,7 +349,7 @@ namespace ME.DB
 					try
 					{
 						//získat člena objektu podle strKeyName z newObject
-						object value = typeObject.InvokeMember(strKeyName, BindingFlags.GetProperty | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly | BindingFlags.Instance, null, newObject, null);
+						object value = typeObject.InvokeMember(strKeyName, BindingFlags.GetProperty | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, newObject, null);
 
 						//Sestavit where podle typu hodnoty
 						string strWhere = strKeyName;
