@@ -270,7 +270,6 @@ namespace ME.Http
 			this.WorkingObject = WorkingObject;
 
 			#region init
-			ContentEncoding = response.ContentEncoding;
 			ContentType = response.ContentType;
 			Cookies = response.Cookies;
 			Headers = response.Headers;

@@ -105,8 +105,8 @@ namespace ME.Ut
         }
         byte[] arrData = new byte[ms.Length];
         ms.Seek(0,SeekOrigin.Begin);
-        System.Diagnostics.Debug.Assert(ms.Read(arrData,0,(int)ms.Length)
-        == ms.Length);
+        int iRead = ms.Read(arrData,0,(int)ms.Length);
+        System.Diagnostics.Debug.Assert(iRead == ms.Length);
         return(arrData);
       }
     }
@@ -847,10 +847,8 @@ namespace ME.Ut
     /// </summary>
     public static void GetURLParams(string strURL,out SortedList arrParams)
     {
-      // The whole URL is decoded before it is split, so an escaped '&' or '=' inside a value is
-      // treated as a separator. The values are stored decoded.
-      strURL = System.Web.HttpUtility.UrlDecode(strURL);
-
+      // Names and values are decoded after the split, so an escaped '&' or '=' stays inside a
+      // value. The values are stored decoded.
       arrParams = new SortedList();
       int iPos = strURL.IndexOf('?');
       // If there is no '?', parsing starts after the first '&'. This lets a bare query tail like
@@ -873,7 +871,7 @@ namespace ME.Ut
         string strName = strURL.Substring(iPos,iPosEqual-iPos);
         string strValue = strURL.Substring(iPosEqual+1,iPosAmp-iPosEqual-1);
         // If a name appears twice, the later value wins. "?a=1&a=2" gives a=2.
-        arrParams[strName] = strValue;
+        arrParams[System.Web.HttpUtility.UrlDecode(strName)] = System.Web.HttpUtility.UrlDecode(strValue);
 
         iPos = iPosAmp + 1;
       }
