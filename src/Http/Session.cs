@@ -272,8 +272,6 @@ namespace ME.Http {
 			foreach(DictionaryEntry de in arrHeaders) {
 				strKey = de.Key as string;
 				strValue = de.Value as string;
-				// Every value, including Cookie and Content-Type, is URL-encoded before it is set.
-				strValue = HttpUtility.UrlEncode(strValue);
 				
 				switch (strKey) {
 					 case "Cookie":
@@ -325,9 +323,8 @@ namespace ME.Http {
 				return response;
 
 			response.Close();
-			// A relative Location is resolved against the scheme and host of the responding URI.
-			string strHost = response.ResponseUri.Scheme + "://" + response.ResponseUri.Host;
-			strLocation = ME.Ut.File.MakeWebAbsolutePath(strHost, strLocation);
+			// A relative Location is resolved against the responding URI (its port and directory).
+			strLocation = new Uri(response.ResponseUri, strLocation).AbsoluteUri;
 			return GetResponse(strLocation);
 		}
 
