@@ -340,6 +340,12 @@ namespace ME.Http
                             pnvScan.Disabled = !(pnvScan.Value == strValue);
                     break;
 
+                // Checkbox se nastavením hodnoty zaškrtne
+                case "checkbox":
+                    pnv.Disabled = false;
+                    pnv.Value = strValue;
+                    break;
+
                 default:
                     pnv.Value = strValue;
                     break;
@@ -489,7 +495,7 @@ namespace ME.Http
                 if (Text.ToLower(pnv.Type) != "submit")
                     continue;
 
-                if (pnv.Value == strValue)
+                if (strValue == null || pnv.Value == strValue)
                 {
                     return pnv;
                 }
@@ -618,7 +624,7 @@ namespace ME.Http
             for (int i = 0; i < arr.Count; i++)
             {
                 if (arr[i] is string)
-                    arr[i] = Encoding.ASCII.GetBytes(arr[i] as string);
+                    arr[i] = Encoding.GetEncoding(doc.UsedCodePage).GetBytes(arr[i] as string);
             }
             byte[] arrAll = Text.ArrayToBin(arr);
 
