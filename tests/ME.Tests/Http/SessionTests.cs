@@ -16,7 +16,8 @@ namespace ME.Tests.Http
 			switch (req.Url.AbsolutePath)
 			{
 				case "/login":
-					ctx.Response.AddHeader("Set-Cookie", "sid=42; path=/");
+					ctx.Response.AppendHeader("Set-Cookie", "sid=42; path=/");
+					ctx.Response.AppendHeader("Set-Cookie", "lang=cs; expires=Wed, 01 Jan 2031 00:00:00 GMT; path=/");
 					TestSite.Reply(ctx, 200, "text/plain", "ok:" + strBody);
 					break;
 				case "/dir/login":
@@ -48,7 +49,7 @@ namespace ME.Tests.Http
 				Assert.Equal("ok:user=jan&pwd=x", session.PostUrlEncodedGetResponseString(site.Root + "login", "user=jan&pwd=x"));
 
 				ME.Html.Doc doc = session.GetResponseDoc(site.Root + "go");
-				Assert.Equal("/echo|sid=42;|" + site.Root + "login", doc.GetAllElementsOfType("p")[0].InnerText);
+				Assert.Equal("/echo|sid=42;lang=cs;|" + site.Root + "login", doc.GetAllElementsOfType("p")[0].InnerText);
 				Assert.Equal(site.Root + "echo", session.AbsolureURI);
 			}
 		}
