@@ -244,7 +244,7 @@ namespace ME.Http
 
 				if (bUseProxy)
 				{			
-					UrlBuilder ub = new UrlBuilder("https://203.0.113.10/connector/utility/utility.asp");
+					UrlBuilder ub = new UrlBuilder(ME.Settings.Manager.ConnectorURL + "utility/utility.asp");
 					ub.AddParam("F","proxy");
 					ub.AddParam("url",strURL);
 					strURL = ub.URL;

@@ -1,7 +1,4 @@
 using ME.Ut;
-using ME.Dom;
-using ME.XML.XPath;
-using ME.XML;
 
 namespace ME.Internet
 {

@@ -177,7 +177,7 @@ namespace ME.Internet
 				{
 					// Only ".html" files are prefetched; every other extension is skipped.
 					case ".html":
-						loader.Prefetch(strFileName);
+						loader.Prefetch(File.CompleteURL(strFileName, File.GetURLWithHttpAndWww(this.strDomain), ProtocolType.HTTP));
 						break;
 					default:
 						continue;
@@ -192,6 +192,9 @@ namespace ME.Internet
 
 				Doc						doc = Loader.GetHTMLDocument(content);
 				TestPage(doc);
+				int						nUsedCodePage;
+				string					strHTML = Loader.GetHTMLInString(content, out nUsedCodePage);
+				if (fun != null && strHTML != null) fun.Invoke(doc.URL, strHTML);
 			}
 
 			return true;

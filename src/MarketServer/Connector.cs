@@ -7,7 +7,6 @@ using System.Diagnostics;
 using System.Collections;
 using System.Security.Cryptography.X509Certificates;
 using ME.MarketServer.Interface;
-using ME.Xml;
 using ME.Html;
 using ME.Misc;
 using ME.Http;
@@ -34,7 +33,10 @@ namespace ME.MarketServer
 		/// <summary>
 		/// strConnectorURL
 		/// </summary>
-		private const string strConnectorURL = "https://203.0.113.10/connector/Default.aspx";
+		private static string strConnectorURL
+		{
+			get { return ME.Settings.Manager.ConnectorURL + "Default.aspx"; }
+		}
 
 		/// <summary>
 		/// nBufferSize
@@ -240,7 +242,7 @@ namespace ME.MarketServer
 		/// <returns></returns>
 		public static bool CreateLogin( ME.MarketServer.Data.ServerLogin loginNew, string strUserName, string strPassword )
 		{
-			UrlBuilder url = new UrlBuilder("https://www.shop-admin.example/connector/admin.aspx");
+			UrlBuilder url = new UrlBuilder(ME.Settings.Manager.ConnectorAdminURL);
 			url.AddParam("fun", "xml");
 			url.AddParam("sfun", "logins");
 			url.AddParam("a", "create");
@@ -268,7 +270,7 @@ namespace ME.MarketServer
 		/// <returns></returns>
 		public static ME.MarketServer.Data.ServerLogin[] GetAllLogins( string strUserName, string strPassword )
 		{
-			UrlBuilder url = new UrlBuilder("https://www.shop-admin.example/connector/admin.aspx");
+			UrlBuilder url = new UrlBuilder(ME.Settings.Manager.ConnectorAdminURL);
 			url.AddParam("fun", "xml");
 			url.AddParam("sfun", "logins");
 			url.AddParam("u", strUserName);
@@ -317,7 +319,7 @@ namespace ME.MarketServer
 		/// <returns></returns>
 		public static bool CheckLoginExistsInternal( string strLoginID, string strUserName, string strPassword )
 		{
-			UrlBuilder url = new UrlBuilder("https://www.shop-admin.example/connector/admin.aspx");
+			UrlBuilder url = new UrlBuilder(ME.Settings.Manager.ConnectorAdminURL);
 			url.AddParam("fun", "xml");
 			url.AddParam("sfun", "logins");
 			url.AddParam("a", "check");
@@ -375,13 +377,13 @@ namespace ME.MarketServer
 		/// <summary>
 		/// SetRightsForWeb
 		/// </summary>
-		/// <param name="strAgentNo"></param>
+		/// <param name="strFullName"></param>
 		/// <returns></returns>
-		public static bool SetRightsForWeb( string strUserName, string strPassword, string strWebCode, string strAgentNo )
+		public static bool SetRightsForWeb( string strUserName, string strPassword, string strWebCode, string strFullName )
 		{
-			int nLoginID = GetLoginIDFromAgentNo( strAgentNo );
+			int nLoginID = GetLoginIDFromFullName( strFullName );
 			
-			UrlBuilder url = new UrlBuilder("https://www.shop-admin.example/connector/admin.aspx");
+			UrlBuilder url = new UrlBuilder(ME.Settings.Manager.ConnectorAdminURL);
 			url.AddParam("fun", "xml");
 			url.AddParam("sfun", "web-rights");
 			url.AddParam("code", strWebCode);
@@ -657,7 +659,7 @@ namespace ME.MarketServer
 			string strSubject = subj.ToString().Replace('_', '-');
 			string strAction = action.ToString();
 
-			UrlBuilder url = new UrlBuilder("https://www.shop-admin.example/connector/admin.aspx");
+			UrlBuilder url = new UrlBuilder(ME.Settings.Manager.ConnectorAdminURL);
 			url.AddParam("fun", "xml");
 			url.AddParam("sfun", strSubject);
 			url.AddParam("a", strAction);
@@ -722,7 +724,7 @@ namespace ME.MarketServer
 		public static void CreateDomainInDatabase( string strDomainName, string strUserName, string strPassword, out string strResult )
 		{
 			// Create login and password in domain database
-			UrlBuilder url = new UrlBuilder("https://www.shop-admin.example/connector/admin.aspx");
+			UrlBuilder url = new UrlBuilder(ME.Settings.Manager.ConnectorAdminURL);
 			url.AddParam("fun", "xml");
 			url.AddParam("sfun", "domain-db-create");
 			url.AddParam("Code", strDomainName);
@@ -744,7 +746,7 @@ namespace ME.MarketServer
 		public static void CreateDomainInPrimaryDNS( string strDomainName, string strUserName, string strPassword, out string strResult )
 		{
 			// Create domain on primary DNS
-			UrlBuilder url = new UrlBuilder("https://www.shop-admin.example/connector/admin.aspx");
+			UrlBuilder url = new UrlBuilder(ME.Settings.Manager.ConnectorAdminURL);
 			url.AddParam("fun", "xml");
 			url.AddParam("sfun", "domain-dns-primary-create");
 			url.AddParam("Code", strDomainName);
@@ -766,7 +768,7 @@ namespace ME.MarketServer
 		public static void CreateDomainInSecodaryDNS( string strDomainName, string strUserName, string strPassword, out string strResult )
 		{
 			// Create domain on secondary DNS
-			UrlBuilder url = new UrlBuilder("https://www.shop-admin.example/connector/admin.aspx");
+			UrlBuilder url = new UrlBuilder(ME.Settings.Manager.ConnectorAdminURL);
 			url.AddParam("fun", "xml");
 			url.AddParam("sfun", "domain-dns-secondary-create");
 			url.AddParam("Code", strDomainName);
@@ -876,7 +878,7 @@ namespace ME.MarketServer
 		/// <returns></returns>
 		public static void SendFileToServer( Security security, string strWebCode, byte[] arrData, string strFilePath, FileAttributes attribs )
 		{
-			ServicePointManager.CertificatePolicy = new ME.MarketServer.Impl.MyAcceptCertificatePolicy();
+			ServicePointManager.CertificatePolicy = new ME.Http.MyAcceptCertificatePolicy();
 			
 			// Send file to server
 			string strURL = strConnectorURL+"?fun=sendfile&webcode={0}&FilePath={1}&attrib={2}";
@@ -1005,7 +1007,7 @@ namespace ME.MarketServer
 			if ( nWebID <= 0 )
 				throw new ExceptionMessage("Web "+strDomena+" nenalezen v databázi");
 
-			UrlBuilder url = new UrlBuilder("https://www.shop-admin.example/connector/admin.aspx");
+			UrlBuilder url = new UrlBuilder(ME.Settings.Manager.ConnectorAdminURL);
 			url.AddParam("fun", "mwebs");
 			url.AddParam("sfun", "mwebaddrights");
 			url.AddParam("WebID", nWebID.ToString());

@@ -215,6 +215,21 @@ namespace ME.Settings
             set { SetRegistryKeyEncrypt("PXB", value); }
         }
 
+        /// <summary>
+        /// Connector: base address (Default.aspx, utility/utility.asp) and the admin connector page.
+        /// A missing value gives the server's own address.
+        /// </summary>
+        public static string ConnectorURL
+        {
+            get { return GetRegistryKeyNoException("ConnectorURL") ?? "https://203.0.113.10/connector/"; }
+            set { SetRegistryKey("ConnectorURL", value); }
+        }
+        public static string ConnectorAdminURL
+        {
+            get { return GetRegistryKeyNoException("ConnectorAdminURL") ?? "https://www.shop-admin.example/connector/admin.aspx"; }
+            set { SetRegistryKey("ConnectorAdminURL", value); }
+        }
+
         #region Constructor
 
         Manager()
