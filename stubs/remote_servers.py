@@ -343,15 +343,16 @@ class Handler(BaseHTTPRequestHandler):
         if low == "/connector/default.aspx":
             with State.lock:
                 out = Connector(query, body).run()
-            if isinstance(out, bytes):
-                return self.reply(200, out, "application/octet-stream")
-            return self.reply(200, out, "text/xml; charset=utf-8")
+            self.reply(200, out, "application/octet-stream" if isinstance(out, bytes) else "text/xml; charset=utf-8")
+            return True
         if low == "/connector/admin.aspx":
             with State.lock:
                 out = Admin(query).run()
-            return self.reply(200, out, "text/html; charset=utf-8" if out.startswith("<html>") else "text/xml; charset=utf-8")
+            self.reply(200, out, "text/html; charset=utf-8" if out.startswith("<html>") else "text/xml; charset=utf-8")
+            return True
         if low == "/connector/utility/utility.asp" and query.get("F", [""])[0] == "proxy":
-            return self.utility_proxy(query.get("url", [""])[0])
+            self.utility_proxy(query.get("url", [""])[0])
+            return True
         return None
 
     def utility_proxy(self, url):
