@@ -12,15 +12,15 @@ namespace ME.DNS
 	public class Manager
 	{
 		/// <summary>
-		/// Privátní DNS služba
+		/// Privátní DNS služba (nastavení DNSServer)
 		/// </summary>
-		static IPAddress ipDNS = IPAddress.Parse("192.168.20.20");
+		static IPAddress ipDNS { get { return IPAddress.Parse(ME.Settings.Manager.DNSServer); } }
 
         /// <summary>
         /// DNS server, který je dotazován, když ukazatel 
         /// NS příslušelé domény ukazuje na stejnou doménu
         /// </summary>
-        static IPAddress ipDnsServer = IPAddress.Parse("192.168.20.20");
+        static IPAddress ipDnsServer { get { return IPAddress.Parse(ME.Settings.Manager.DNSServer); } }
 		
 		/// <summary>
 		/// Konstruktor

@@ -215,6 +215,21 @@ namespace ME.Settings
             set { SetRegistryKeyEncrypt("PXB", value); }
         }
 
+        /// <summary>
+        /// The DNS server ME.DNS.Manager asks (port 53); missing or empty gives 192.168.20.20.
+        /// </summary>
+        public static string DNSServer
+        {
+            get
+            {
+                string strDNSServer = GetRegistryKeyNoException("DNSServer");
+                if (strDNSServer == null || strDNSServer == "")
+                    return "192.168.20.20";
+                return strDNSServer;
+            }
+            set { SetRegistryKey("DNSServer", value); }
+        }
+
         #region Constructor
 
         Manager()

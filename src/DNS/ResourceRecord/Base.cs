@@ -117,7 +117,7 @@ namespace ME.DNS.ResourceRecord
                     break;
                 default:
                     // Types not listed are passed over by their data length.
-                    pointer += Length;
+                    while (Length-- > 0) pointer.ReadByte();
                     break;
             }
         }
