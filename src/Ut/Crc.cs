@@ -380,7 +380,7 @@ namespace ME.Ut
 		{
 			c = 0;
 			for (k = 0; k < 8; k++)
-			if ((1 << k & n) == n) c ^= t[k];
+			if ((1 << k & n) != 0) c ^= t[k];
 			posixtab[n] = (UInt32)(c & 0xffffffff);
 		}
 

@@ -127,8 +127,8 @@ namespace ME.Ut
 			long iActSize = GetFileSize(strPath) / (1024*1024); // MBs
  			if(iActSize > 1500)
       {
-        string str = "Databáze přesáhla velikostní limit: "
-        + strPath + " - " + iActSize + " MB";
+        throw new ExceptionMessage("Databáze přesáhla velikostní limit: "
+        + strPath + " - " + iActSize + " MB");
       }
     }
     //SplitToLinesNonEmpty
@@ -662,10 +662,9 @@ namespace ME.Ut
       {
         return("");
       }
-			// Only the host part is kept. The cut happens only when the slash is not the first
-			// character.
+			// Only the host part is kept; a path starting with a slash has no host.
 			iPos = strURL.IndexOfAny(new char[]{'/','\\'});
-			if(iPos > 0) strURL = strURL.Substring(0,iPos);
+			if(iPos >= 0) strURL = strURL.Substring(0,iPos);
 			// A name with no dot, such as "localhost", gives "", not a domain.
 			if(Text.CountChars(strURL,'.') == 0) return("");
 			return(strURL);

@@ -59,10 +59,10 @@ namespace ME.Ut
         public DateTime LastModified
         {
             get { return dateModified; }
-            // Only LocalFile tickets touch the disk. The stored dateModified is never changed
-            // here.
+            // The value is always stored; only LocalFile tickets also write it to disk.
             set
             {
+                dateModified = value;
                 if (eType == TicketType.LocalFile)
                 {
                     FileAttributes attrTmp = System.IO.File.GetAttributes(strLocalFilePath);
@@ -303,7 +303,7 @@ namespace ME.Ut
             // CRC32
             else if (this.nCRC32 != b.nCRC32)
             {
-                return (int)(this.nCRC32 - b.nCRC32);
+                return this.nCRC32 > b.nCRC32 ? 1 : -1;
             }
             // CRC64
             else if (this.nCRC64 != b.nCRC64)
@@ -314,7 +314,7 @@ namespace ME.Ut
             // Posix
             else if (this.nPosix != b.nPosix)
             {
-                return (int)(this.nPosix - b.nPosix);
+                return this.nPosix > b.nPosix ? 1 : -1;
             }
             // BSD
             else if (this.nBSDSum != b.nBSDSum)

@@ -867,7 +867,7 @@ namespace ME.Ut
 			int nHour = nMin / 60;
 			int nMinut = nMin % 60;
 
-			TimeSpan span = new TimeSpan( nDayM, nHour, nMinut );
+			TimeSpan span = new TimeSpan( nDayM, nHour, nMinut, 0 );
 			return span;
 		}
 

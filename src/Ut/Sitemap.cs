@@ -57,7 +57,7 @@ namespace ME.Ut {
 				// Gives the date form year-month-day, as in the template above, e.g. 2005-02-23.
 				strLastModif = dt.Year + "-" + Obj.ToStringFill(dt.Month, 2) + "-" + Obj.ToStringFill(dt.Day, 2);
 
-				string strLine = "<url>\r\n<loc>" + fd.URL + "</loc>\r\n<lastmod>" + strLastModif + "</lastmod>\r\n<changefreq>daily</changefreq>\r\n<priority>" + strPriority + "</priority>\r\n</url>\r\n";
+				string strLine = "<url>\r\n<loc>" + System.Security.SecurityElement.Escape(fd.URL) + "</loc>\r\n<lastmod>" + strLastModif + "</lastmod>\r\n<changefreq>daily</changefreq>\r\n<priority>" + strPriority + "</priority>\r\n</url>\r\n";
 				arrLines.Add(strLine);
 			}
 

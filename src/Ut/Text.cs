@@ -389,8 +389,7 @@ namespace ME.Ut
 
 		/// <summary>
 		/// The full size is computed first so all text is copied into one char array. The separator
-		/// goes before every element except the first, which is detected by nPos &gt; 0. A leading
-		/// empty element therefore produces no separator after it.
+		/// goes before every element except the first.
 		/// </summary>
 		public static string ArrayToText(string[] arrText, string strMezi)
 		{
@@ -404,10 +403,10 @@ namespace ME.Ut
 
 			// pak převedu
 			char[] arrChars = new char[nLength];
-			int nPos = 0;
+			int nPos = 0, nIndex = 0;
 			foreach(string str in arrText)
 			{
-				if(nPos > 0)
+				if(nIndex++ > 0)
 				{
 					strMezi.CopyTo(0, arrChars, nPos, strMezi.Length);
 					nPos += strMezi.Length;
@@ -503,8 +502,7 @@ namespace ME.Ut
 		#region Čísla
 
 		/// <summary>
-		/// Digits with an optional leading '+' or '-'. A sign alone, such as "-", also counts as
-		/// true.
+		/// Digits with an optional leading '+' or '-'. A sign alone, such as "-", is not a number.
 		/// </summary>
 		public static bool IsPureInt(string strText)
 		{
@@ -519,7 +517,7 @@ namespace ME.Ut
 				}
 				return false;
 			}
-			return true;
+			return char.IsDigit(strText[strText.Length-1]);
 		}
 
 		public static bool IsPureNumber(string strText)
@@ -533,14 +531,14 @@ namespace ME.Ut
 		}
 
         /// <summary>
-        /// Drops nulls and duplicates, and the result comes out sorted by the SortedList ordering.
+        /// Drops nulls, empty strings and duplicates, and the result comes out sorted by the SortedList ordering.
         /// </summary>
         public static string[] GetUniqueNonEmpty( string[] arrStr )
         {
             SortedList sl = new SortedList();
             foreach( string strStr in arrStr )
             {
-                if( strStr == null ) continue;
+                if( strStr == null || strStr == "" ) continue;
 
                 sl[strStr] = strStr;
             }
@@ -589,8 +587,8 @@ namespace ME.Ut
         }
 
 		/// <summary>
-		/// Without trimming, every line still carries its terminator. Only a line with no break
-		/// that is also empty would be dropped.
+		/// Without trimming, every line still carries its terminator; a line that is only a break
+		/// is dropped.
 		/// </summary>
 		public static string[] SplitToLinesNonEmptyNoTrim(string strText)
 		{
@@ -599,7 +597,7 @@ namespace ME.Ut
 			ArrayList arl = new ArrayList();
 			foreach(string strRow in arrAll)
 			{
-				if(strRow.Length > 0) arl.Add(strRow);
+				if(strRow.TrimEnd('\r', '\n').Length > 0) arl.Add(strRow);
 			}
 
 			string[] arrOut = arl.ToArray(typeof(string)) as string[];
@@ -1056,9 +1054,7 @@ namespace ME.Ut
 		}
 
 		/// <summary>
-		/// Scans backwards and returns arrData.Length minus the found position, which is the
-		/// distance from the hit to the end, not the index. For data of length 10 and a hit at 7
-		/// the result is 3.
+		/// Scans backwards and returns the position of the last hit, or -1.
 		/// </summary>
 		public static int LastIndexOf(byte[] arrData, byte[] arrMatch)
 		{
@@ -1074,16 +1070,12 @@ namespace ME.Ut
 					{
 						if(arrData[nPos+i] != arrMatch[i]) break;
 					}
-					if(i == nMatchLength) return arrData.Length-nPos;
+					if(i == nMatchLength) return nPos;
 				}
 			}
 			return -1;
 		}
 
-		/// <summary>
-		/// On a hit this returns i, which equals the match length and not the position. The
-		/// Debug.Assert fires on every hit.
-		/// </summary>
 		public static int LastIndexOf(StringBuilder strData, string strMatch)
 		{
 			char cFirst = strMatch[0];
@@ -1100,8 +1092,7 @@ namespace ME.Ut
 					}
 					if(i == nMatchLength) 
 					{
-						Debug.Assert(false, "Tohle je možná špatně");
-						return i;
+						return nPos;
 					}
 				}
 			}
@@ -1126,18 +1117,18 @@ namespace ME.Ut
 
 
 		/// <summary>
-		/// Returns b minus a, the reverse of the usual sign: a positive value means a sorts before
-		/// b. When one builder is a prefix of the other, the longer one sorts first.
+		/// Ordinal comparison: a negative value means a sorts before b. When one builder is a prefix
+		/// of the other, the shorter one sorts first.
 		/// </summary>
 		public static int Compare(StringBuilder a, StringBuilder b)
 		{
 			int nMin = Math.Min(a.Length, b.Length);
 			for(int i=0; i<nMin; i++)
 			{
-				int nDiff = b[i]- a[i];
+				int nDiff = a[i]- b[i];
 				if(nDiff != 0) return nDiff;
 			}
-			return b.Length - a.Length;
+			return a.Length - b.Length;
 		}
 
 
@@ -1587,13 +1578,10 @@ namespace ME.Ut
 			for(int i=0; i<nLength; i++) if(ToLower(sbA[i]) != ToLower(sbB[i])) return false;
 			return true;
 		}
-		/// <summary>
-		/// Despite the name, this comparison is case-sensitive.
-		/// </summary>
 		public static bool EqualNoCase(StringBuilder sbA, char c)
 		{
 			if(sbA.Length != 1) return false; // musí mít stejnou délku
-			return (sbA[0] == c);
+			return (ToLower(sbA[0]) == ToLower(c));
 		}
 
 		public static string GetNonNullString(string strStr)

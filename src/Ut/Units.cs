@@ -49,12 +49,13 @@ public class Units
             case "pc":
                 return valSrc / 12;
             case "px":
-            case "pt":
                 return valSrc / (decimal)0.75;
+            case "pt":
+                return valSrc;
             case "cm":
-                return valSrc / 96 * (decimal)2.54;
+                return valSrc / 72 * (decimal)2.54;
             case "mm":
-                return valSrc / 96 * (decimal)25.4;
+                return valSrc / 72 * (decimal)25.4;
             // An unknown target unit asserts in debug builds and yields 0 in release builds.
             default:
                 System.Diagnostics.Debug.Assert(false);

@@ -1,0 +1,29 @@
+using UtFile = ME.Ut.File;
+using ME.Ut;
+using Xunit;
+
+namespace ME.Tests.Ut
+{
+	public class UrlPathTests
+	{
+		[Fact]
+		public void UrlAndPathStrings()
+		{
+			string strURL = "http://www.example.cz/dir/page.php?b=2&a=1";
+			Assert.Equal("www.example.cz", UtFile.GetDomain(strURL));
+			Assert.Equal("1", UtFile.GetURLParameter(strURL, "a"));
+			Assert.Equal(".php", UtFile.GetExtension("dir/page.php?x=1.2"));
+			Assert.Equal("http://www.example.cz/dir/x/b.htm", UtFile.CompleteURL("x/../x/b.htm", "http://www.example.cz/dir/", ProtocolType.HTTP));
+			Assert.Equal("http://www.example.cz/img/a.gif", UtFile.CompleteURL("/img/a.gif", "http://www.example.cz/dir/", ProtocolType.HTTP));
+			Assert.Equal("../d/e.htm", UtFile.GetRelativePathFromTo("a/b/c.htm", "a/d/e.htm"));
+			Assert.True(UtFile.IsDomainInURL("example.cz", "http://shop.example.cz/a"));
+		}
+
+		[Fact]
+		public void PathWithoutDomainResolvesParentFolder()
+		{
+			Assert.Equal("", UtFile.GetDomain("/dir/a.htm"));
+			Assert.Equal("/a/c", UtFile.ResolveRelativePaths("/a/b/../c"));
+		}
+	}
+}
