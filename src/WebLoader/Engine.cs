@@ -145,7 +145,7 @@ namespace ME.WebLoader
 				nCounter ++;
 			}
 			if (bRebuildToLocalWeb)
-				this.SaveXUF(strTargetDir + "NEW-ORIG.XUF");
+				this.SaveXUF(File.JoinPaths(strTargetDir, "NEW-ORIG.XUF"));
 		}
 		#endregion //LoadWeb
 
@@ -154,9 +154,10 @@ namespace ME.WebLoader
 		{
 			this.strTargetDir = strDir;
 			if (!strTargetDir.EndsWith("/") && !strTargetDir.EndsWith("\\"))
-				strTargetDir += "\\";
+				strTargetDir += Path.DirectorySeparatorChar;
 			this.strDomain = strDomain;
-			LoadXUF("D:\\WebLoad\\NEW-ORIG.XUF");
+			// strDir je složka webu (cílová složka LoadWeb + doména), mapa leží v cílové složce nad ní
+			LoadXUF(File.JoinPaths(Path.GetDirectoryName(strTargetDir.TrimEnd('/', '\\')), "NEW-ORIG.XUF"));
 			RemakeDir(strDir, -1);
 		}
 		#endregion //RemakeDir
@@ -355,7 +356,7 @@ namespace ME.WebLoader
 				strBaseDir = "/" + strBaseDir;
 			if (File.GetProtocolType(strHRef) == ProtocolType.Unknown && !strHRef.StartsWith("/")) 
 			{
-				strHRef = strBaseDir + strHRef;
+				strHRef = File.JoinPaths(strBaseDir, strHRef);
 			}
 
 			if (File.GetProtocolType(strHRef) == ProtocolType.Unknown) 
@@ -463,9 +464,9 @@ namespace ME.WebLoader
 					strFineURL += strOkExt; // na konce požadovaný typ
 			}
 
-			if (arrOrigNewPath.ContainsKey(strURLOrig)) 
+			if (arrOrigNewPath.ContainsKey(strURLOrig.ToLower())) 
 			{
-				Debug.Assert((string)arrOrigNewPath[strURLOrig] == strFineURL);
+				Debug.Assert((string)arrOrigNewPath[strURLOrig.ToLower()] == strFineURL);
 			}
 			else
 			{
@@ -483,7 +484,7 @@ namespace ME.WebLoader
 				case ("text/css"):
 					return ".css";
 				case ("application/x-javascript"):
-					return ".";
+					return ".js";
 				case ("image/gif"):
 					return ".gif";
 				case ("image/jpeg"):
