@@ -26,9 +26,11 @@ namespace ME.Css
 
 		/// <summary>
 		/// On return nPos is one past the closing brace; Reset clears selectors but not
-		/// declarations kept from an earlier parse.
+		/// declarations kept from an earlier parse. Returns false when no further rule ('{')
+		/// follows nPos, so a caller can loop over a style sheet.
 		/// </summary>
 		public bool Parse(string strData, ref int nPos) {
+			if (nPos >= strData.Length || strData.IndexOf('{', nPos) < 0) return false;
 			Reset();
 			// Selectory
 			ParseSelectors(strData, ref nPos);

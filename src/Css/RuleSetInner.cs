@@ -850,8 +850,10 @@ namespace ME.Css
 		}
 		
 		private void SetBackgroundImage(string strValue) {
+			// Null clears the image.
 			if (strValue == null) {
-				if (! strValue.StartsWith("url(") || strValue.EndsWith(")")) throw new ExceptionMessage("Hodnota background-image není ve formátu \"url(...)\" : " + strValue);
+				strBackgroundImage = null;
+				return;
 			}
 			// Values that resolve to "none" or a path ending in images/none clear the image and
 			// set the color to transparent when no color was given.
@@ -864,8 +866,10 @@ namespace ME.Css
 		}
 		
 		private void SetListStyleImage(string strValue) {
+			// Null removes the property.
 			if (strValue == null) {
-				if (! strValue.StartsWith("url(") || strValue.EndsWith(")")) throw new ExceptionMessage("Hodnota list-style-image není ve formátu \"url(...)\" : " + strValue);
+				arrAttrs.Remove("list-style-image");
+				return;
 			}
 			arrAttrs["list-style-image"] = strValue;
 		}

@@ -34,12 +34,13 @@ namespace ME.Html
         if (!bBaseChecked)
         {
           Element[] baseelems = GetAllElementsOfType("base");
-          // Each BASE element overwrites the previous one, so the last one with an href wins.
+          // Each BASE element with an href overwrites the previous one, so the last one with an
+          // href wins.
           foreach (Element baseelem in baseelems)
           {
             // Tady může být více než jeden base element, ale v html stejně není
             // používán, proto vezmi poslední, tj. asi ten správný.
-            strBaseDir = baseelem.GetAttribute("href");
+            if (baseelem.HasAttribute("href")) strBaseDir = baseelem.GetAttribute("href");
           }
           bBaseChecked = true;
           // With no BASE href the document URL is used; GetDirectoryName is then applied to either
@@ -135,8 +136,8 @@ namespace ME.Html
         if (elem != null) return elem.InnerText;
         else return null;
       }
-      // The title must contain no '<' or '>', and a missing TITLE is created by passing HEAD to a
-      // new Element; without HEAD this throws.
+      // The title must contain no '<' or '>', and a missing TITLE is created as the last child of
+      // HEAD; without HEAD this throws.
       set {
         CheckPureText(value);
         Element elem = ElemTITLE;
@@ -144,7 +145,8 @@ namespace ME.Html
         {
           Element head = ElemHEAD;
           if (head == null) throw new ExceptionMessage("HTML dokument neobsahuje HEAD element");
-          elem = new Element(head, this);
+          elem = new Element("title", head, this);
+          head.AddAtom(elem);
         }
         elem.InnerText = value;
       }
@@ -419,13 +421,12 @@ namespace ME.Html
         }
       }
       
-      // Poznamenat ?xml
-      Element[] coll = elemAll.ElementsOfType("?xml");
-      foreach (Element xcr in coll)
-      {
-        elemXML = xcr;
-        break;
-      }
+      // Poznamenat ?xml: the parser reads <?xml ...?> as a remark, so a document starting with it
+      // is XML and its root holds the XML elements.
+      Element[] coll;
+      if (elemAll.TopLevelAtoms.Length > 0 && elemAll.TopLevelAtoms[0] is Remark &&
+        ((Remark)elemAll.TopLevelAtoms[0]).Text.StartsWith("<?xml"))
+        elemXML = elemAll;
 
       // Poznamenat DOCTYPE
       if (elemAll.AllAtoms.Length > 0)
@@ -906,7 +907,9 @@ namespace ME.Html
         }
 
         string strHRef = elem.HREF_Absolute;
-        if (strHRef != null)
+        // Script, mail and fragment hrefs are no links, as in ParserData.AddLink.
+        string strHRefLower = Ut.Text.ToLower(elem.HREF);
+        if (strHRef != null && !strHRefLower.StartsWith("javascript:") && !strHRefLower.StartsWith("mailto:") && !strHRefLower.StartsWith("#"))
         {
           if (bTranslate) 
             elem.HREF = fun.Translate(elem.HREF_Absolute, obj);
@@ -924,7 +927,7 @@ namespace ME.Html
         string strBkgr = elem["background"];
         if (strBkgr != null)
         {
-          strBkgr = Ut.File.PurifyPath(strBkgr);
+          strBkgr = Ut.File.PurifyPathLeaveProtocol(strBkgr);
           strBkgr = this.MakeURLAbsolute(strBkgr);
           if (bTranslate)
             elem["background"] = fun.Translate(strBkgr, obj);
@@ -1094,13 +1097,13 @@ namespace ME.Html
     /// <returns></returns>
     public Element[] XPathGetElements(string strPath)
     {
-      // Each path section selects children of the previous level by tag name, ignoring case; an
-      // empty path gives an empty result.
-      string[] arrSects = ME.Ut.Text.SplitToSectionsStr(strPath, '/');
+      // Each path section selects child elements of the previous level by tag name, ignoring case;
+      // a leading '/' is skipped and an empty path gives an empty result.
+      string[] arrSects = ME.Ut.Text.SplitToSectionsStr(strPath.TrimStart('/'), '/');
       if (elemXML == null)
         throw new ExceptionMessage("XML soubor neobsahuje element <?xml version= ... ?> :: " + URL);
-      // The ?xml element must have exactly one child, which acts as the single document root.
-      if (elemXML.ChildAtoms.Length != 1)
+      // The root must have exactly one child element, which acts as the single document root.
+      if (elemXML.ChildElements.Length != 1)
         throw new ExceptionMessage("XML soubor má jiný počet hlavních elementů než jeden:\n" + URL);
       ArrayList arr1 = new ArrayList();
       arr1.Add(elemXML);
@@ -1113,8 +1116,8 @@ namespace ME.Html
         {
           foreach (Atom at1 in el1.ChildAtoms)
           {
-            Element el2 = (Element) at1;
-            if (ME.Ut.Text.EqualNoCase(el2.TagName, strName)) arr2.Add(el2);
+            Element el2 = at1 as Element;
+            if (el2 != null && ME.Ut.Text.EqualNoCase(el2.TagName, strName)) arr2.Add(el2);
           }
         }
         arr1 = arr2;
@@ -1225,7 +1228,9 @@ namespace ME.Html
       get
       {
         if (Body == null) return new string[0];
-        return Body.GetElementsHavingAttr("href").ToArray(typeof(string)) as string[];
+        ArrayList arrHRefs = new ArrayList();
+        foreach (Element elem in Body.GetElementsHavingAttr("href")) arrHRefs.Add(elem.HREF);
+        return arrHRefs.ToArray(typeof(string)) as string[];
       }
     }
 

@@ -262,11 +262,12 @@ namespace ME.Html
 			}
 
 			// Replaces the children with the top-level atoms of a freshly parsed document. Their
-			// Parent and Document point to that temporary document's tree, not to this element.
+			// Parent is this element, their Document stays that temporary document.
 			set {
 				Doc doc = new Doc();
 				doc.LoadFromString(value);
 				this.arrAtoms = new ArrayList(doc.TopLevelAtoms);
+				foreach (Atom atom in this.arrAtoms) atom.Parent = this;
 			}
 		}
 
@@ -321,7 +322,7 @@ namespace ME.Html
 				else             return this.GetAttribute("style");
 			}
 			set {
-				this.Style["style"] = value;
+				SetAttribute("style", value);
 			}
 		}
 
@@ -676,6 +677,7 @@ namespace ME.Html
 			} else {
 				this.arrAtoms.Add(atom);
 			}
+			atom.Parent = this;
 		}
 
 		public void RemoveChildren() {
@@ -713,6 +715,7 @@ namespace ME.Html
 		}
 
 		public bool ContainsAttribute(string strName) {
+			ParseAttribs();
 			return this.arrAttribs.ContainsKey(strName);
 		}
 

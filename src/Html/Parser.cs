@@ -43,12 +43,12 @@ namespace ME.Html
                 // text.
                 SkipHTMLWhiteSpaces (arrHTML, ref nCurPos);
                 if (nCurPos >= nHTML)
-                    return;
+                    break;
                 if (arrHTML[nCurPos] == '<')
                 {
                     // A lone '<' as the last character ends the scan, since no tag can follow.
                     if (nCurPos + 1 >= nHTML)
-                        return;
+                        break;
                     // Markup starting with "<!" is skipped without analysis. Conditional comments
                     // are tested before plain remarks because "<!--[if" would also match the
                     // remark check.
@@ -83,8 +83,9 @@ namespace ME.Html
                     // overwrites the earlier one.
                     if (stcTagName.EqualsNoCase ("title"))
                     {
-                        parserData.PageTitle = new StringContent (arrHTML, nCurPos, nDataEnd - nCurPos);
-                        parserData.PageTitle.Trim ();
+                        StringContent stcTitle = new StringContent (arrHTML, nCurPos, nDataEnd - nCurPos);
+                        stcTitle.Trim ();
+                        parserData.PageTitle = stcTitle;
                     }
                     else if (parserData.CurrentLink != null)
                     {
@@ -94,6 +95,8 @@ namespace ME.Html
                     nCurPos = nDataEnd;
                 }
             }
+            // Writes the text of a link still open at the end of the input.
+            parserData.SetCurrentLink (null);
         }
         /// <summary>
         /// Turns one tag's attributes into page, non-page or script links on parserData. Also
@@ -122,12 +125,11 @@ namespace ME.Html
             // overwritten on every pass.
             while (ParseNextAttribute (stcAttribs, ref param, ref nPos))
             {
-                // On frame, iframe and script tags, src counts as a page link; on any other tag,
-                // such as img, it is a non-page resource.
+                // On frame and iframe tags, src counts as a page link; on any other tag, such as
+                // img or script, it is a non-page resource.
                 if (param.Name.EqualsNoCase ("src") && param.Value.Length > 0)
                 {
-                    if (stcTagName.EqualsNoCase ("frame") || stcTagName.EqualsNoCase ("iframe") ||
-                        stcTagName.EqualsNoCase ("script"))
+                    if (stcTagName.EqualsNoCase ("frame") || stcTagName.EqualsNoCase ("iframe"))
                         parserData.AddPageLink (param.Value, bIsA);
                     else
                         parserData.AddNonPageLink (param.Value);
@@ -147,10 +149,9 @@ namespace ME.Html
                     {
                         if (bIsBase)
                         {
+                            // The BaseURL setter keeps only the directory part, so relative links
+                            // resolve against the folder of the base href.
                             parserData.BaseURL = (string)param.Value;
-                            // Keeps only the directory part, so relative links resolve against the
-                            // folder of the base href.
-                            parserData.BaseURL = File.GetDirectoryName (parserData.BaseURL);
                         }
                         else if (stcTagName.EqualsNoCase ("link"))
                         {
@@ -200,14 +201,12 @@ namespace ME.Html
                     {
                         Parameter paramCSS = parserData.ParamCSS;
                         int nCssPos = 0;
-                        // Once any CSS declaration contains url(, every url() in the whole style
-                        // value is added. Several matching declarations therefore add the same
-                        // URLs more than once.
+                        // Every url() of each CSS declaration is added once.
                         while (ME.Ut.ParserCss.ParseNextCssAttribute (param.Value, ref paramCSS, ref nCssPos))
                         {
                             if (paramCSS.Value.ContainsNoCase ("url("))
                             {
-                                StringContent[] arrStyleURLs = GetAllUrlFromStyle (param.Value);
+                                StringContent[] arrStyleURLs = GetAllUrlFromStyle (paramCSS.Value);
                                 foreach (StringContent stcCssURL in arrStyleURLs)
                                     parserData.AddNonPageLink (stcCssURL);
                             }
@@ -297,6 +296,9 @@ namespace ME.Html
         {
             param.Name = default (StringContent);
             param.Value = default (StringContent);
+            // Assigning Name and Value replaces the Parameter's own flag, so the views taken from
+            // the source carry it: attribute values are read with entities decoded.
+            stcSrc.ReplaceEntities = true;
             int nLen = stcSrc.Length;
             while (nPos < nLen && IsHtmlWhiteSpace (stcSrc[nPos]))
                 ++nPos;
@@ -455,7 +457,7 @@ namespace ME.Html
             }
             else
                 bIsSelfEnding = false;
-            if (nPos + 1 < nTagEnd && nParamEnd - nPos > 0)
+            if (nPos + 1 < nTagEnd && nParamEnd - nPos >= 0)
                 stcAttribs = new StringContent (arrHTML, nPos, nParamEnd - nPos + 1);
             else
                 stcAttribs = default (StringContent);
@@ -516,8 +518,8 @@ namespace ME.Html
         }
         /// <summary>
         /// Replaces each entity that Entities recognizes with its character. After a replacement,
-        /// the search restarts at the same position. Unknown sequences are skipped one character at
-        /// a time.
+        /// the search goes on after the new character, so "&amp;amp;lt;" gives "&amp;lt;". Unknown
+        /// sequences are skipped one character at a time.
         /// </summary>
         public static string ReplaceEntities (string strData)
         {
@@ -534,9 +536,9 @@ namespace ME.Html
                 if (c != '\0')
                 {
                     string str = c.ToString ();
-                    // Replace changes every occurrence of this entity in the whole string at once.
-                    strData = strData.Replace (strEntity, str);
-                    continue;
+                    // Only this occurrence is replaced.
+                    strData = strData.Remove (nPos, strEntity.Length).Insert (nPos, str);
+                    ++nPos;
                 }
                 else
                     ++nPos;

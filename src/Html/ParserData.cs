@@ -54,8 +54,8 @@ namespace ME.Html
 		set
 		{
 			// Stores the directory part of the value, not the value itself. Reading BaseURL back
-			// gives a different string from the one assigned.
-			this.strBaseURL = ME.Ut.File.GetDirectoryName(value);
+			// gives a different string from the one assigned; null stays null.
+			this.strBaseURL = value == null ? null : ME.Ut.File.GetDirectoryName(value);
 		}
 	}
 #endregion
@@ -366,10 +366,9 @@ namespace ME.Html
 
        arrList.Add(link);
 
-       // This replaces linkCurrent without writing the previous link's Text and without clearing
-       // arrLinkTexts. Only SetCurrentLink does both.
+       // SetCurrentLink writes the previous link's Text and clears arrLinkTexts.
        if (bIsItAnchor)
-         this.linkCurrent = link;
+         this.SetCurrentLink(link);
     }
     #endregion
   }

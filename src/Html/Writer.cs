@@ -300,12 +300,12 @@ namespace ME.Html
         throw new ArgumentException("HTML dokument není nastartován");
       if (bInTable)
         throw new ArgumentException("Tabulka není ukončena");
+      // The closing tags are appended once; a further call returns the same document.
       if (!bFinished)
       {
-        // This closing sequence starts with a table end tag even though bInTable is false here.
-        arrHTML.Add("</table>\r\n</body>\r\n</html>\r\n");
+        arrHTML.Add("</body>\r\n</html>\r\n");
+        bFinished = true;
       }
-      // bFinished is never set to true, so each call appends the closing sequence again.
       return ME.Ut.Obj.MergeArrayToString(arrHTML);
     }
 
