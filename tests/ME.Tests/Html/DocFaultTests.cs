@@ -105,7 +105,7 @@ namespace ME.Tests.Html
 		{
 			Element p = Load("<p style=\"background-image: url(a.gif); list-style-image: url(b.gif); color: red\">t</p>").GetFirstElementOfType("p");
 			p.Style["background-image"] = null;
-			p.Style["list-style-image"] = null;
+			p.Style.ListStyleImage = null;
 			Assert.Equal("color: red;", p.StyleString);
 		}
 	}
