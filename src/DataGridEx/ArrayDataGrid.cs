@@ -363,7 +363,7 @@ namespace ME.DataGridEx {
     public void CopyToClipboard()
     {
       string strTable = this.GetTextTable();
-      Clipboard.SetDataObject(strTable);
+      System.Windows.Forms.Clipboard.SetDataObject(strTable);
     }
     
     /// <summary>

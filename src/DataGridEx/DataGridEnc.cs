@@ -17,14 +17,17 @@ namespace ME.DataGridEx
 			set { funEditRow = value; }
 		}
 
+		// .NET names the field firstVisibleRow, Mono first_visible_row
+		private static readonly string strFirstVisibleRow = typeof(System.Windows.Forms.DataGrid).GetField("firstVisibleRow", BindingFlags.Instance | BindingFlags.NonPublic) != null ? "firstVisibleRow" : "first_visible_row";
+
 		public int FirstVisibleRow {
 			get { 
 				Type _type            = typeof(System.Windows.Forms.DataGrid);
-				return (int)_type.InvokeMember("firstVisibleRow", BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.GetField, null, this, null);
+				return (int)_type.InvokeMember(strFirstVisibleRow, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.GetField, null, this, null);
 			}
 			set { 
 				Type _type            = typeof(System.Windows.Forms.DataGrid);
-				_type.InvokeMember("firstVisibleRow", BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.SetField, null, this, new object[] {value});
+				_type.InvokeMember(strFirstVisibleRow, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.SetField, null, this, new object[] {value});
 			}
 		}
 

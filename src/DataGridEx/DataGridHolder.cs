@@ -4,11 +4,6 @@ using System;
 using System.Windows.Forms;
 using ME.Settings;
 using ME.DB;
-using ME.SkEx;
-using ME.Reklama;
-using ME.Misc;
-using ME.Attachment;
-using ME.SkEx.KeyEvent;
 
 
 #endregion

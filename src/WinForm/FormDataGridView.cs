@@ -143,7 +143,7 @@ namespace ME.WinForm
 			}	
 		}
 
-		protected virtual void DeleteObjectsInternal (ME.SQL.IDataObjectBase []arrData)
+		protected virtual void DeleteObjectsInternal (IDataObjectBase []arrData)
 		{
 			System.Diagnostics.Debug.Assert (false, "Nezimplementováno");
 		}
