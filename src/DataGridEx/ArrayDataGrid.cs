@@ -90,7 +90,7 @@ namespace ME.DataGridEx {
         }
         // vratim nalezene umisteni v zobrazenych radcich
         if(0 <= nRowIndex && nRowIndex < value.Length) {
-          if(tbl.Rows.Count > (nRowIndex + 1)) this.grid.CurrentRowIndex = nRowIndex;
+          if(tbl.Rows.Count > nRowIndex) this.grid.CurrentRowIndex = nRowIndex;
         }
         // 16.10.2008: ruzne rozsirene vlastnosti mi nastavovaly FirstVisibleRow na -1 a skoncilo mi to chybou
         DataTable dt = this.grid.DataSource as DataTable;
@@ -203,6 +203,7 @@ namespace ME.DataGridEx {
       this.grid.Click += new EventHandler(this.grid_Click);
       this.grid.DoubleClick += new EventHandler(this.grid_DoubleClick);
       this.grid.MouseDown += new MouseEventHandler(this.grid_MouseDown);
+      this.grid.KeyPress += new KeyPressEventHandler(this.grid_KeyPress);
 
       // bez titulku
       this.grid.CaptionVisible = false;
@@ -605,7 +606,8 @@ namespace ME.DataGridEx {
     #region Object
     private object GetObject(DataRow row, Type type) {
       object obj = row[type.FullName];
-      if(obj == null) return null;
+      // a new row has no object yet (DBNull)
+      if(obj == null || obj == DBNull.Value) return null;
       // When the grid is editable, edited cell values are written back into the object's writable
       // properties, but only for properties the formatter has a caption for. The returned object
       // therefore carries the user's edits.
@@ -620,6 +622,8 @@ namespace ME.DataGridEx {
             if (strCaption != null)
             {
               object value = row[property.Name];
+              // null properties are stored as DBNull
+              if(value == DBNull.Value) value = null;
               property.SetValue(obj, value, null);
             }
           }
@@ -691,12 +695,16 @@ namespace ME.DataGridEx {
     
     #region Event Handlers
     /// <summary>
-    /// Base handling runs only when a callback is set and that callback returns false.
+    /// Base handling runs unless a callback is set and that callback returns true.
     /// </summary>
     protected override void OnKeyPress(KeyPressEventArgs e) {
-      if (this.catchKeyPress != null) {
-        if(!this.catchKeyPress(e)) base.OnKeyPress(e);
-      }
+      if (this.catchKeyPress == null || !this.catchKeyPress(e)) base.OnKeyPress(e);
+    }
+
+    // klavesy vnitrniho gridu
+    private void grid_KeyPress(object sender, KeyPressEventArgs e)
+    {
+      this.OnKeyPress(e);
     }
 
     private void grid_Click(object sender, EventArgs e)

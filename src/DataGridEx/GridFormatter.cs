@@ -130,11 +130,11 @@ namespace ME.DataGridEx {
 			boolCol.HeaderText = String.Empty;
 			boolCol.AllowNull = false;
 			
-			// Unchecked stores 0 and checked stores -1. A null value shows as unchecked, and
-			// AllowNull false leaves no third state.
-			boolCol.FalseValue = 0;
-			boolCol.TrueValue = -1;
-			boolCol.NullValue = 0;
+			// The column is bool: unchecked stores false and checked stores true. AllowNull false
+			// leaves no third state.
+			boolCol.FalseValue = false;
+			boolCol.TrueValue = true;
+			boolCol.NullValue = DBNull.Value;
 
 			boolCol.ReadOnly = false;
 			return boolCol;

@@ -94,8 +94,9 @@ namespace ME.WinForm {
         int colIndex=CurrentCell.ColumnNumber;
         int rowIndex=CurrentCell.RowNumber;
         DataGridColumnStyle column=TableStyles[0].GridColumnStyles[colIndex];
-        if (BeginEdit(column,rowIndex))
-          EndEdit(column,rowIndex,true);
+        // BeginEdit refuses while the cell is being edited; the edit is ended and kept either way
+        BeginEdit(column,rowIndex);
+        EndEdit(column,rowIndex,false);
       }
     }
     public void RestoreRowIndex() {
@@ -324,6 +325,7 @@ namespace ME.WinForm {
       DataGridBoolColumn column=new DataGridBoolColumn();
       column.HeaderText=strHeaderText;
       column.MappingName=strName;
+      column.Width=nWidth;
       column.ReadOnly=!bCanEdit;
       // Bool data columns are non-nullable, so the checkbox has no third state.
       column.AllowNull=false;
