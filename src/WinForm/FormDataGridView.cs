@@ -85,7 +85,8 @@ namespace ME.WinForm
 
 				using (FormEditBase frm = CreateEditingForm ())
 				{
-					frm.ShowNew (objInfo);
+					// "OK a nový" opens another blank record
+					while (frm.ShowNew (objInfo)) { }
 					LoadData (whereCond);
 				}
 			}
@@ -170,6 +171,15 @@ namespace ME.WinForm
 			}
 
 			return false;
+		}
+
+		protected override void OnKeyPress (KeyPressEventArgs e)
+		{
+			// KeyPreview brings the grid's key presses here first
+			if (CatchKeyPress (e))
+				e.Handled = true;
+			else
+				base.OnKeyPress (e);
 		}
 		#endregion
 

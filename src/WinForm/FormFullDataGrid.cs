@@ -91,7 +91,8 @@ namespace ME.WinForm
 
                 using (FormEditBase form = CreateEditingForm())
                 {
-                    form.ShowNew(objInfo);
+                    // "OK a nový" opens another blank record
+                    while (form.ShowNew(objInfo)) { }
                     LoadData(whereCond);
                 }
             }

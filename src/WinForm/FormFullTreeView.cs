@@ -37,7 +37,8 @@ namespace ME.WinForm
                 using (FormEditBase frm = CreateEditingForm())
                 {
                     Object objTag = treeControl.SelectedTag as Object;
-                    frm.ShowNew(objTag);
+                    // "OK a nový" opens another blank record
+                    while (frm.ShowNew(objTag)) { }
 
                     //ted uz je novy vytvoren
                     this.LoadData();

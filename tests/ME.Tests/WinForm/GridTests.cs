@@ -52,6 +52,10 @@ namespace ME.Tests.WinForm
 				Assert.Equal("c", ((Rec)grid[0]).Nazev);
 				Inner(grid).Select(2);
 				Assert.Equal(new Rec[] { arrRecs[2] }, grid.SelectedItems);
+				string strTyped = "";
+				grid.KeyPress += (sender, e) => strTyped += e.KeyChar;
+				Ui.Press(Inner(grid), 'k');
+				Assert.Equal("k", strTyped);
 
 				Rec recNew = new Rec { ID = 4, Nazev = "d" };
 				grid.AddRow(recNew);

@@ -28,8 +28,13 @@ namespace ME.Tests.WinForm
 	/// <summary>An edit form that only notes what the list and tree forms ask of it.</summary>
 	public class NotingEdit : FormEditBase
 	{
-		public List<string> arrCalls = new List<string>();
-		public bool bRepeatOnce = false;
+		private List<string> arrCalls;
+		private bool bRepeatOnce;
+		public NotingEdit(List<string> arrCalls, bool bRepeatOnce)
+		{
+			this.arrCalls = arrCalls;
+			this.bRepeatOnce = bRepeatOnce;
+		}
 		public override bool ShowNew(object objInfo)
 		{
 			arrCalls.Add("new " + objInfo);
