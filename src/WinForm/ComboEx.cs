@@ -11,11 +11,6 @@ namespace ME.WinForm
 	{
 		private ArrayList arrAdded = new ArrayList();
 
-		public ComboEx()
-		{
-			DropDownStyle = ComboBoxStyle.DropDownList;
-		}
-
 		public void Init()
 		{
 			arrAdded.Clear();

@@ -35,7 +35,7 @@ namespace ME.Tests.WinForm
 		protected override void DeleteObjectsInternal(IDataObjectBase[] arrData) { arrCalls.Add("delete " + ((Rec)arrData[0]).Nazev); }
 	}
 
-	public class ListView : FormDataGridView
+	public class ListTable : FormDataGridView
 	{
 		public List<string> arrCalls = new List<string>();
 		public List<WhereCondition> arrWheres = new List<WhereCondition>();
@@ -134,9 +134,9 @@ namespace ME.Tests.WinForm
 		public void FormDataGridView_ButtonsReachEditFormAndDelete()
 		{
 			WhereCondition where = new WhereCondition();
-			using (ListView form = new ListView())
+			using (ListTable form = new ListTable())
 			{
-				using (new Ui<ListView>(f => { Ui.Click(f, "Nový"); Ui.Click(f, "Otevřít"); Ui.Click(f, "Smazat"); f.Close(); }))
+				using (new Ui<ListTable>(f => { Ui.Click(f, "Nový"); Ui.Click(f, "Otevřít"); Ui.Click(f, "Smazat"); f.Close(); }))
 					form.ShowIt(where, "info");
 				Assert.Equal(new string[] { "new info", "edit a", "delete a" }, form.arrCalls);
 				Assert.Equal(new WhereCondition[] { where, where, where, where }, form.arrWheres);
@@ -152,9 +152,9 @@ namespace ME.Tests.WinForm
 					full.ShowIt(null, null);
 				Assert.Equal(new string[] { "edit b" }, full.arrCalls);
 			}
-			using (ListView view = new ListView())
+			using (ListTable view = new ListTable())
 			{
-				using (new Ui<ListView>(f => { f.Grid.CurrentRowIndex = 1; Ui.Press(f.Grid, ' '); f.Close(); }))
+				using (new Ui<ListTable>(f => { f.Grid.CurrentRowIndex = 1; Ui.Press(f.Grid, ' '); f.Close(); }))
 					view.ShowIt(null, null);
 				Assert.Equal(new string[] { "edit b" }, view.arrCalls);
 			}
@@ -168,7 +168,7 @@ namespace ME.Tests.WinForm
 				full.ShowNewForm("a");
 				Assert.Equal(new string[] { "new a", "new a" }, full.arrCalls);
 			}
-			using (ListView view = new ListView { bRepeatOnce = true })
+			using (ListTable view = new ListTable { bRepeatOnce = true })
 			{
 				view.ShowNewForm("b");
 				Assert.Equal(new string[] { "new b", "new b" }, view.arrCalls);
