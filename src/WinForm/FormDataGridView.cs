@@ -85,7 +85,8 @@ namespace ME.WinForm
 
 				using (FormEditBase frm = CreateEditingForm ())
 				{
-					frm.ShowNew (objInfo);
+					// "OK a nový" opens another blank record
+					while (frm.ShowNew (objInfo)) { }
 					LoadData (whereCond);
 				}
 			}
@@ -143,7 +144,7 @@ namespace ME.WinForm
 			}	
 		}
 
-		protected virtual void DeleteObjectsInternal (ME.SQL.IDataObjectBase []arrData)
+		protected virtual void DeleteObjectsInternal (IDataObjectBase []arrData)
 		{
 			System.Diagnostics.Debug.Assert (false, "Nezimplementováno");
 		}
@@ -170,6 +171,15 @@ namespace ME.WinForm
 			}
 
 			return false;
+		}
+
+		protected override void OnKeyPress (KeyPressEventArgs e)
+		{
+			// KeyPreview brings the grid's key presses here first
+			if (CatchKeyPress (e))
+				e.Handled = true;
+			else
+				base.OnKeyPress (e);
 		}
 		#endregion
 
