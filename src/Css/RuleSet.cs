@@ -4,6 +4,7 @@ using System.Collections;
 using ME.Ut;
 using System.Windows.Forms;
 using System.Diagnostics;
+using System.Reflection;
 using ME.Html;
 
 namespace ME.Css 
@@ -25,8 +26,8 @@ namespace ME.Css
 		}
 
 		/// <summary>
-		/// On return nPos is one past the closing brace; Reset clears selectors but not
-		/// declarations kept from an earlier parse. Returns false when no further rule ('{')
+		/// On return nPos is one past the closing brace; Reset clears the selectors and the
+		/// declarations of an earlier parse. Returns false when no further rule ('{')
 		/// follows nPos, so a caller can loop over a style sheet.
 		/// </summary>
 		public bool Parse(string strData, ref int nPos) {
@@ -39,6 +40,10 @@ namespace ME.Css
 
 		private void Reset() {
 			arrSelectors = new ArrayList();
+			// deklarace jako u nove instance
+			RuleSetInner empty = new RuleSetInner();
+			foreach (FieldInfo field in typeof(RuleSetInner).GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+				field.SetValue(this, field.GetValue(empty));
 		}
 
 		private void ParseSelectors(string strData, ref int nPos) {

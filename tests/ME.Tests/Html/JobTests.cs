@@ -124,21 +124,13 @@ namespace ME.Tests.Html
 		public void Job7_RuleSetsParsedInALoopOverAStyleSheet()
 		{
 			string strCss = "h1, h2 { color: red; margin: 0 }\r\np.x{background: url(a.gif) no-repeat}\r\n";
-			List<RuleSet> arrRules = new List<RuleSet>();
+			List<string> arrRules = new List<string>();
 			int nPos = 0;
 			RuleSet rs = new RuleSet();
+			// One RuleSet serves the whole loop: each Parse starts a new rule.
 			while (rs.Parse(strCss, ref nPos))
-			{
-				arrRules.Add(rs);
-				rs = new RuleSet();
-			}
-			Assert.Equal(2, arrRules.Count);
-			Assert.Equal(new[] { "h1", "h2" }, arrRules[0].Selectors.Select(s => s.Text).ToArray());
-			Assert.Equal("red", arrRules[0]["color"]);
-			Assert.Equal("0", arrRules[0]["margin"]);
-			Assert.Equal("p.x", arrRules[1].Selectors[0].Text);
-			Assert.Equal("url(a.gif)", arrRules[1].BackgroundImage);
-			Assert.Equal("no-repeat", arrRules[1].BackgroundRepeat);
+				arrRules.Add(string.Join(",", rs.Selectors.Select(s => s.Text)) + " " + rs["color"] + "|" + rs["margin"] + "|" + rs.BackgroundImage + "|" + rs.BackgroundRepeat);
+			Assert.Equal(new[] { "h1,h2 red|0||", "p.x ||url(a.gif)|no-repeat" }, arrRules);
 		}
 
 		[Fact]
