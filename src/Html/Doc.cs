@@ -424,8 +424,9 @@ namespace ME.Html
       // Poznamenat ?xml: the parser reads <?xml ...?> as a remark, so a document starting with it
       // is XML and its root holds the XML elements.
       Element[] coll;
-      if (elemAll.TopLevelAtoms.Length > 0 && elemAll.TopLevelAtoms[0] is Remark &&
-        ((Remark)elemAll.TopLevelAtoms[0]).Text.StartsWith("<?xml"))
+      Atom[] arrTopAtoms = elemAll.TopLevelAtoms;
+      if (arrTopAtoms.Length > 0 && arrTopAtoms[0] is Remark &&
+        ((Remark)arrTopAtoms[0]).Text.StartsWith("<?xml"))
         elemXML = elemAll;
 
       // Poznamenat DOCTYPE

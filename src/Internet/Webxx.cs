@@ -192,9 +192,12 @@ namespace ME.Internet
 
 				Doc						doc = Loader.GetHTMLDocument(content);
 				TestPage(doc);
-				int						nUsedCodePage;
-				string					strHTML = Loader.GetHTMLInString(content, out nUsedCodePage);
-				if (fun != null && strHTML != null) fun.Invoke(doc.URL, strHTML);
+				if (fun != null)
+				{
+					int					nUsedCodePage;
+					string				strHTML = Loader.GetHTMLInString(content, out nUsedCodePage);
+					if (strHTML != null) fun.Invoke(doc.URL, strHTML);
+				}
 			}
 
 			return true;
