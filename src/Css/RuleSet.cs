@@ -4,7 +4,6 @@ using System.Collections;
 using ME.Ut;
 using System.Windows.Forms;
 using System.Diagnostics;
-using System.Reflection;
 using ME.Html;
 
 namespace ME.Css 
@@ -40,16 +39,12 @@ namespace ME.Css
 
 		private void Reset() {
 			arrSelectors = new ArrayList();
-			// deklarace jako u nove instance
-			RuleSetInner empty = new RuleSetInner();
-			foreach (FieldInfo field in typeof(RuleSetInner).GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
-				field.SetValue(this, field.GetValue(empty));
+			ClearDeclarations();
 		}
 
 		private void ParseSelectors(string strData, ref int nPos) {
 			int nBlockBegin = strData.IndexOf('{', nPos);
-			// With no '{' nPos stays put and the block assertion in ParseBlock fails in debug
-			// builds.
+			// Parse returns before this when no '{' follows nPos.
 			if (nBlockBegin < 0) return;
 			string strSelectorText = strData.Substring(nPos, nBlockBegin-nPos);
 			string[] arrParsedText = Text.SplitToSectionsStr(strSelectorText, ',');

@@ -335,6 +335,18 @@ namespace ME.Css
 			return stylClone;
 		} 
 
+		/// <summary>Vymaze vsechny deklarace, jako u nove instance.</summary>
+		protected void ClearDeclarations() {
+			strAzimuth = strBackgroundAttachment = strBackgroundColor = strBackgroundImage = null;
+			strBackgroundPosition = strBackgroundRepeat = strBorderSpacing = strCursor = strPosition = null;
+			arrBorderColor = new string[4];
+			arrBorderStyle = new string[4];
+			arrBorderWidth = new string[4];
+			arrPadding = new string[4];
+			arrMargin = new string[4];
+			arrAttrs = new SortedList();
+		}
+
 		protected void InitFromStyleString(string strStyle) {
 			// Declarations are applied in the order returned, so a later longhand overrides an
 			// earlier shorthand and the reverse.

@@ -421,8 +421,8 @@ namespace ME.Html
         }
       }
       
-      // Poznamenat ?xml: the parser reads <?xml ...?> as a remark, so a document starting with it
-      // is XML and its root holds the XML elements.
+      // Poznamenat ?xml: parser cte <?xml ...?> jako poznamku, takze dokument, ktery jim zacina,
+      // je XML a jeho koren obsahuje XML elementy.
       Element[] coll;
       Atom[] arrTopAtoms = elemAll.TopLevelAtoms;
       if (arrTopAtoms.Length > 0 && arrTopAtoms[0] is Remark &&
@@ -908,7 +908,7 @@ namespace ME.Html
         }
 
         string strHRef = elem.HREF_Absolute;
-        // Script, mail and fragment hrefs are no links, as in ParserData.AddLink.
+        // Script and mail hrefs are no links, as in ParserData.AddLink; fragment hrefs are skipped too.
         string strHRefLower = Ut.Text.ToLower(elem.HREF);
         if (strHRef != null && !strHRefLower.StartsWith("javascript:") && !strHRefLower.StartsWith("mailto:") && !strHRefLower.StartsWith("#"))
         {

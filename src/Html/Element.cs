@@ -261,13 +261,13 @@ namespace ME.Html
 				return sb.ToString();
 			}
 
-			// Replaces the children with the top-level atoms of a freshly parsed document. Their
-			// Parent is this element, their Document stays that temporary document.
+			// Replaces the children with the top-level atoms of a freshly parsed document; they
+			// and their children then belong to this element and its document.
 			set {
 				Doc doc = new Doc();
 				doc.LoadFromString(value);
 				this.arrAtoms = new ArrayList(doc.TopLevelAtoms);
-				foreach (Atom atom in this.arrAtoms) atom.Parent = this;
+				foreach (Atom atom in this.arrAtoms) Adopt(atom);
 			}
 		}
 
@@ -416,6 +416,7 @@ namespace ME.Html
 			elem.arrAtoms = new ArrayList();
 			foreach (Atom atom in arrAtoms) {
 				Atom newAtom = atom.CloneAtom();
+				newAtom.Parent = elem;
 				elem.arrAtoms.Add(newAtom);
 			}
 
@@ -694,7 +695,17 @@ namespace ME.Html
 			{
 				Atom atom = arrStaticReference[i];
 				AddAtom(atom);
+				Adopt(atom);
 			}
+		}
+
+		// Atom prevzaty z jineho dokumentu patri i se svymi detmi tomuto elementu a jeho dokumentu.
+		private void Adopt(Atom atom) {
+			atom.Parent = this;
+			Element elem = atom as Element;
+			if (elem == null) return;
+			elem.doc = this.doc;
+			foreach (Atom kid in elem.arrAtoms) elem.Adopt(kid);
 		}
 
 		/// <summary>Odstranuje aktualni prvek z DOMu.</summary>

@@ -1,32 +1,22 @@
 namespace ME.Html
 {
 	/// <summary>
-	/// Odkaz nalezeny ve strance: odkud (SrcURL), kam (TgtURL) a ve kterem elementu.
+	/// Odkaz nalezeny ve strance: kam vede (TgtURL).
 	/// </summary>
 	public class Link
 	{
-		private string strSrcURL;
 		private string strTgtURL;
-		private Element elem = null;
 		private string strText = null;
 		private string strTitle = null;
 
 		public Link(string strSrcURL, string strTgtURL, Element elem)
 		{
-			this.strSrcURL = strSrcURL;
 			this.strTgtURL = strTgtURL;
-			this.elem = elem;
 		}
 
 		public Link(string strSrcURL, string strTgtURL, StringContent stcRaw)
 		{
-			this.strSrcURL = strSrcURL;
 			this.strTgtURL = strTgtURL;
-		}
-
-		public string SrcURL
-		{
-			get { return strSrcURL; }
 		}
 
 		public string TgtURL
@@ -45,11 +35,6 @@ namespace ME.Html
 				int nHash = strTgtURL.IndexOf('#');
 				return nHash < 0 ? strTgtURL : strTgtURL.Substring(0, nHash);
 			}
-		}
-
-		public Element Element
-		{
-			get { return elem; }
 		}
 
 		public string Text

@@ -361,7 +361,7 @@ namespace ME.Html
       // therefore still feed the previous current link.
       if (stcLink.StartsWithNoCase("javascript:") || stcLink.StartsWithNoCase("mailto:")) return;
       string stcLinkString = this.GetAbsolute(stcLink);
-      // The Link records the page URL, the absolute address and the raw relative text.
+      // The Link records the absolute address.
       Link link = new Link(this.URL, stcLinkString, stcLink);
 
        arrList.Add(link);

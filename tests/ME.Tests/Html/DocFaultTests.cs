@@ -70,6 +70,26 @@ namespace ME.Tests.Html
 		}
 
 		[Fact]
+		public void AddedElementsBelongToThePage()
+		{
+			Doc doc = Load("<div></div><span></span>");
+			doc.GetFirstElementOfType("div").InnerHTML = "<p><a href=\"a.htm\">a</a></p>";
+			doc.GetFirstElementOfType("span").AddHTML("<b><img src=\"i.gif\"></b>");
+			Assert.Equal("http://127.0.0.1/dir/a.htm", doc.GetFirstElementOfType("a").HREF_Absolute);
+			string[] arrPages, arrNonPages, arrScripts;
+			doc.GetAllLinks(out arrPages, out arrNonPages, out arrScripts);
+			Assert.Equal(new[] { "http://127.0.0.1/dir/a.htm" }, arrPages);
+			Assert.Equal(new[] { "http://127.0.0.1/dir/i.gif" }, arrNonPages);
+		}
+
+		[Fact]
+		public void CloneChildrenHaveTheClonedParent()
+		{
+			Element div = Load("<div><p><i>x</i></p></div>").GetFirstElementOfType("div").Clone();
+			Assert.True(div.GetFirstElementOfType("i").HasParentOfType("div"));
+		}
+
+		[Fact]
 		public void StyleStringSetsTheStyleAttribute()
 		{
 			Element p = Load("<p style=\"margin: 0\">t</p>").GetFirstElementOfType("p");
