@@ -249,6 +249,8 @@ namespace ME.Http
 					ub.AddParam("url",strURL);
 					strURL = ub.URL;
 				}
+				content.URL = strURL;
+				content.WorkingObject = objWorkingObject;
 				System.Net.ServicePointManager.CertificatePolicy = new MyAcceptCertificatePolicy();
 				request = WebRequest.Create(strURL) as HttpWebRequest;
 				request.Timeout = nTimeoutSeconds * 1000;
@@ -270,9 +272,6 @@ namespace ME.Http
 					request.Proxy = new WebProxy(URI, nPort);
 					request.Proxy.Credentials = new NetworkCredential(strUserName, strPassword);
 				}
-
-				content.URL = strURL;
-				content.WorkingObject = objWorkingObject;
 
 				request.Headers.Add("Accept-Charset", "windows-1250,utf-8;q=0.7,*;q=0.7");
 				ME.Settings.Manager.WriteToLog("ME.Http.Loader.SyncDownload - GetResponse() START: "+strURL);

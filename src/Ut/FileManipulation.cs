@@ -78,6 +78,7 @@ namespace ME.Ut
                     // The value is written as UTC to all three file times.
                     System.IO.File.SetLastAccessTimeUtc(strLocalFilePath, value);
                     System.IO.File.SetCreationTimeUtc(strLocalFilePath, value);
+                    dateCreated = value;
                     System.IO.File.SetLastWriteTimeUtc(strLocalFilePath, value);
 
                     // vracime cast read-only

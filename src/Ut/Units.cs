@@ -75,6 +75,8 @@ public class Units
                 return valSrc / (decimal)25.4 * 96;
             case "cm":
                 return valSrc / 10;
+            case "mm":
+                return valSrc;
             default:
                 System.Diagnostics.Debug.Assert(false);
                 return 0;

@@ -169,7 +169,7 @@ namespace ME.WebLoader
 			wr.StartDocument();
 			int	nAllPagesCount = arrHTML.Count + arrASP.Count + arrPHP.Count + arrOtherPages.Count;
 			int nTotalImagesCount = arrJPEG.Count + arrGIF.Count + arrPNG.Count + arrBMP.Count;
-			int nAllOtherCount = arrOthers.Count;
+			int nAllOtherCount = arrCSS.Count + arrJS.Count + arrXML.Count + arrRTF.Count + arrOthers.Count;
 			wr.WriteH2("STRÁNKY CELKEM - " + nAllPagesCount);
 			if (arrHTML.Count > 0)
 				GenerateOutputTable(arrHTML, "HTML stránky", wr);

@@ -31,5 +31,17 @@ namespace ME.Tests.Http
 				Assert.Equal(new[] { "<p>0</p>", "<p>1</p>", "<p>2</p>", "<p>3</p>", "<p>4</p>" }, found.Values);
 			}
 		}
+
+		[Fact]
+		public void RefusedUrlGivesItsRequestBack()
+		{
+			MultiLoader loader = new MultiLoader(1);
+			loader.Prefetch("htp:/spatna adresa", false, 7);
+			UrlContent content;
+			Assert.True(loader.GetNextFinished(out content));
+			Assert.NotNull(content.Exception);
+			Assert.Equal(7, content.WorkingObject);
+			Assert.Contains("spatna", content.URL);
+		}
 	}
 }

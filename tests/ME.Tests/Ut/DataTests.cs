@@ -23,6 +23,7 @@ namespace ME.Tests.Ut
 			Assert.Equal(72m, Units.ConvertToUnit(1m, "in", "pt"));
 			Assert.Equal(25.4m, Units.ConvertToUnit(1m, "in", "mm"));
 			Assert.Equal(2.54m, Units.ConvertToUnit(96m, "px", "cm"));
+			Assert.Equal(100m, Units.ConvertToUnit(10m, "cm", "mm"));
 		}
 
 		[Fact]

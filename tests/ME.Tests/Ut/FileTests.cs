@@ -32,6 +32,7 @@ namespace ME.Tests.Ut
 			DateTime dt = new DateTime(2010, 5, 6, 7, 8, 9, DateTimeKind.Utc);
 			ticket.LastModified = dt;
 			Assert.Equal(dt, System.IO.File.GetLastWriteTimeUtc(strSrc));
+			Assert.True(ticket.HaveIdenticalAttributes(strSrc));
 		}
 
 		[Fact]

@@ -93,6 +93,7 @@ namespace ME.Tests.WebLoader
 				Assert.Contains("PHP stránky - 1", strReport);
 				Assert.Contains("GIF obrázky - 5", strReport);
 				Assert.Contains("JavaScript soubory - 1", strReport);
+				Assert.Contains("OSTATNÍ CELKEM - 2", strReport);
 				Assert.Contains(site.Root + "sub/page3.html", strReport);
 			}
 			Directory.Delete(strDir, true);
