@@ -11,7 +11,7 @@ setting. What it serves:
       and web files need rights to the web
   /connector/admin.aspx  the admin connector: fun=xml with sfun=logins (list, a=create|check),
       web-rights, web-db, web-disk, domain-db, domain-dns-primary, domain-dns-secondary
-      (a=create|check|list), domain-db-create, domain-dns-primary-create,
+      (a=create|check; web-db also a=list), domain-db-create, domain-dns-primary-create,
       domain-dns-secondary-create; fun=mwebs&sfun=mwebaddrights; only the account may use it
   /connector/utility/utility.asp?F=proxy&url=...  the connector's proxy (Loader's useProxy),
       for 127.0.0.1 addresses only
@@ -76,11 +76,16 @@ def attrs(d, names):
 
 
 def safe_path(root, rel):
-    """A file of a web or design: backslashes become slashes; nothing may leave root."""
+    """A file of a web or design, found whatever the case of its name as on the Windows server:
+    backslashes become slashes; nothing may leave root."""
     parts = [p for p in rel.replace("\\", "/").split("/") if p not in ("", ".")]
     if not parts or ".." in parts:
         return None
-    return os.path.join(root, *parts)
+    path = root
+    for part in parts:
+        names = os.listdir(path) if os.path.isdir(path) else []
+        path = os.path.join(path, part if part in names else next((n for n in names if n.lower() == part.lower()), part))
+    return path
 
 
 def web_dir(code):
@@ -287,7 +292,7 @@ class Admin:
             else:
                 rows[key] = {"DomainID": len(rows) + 1, "Code": code, "Owner": State.logins[0]["FullName"]}
             return status(0, "%s %s vytvořen" % (tag, code))
-        found = list(rows.values()) if a == "list" else [rows[key]] if key in rows else []
+        found = list(rows.values()) if a == "list" and sfun == "web-db" else [rows[key]] if key in rows else []
         return "<result>%s</result>" % "".join("<%s %s />" % (tag, attrs(r, names)) for r in found)
 
     def web_disk(self, a, code):
@@ -297,14 +302,11 @@ class Admin:
                 return status(1, "Složka webu %s už existuje nebo je neplatná" % code)
             os.makedirs(root)
             return status(0, "Složka webu %s vytvořena" % code)
-        codes = [w["WebCode"] for w in State.webs.values()] if a == "list" else [code]
-        rows = []
-        for c in codes:
-            d = web_dir(c)
-            if d and os.path.isdir(d):
-                size = sum(st.st_size for _, st in file_list(d))
-                rows.append('<row WebCode="%s" Path="%s" Size="%d" />' % (escape(c), escape(d), size))
-        return "<result>%s</result>" % "".join(rows)
+        row = ""
+        if root and os.path.isdir(root):
+            size = sum(st.st_size for _, st in file_list(root))
+            row = '<row WebCode="%s" Path="%s" Size="%d" />' % (escape(code), escape(root), size)
+        return "<result>%s</result>" % row
 
     def zone(self, zones, a, key):
         if a == "create":
@@ -312,11 +314,9 @@ class Admin:
                 return status(1, "Zóna %s už existuje nebo je neplatná" % key)
             zones.add(key)
             return status(0, "Zóna %s vytvořena" % key)
-        found = sorted(zones) if a == "list" else [key] if key in zones else []
-        if not found:
+        if key not in zones:
             return "<result><font color=red>Zóna nenalezena</font></result>"
-        return "<result><font color=green>%s</font></result>" % "".join(
-            '<INSTANCE Zone="%s" />' % escape(z) for z in found)
+        return '<result><font color=green><INSTANCE Zone="%s" /></font></result>' % escape(key)
 
 
 class Handler(BaseHTTPRequestHandler):

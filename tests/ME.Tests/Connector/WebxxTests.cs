@@ -56,13 +56,14 @@ namespace ME.Tests.Connector
 					"<html><body><a href=\"http://www.toplist.cz/stat/123\">t</a></body></html>"), "index.html");
 				Conn.SendFileToServer(secJana, strWeb, Encoding.UTF8.GetBytes("<html>podstránka</html>"), "sub\\page.html");
 				Conn.SendFileToServer(secJana, strWeb, Encoding.UTF8.GetBytes("body{}"), "styl.css");
+				Conn.SendFileToServer(secJana, strWeb, Encoding.UTF8.GetBytes("<html>ceník</html>"), "Cenik.html");
 				SortedList arrTested = new SortedList();
 
 				Webxx webxx = new Webxx();
 				Assert.True(webxx.LoadFromServerAndTest(strWeb, false, delegate(string strURL, string strHTML) { arrTested[strURL] = strHTML; }));
 
 				string strRoot = "http://" + strWeb + "/";
-				Assert.Equal(new[] { strRoot + "index.html", strRoot + "sub/page.html" }, new ArrayList(arrTested.Keys).ToArray());
+				Assert.Equal(new[] { strRoot + "cenik.html", strRoot + "index.html", strRoot + "sub/page.html" }, new ArrayList(arrTested.Keys).ToArray());
 				Assert.Equal("<html>podstránka</html>", arrTested[strRoot + "sub/page.html"]);
 				Assert.Equal(123, webxx.arrToplistID[strRoot + "index.html"]);
 			}
