@@ -4,6 +4,7 @@ using System;
 using System.Windows.Forms;
 using ME.Settings;
 using ME.DB;
+using ME.Misc;
 
 
 #endregion

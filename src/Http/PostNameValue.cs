@@ -36,7 +36,6 @@ namespace ME.Http
 		public string Name
 		{
 			get { return strName; }
-			set { strName = value; }
 		}
 
 		public string Value
@@ -48,13 +47,11 @@ namespace ME.Http
 		public string Type
 		{
 			get { return strType; }
-			set { strType = value; }
 		}
 
 		public string TagName
 		{
 			get { return strTagName; }
-			set { strTagName = value; }
 		}
 
 		public bool Disabled

@@ -217,16 +217,28 @@ namespace ME.Settings
 
         /// <summary>
         /// Connector: base address (Default.aspx, utility/utility.asp) and the admin connector page.
-        /// A missing value gives the server's own address.
+        /// A missing or empty value gives the server's own address.
         /// </summary>
         public static string ConnectorURL
         {
-            get { return GetRegistryKeyNoException("ConnectorURL") ?? "https://203.0.113.10/connector/"; }
+            get
+            {
+                string strConnectorURL = GetRegistryKeyNoException("ConnectorURL");
+                if (strConnectorURL == null || strConnectorURL == "")
+                    return "https://203.0.113.10/connector/";
+                return strConnectorURL;
+            }
             set { SetRegistryKey("ConnectorURL", value); }
         }
         public static string ConnectorAdminURL
         {
-            get { return GetRegistryKeyNoException("ConnectorAdminURL") ?? "https://www.shop-admin.example/connector/admin.aspx"; }
+            get
+            {
+                string strConnectorAdminURL = GetRegistryKeyNoException("ConnectorAdminURL");
+                if (strConnectorAdminURL == null || strConnectorAdminURL == "")
+                    return "https://www.shop-admin.example/connector/admin.aspx";
+                return strConnectorAdminURL;
+            }
             set { SetRegistryKey("ConnectorAdminURL", value); }
         }
 

@@ -41,9 +41,5 @@ namespace ShellLib
 
 		[PreserveSig]
 		int GetDisplayNameOf(IntPtr pidl, ShellApi.SHGNO uFlags, out ShellApi.STRRET pName);
-
-		[PreserveSig]
-		int SetNameOf(IntPtr hwnd, IntPtr pidl, [MarshalAs(UnmanagedType.LPWStr)] string pszName,
-			ShellApi.SHGNO uFlags, out IntPtr ppidlOut);
 	}
 }

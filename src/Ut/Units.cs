@@ -2,6 +2,7 @@ using System;
 using System.Web;
 using ME.Ut;
 using System.Web.UI;
+using ME.DNS.ResourceRecord;
 using System.Security.Cryptography.X509Certificates;
 
 namespace ME.Ut

@@ -9,9 +9,7 @@ namespace ME.MarketServer.Data
   public class DomainDBInfo
   {
     #region Members
-    public int      DomainID   = 0;      // ID domény
     public string   Code       = null;   // Jméno domény
-    public string   Owner      = null;   // Vlastník domény
     #endregion Members
 
     #region Construction / destruction
@@ -23,9 +21,7 @@ namespace ME.MarketServer.Data
     // ================================================================
     public DomainDBInfo(XmlElement elem)
     {
-      DomainID  = Convert.ToInt32(elem.GetAttribute("DomainID"));
       Code      = elem.GetAttribute("Code");
-      Owner     = elem.GetAttribute("Owner");
     }
     #endregion Construction / destruction
   }

@@ -9,8 +9,6 @@ namespace ME.MarketServer.Data
   public class WebDiskInfo
   {
     #region Members
-    public string   WebCode    = null;   // Kód WEBu
-    public string   Path       = null;   // Složka WEBu na disku
     public long     Size       = 0;      // Velikost souborů WEBu v bajtech
     #endregion Members
 
@@ -23,8 +21,6 @@ namespace ME.MarketServer.Data
     // ================================================================
     public WebDiskInfo(XmlElement elem)
     {
-      WebCode   = elem.GetAttribute("WebCode");
-      Path      = elem.GetAttribute("Path");
       Size      = Convert.ToInt64(elem.GetAttribute("Size"));
     }
     #endregion Construction / destruction

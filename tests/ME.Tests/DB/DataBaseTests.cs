@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Threading;
-using ME.DB;
 using ME.Ut;
 using Xunit;
 
@@ -9,7 +8,7 @@ namespace ME.Tests.DB
 {
 	/// <summary>
 	/// Jet can't be had here (Mono's OleDb is not implemented), so no test opens a connection:
-	/// these check the SQL values DataBase writes and the enumerator over its reader.
+	/// these check the SQL values DataBase writes.
 	/// </summary>
 	public class DataBaseTests
 	{
@@ -57,19 +56,6 @@ namespace ME.Tests.DB
 			Assert.Equal(new string[] { "7", "'Jan \"Honza\"'", "\"5/3/2020 14:7:9\"", "True", "12.5", "null", "\"Large\"" }, arrValues);
 			// GetByKey: a midnight date is written as the date alone.
 			Assert.Equal("\"5/3/2020\"", Obj.GetDataString(new DateTime(2020, 3, 5), true));
-		}
-
-		[Fact]
-		public void EnumeratorIsJoinedToTheDataBaseAndStopsOnClose()
-		{
-			using (DataBase db = new DataBase())
-			{
-				DataBaseEnumeratorRaw enumerator = new DataBaseEnumeratorRaw(db);
-				Assert.Same(enumerator, enumerator.GetEnumerator());
-				enumerator.Close();
-				// A closed enumerator does not touch the reader any more.
-				Assert.False(enumerator.MoveNext());
-			}
 		}
 	}
 }

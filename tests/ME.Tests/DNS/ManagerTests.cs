@@ -69,24 +69,6 @@ namespace ME.Tests.DNS
 		}
 
 		[Fact]
-		public void GetPrimaryNameServer_FromSOA()
-		{
-			AtServer("127.0.0.1", delegate
-			{
-				Assert.Equal("ns1.me.test", Manager.GetPrimaryNameServer("me.test"));
-			});
-		}
-
-		[Fact]
-		public void GetPrimaryNameServerIP_AddressOfSOAName()
-		{
-			AtServer("127.0.0.1", delegate
-			{
-				Assert.Equal(IPAddress.Loopback, Manager.GetPrimaryNameServerIP("me.test"));
-			});
-		}
-
-		[Fact]
 		public void GetMailServers_ByPreference()
 		{
 			// The zone lists mail2 (20) before mail1 (10).

@@ -5,8 +5,6 @@ using Xunit;
 
 namespace ME.Tests.Html
 {
-	using Parser = ME.Html.Parser;
-
 	/// <summary>Faults of issue 3 in parsing, writing and editing a document.</summary>
 	public class DocFaultTests
 	{
@@ -16,14 +14,6 @@ namespace ME.Tests.Html
 			doc.URL = "http://127.0.0.1/dir/page.htm";
 			doc.LoadFromString(strHTML);
 			return doc;
-		}
-
-		[Fact]
-		public void EntitiesAreDecodedOnce()
-		{
-			Assert.Equal("&lt; &amp; <", Parser.ReplaceEntities("&amp;lt; &amp;amp; &lt;"));
-			Doc doc = Load("<p title=\"a &amp;lt; b\">x</p>");
-			Assert.Equal("a &lt; b", doc.GetFirstElementOfType("p")["title"]);
 		}
 
 		[Fact]

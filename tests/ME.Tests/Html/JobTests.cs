@@ -113,7 +113,8 @@ namespace ME.Tests.Html
 		[Fact]
 		public void Job6_EntitiesDecodeAndEncode()
 		{
-			Assert.Equal("a < b & é é ©", Parser.ReplaceEntities("a &lt; b &amp; &eacute; &#233; &copy;"));
+			// Decoded once: "&amp;lt;" gives "&lt;".
+			Assert.Equal("a < b &lt; é é ©", Parser.ReplaceEntities("a &lt; b &amp;lt; &eacute; &#233; &copy;"));
 			Assert.Equal("&lt;a &amp; &quot;b&quot;&gt;", Parser.EnforceEntities("<a & \"b\">"));
 			Assert.Equal("&amp;x &lt;", Parser.EnforceEntities("&amp;x <", true).Replace("&amp;amp;", "&amp;"));
 			Assert.Equal("&eacute;", Entities.GetNameFromChar('é'));

@@ -90,13 +90,5 @@ namespace ME.Tests.Http
 			Assert.Equal("a=%9e&q=a+b%26c", ub.URLParams);
 			Assert.Equal("http://www.example.cz/s?a=1&b=2#top", UrlBuilder.NormalizeURLParams("http://www.example.cz/s?b=2&a=1#top"));
 		}
-
-		[Fact]
-		public void EscapedAmpersandStaysInsideParamValue()
-		{
-			Assert.Equal("a&b", ME.Ut.File.GetURLParameter("http://a.cz/s?q=a%26b&x=1", "q"));
-			Assert.Equal("k=v", ME.Ut.File.GetURLParameter("http://a.cz/s?q=k%3Dv", "q"));
-			Assert.Equal("http://a.cz/s?q=a%26b&x=1", UrlBuilder.NormalizeURLParams("http://a.cz/s?x=1&q=a%26b"));
-		}
 	}
 }

@@ -60,11 +60,11 @@ namespace ME.Tests.Http
 				Assert.Equal("POST /send|application/x-www-form-urlencoded|c=2&name=Jan+Nov%c3%a1k&news=y&ok=Odeslat&t=ahoj", arrPosted[0]);
 
 				p = LoadForm(session, site, 2);
-				p["title"] = "Foto";
+				p["title"] = "Kůň";
 				p.SetFileValue("f", "a.txt", "a.txt", Encoding.ASCII.GetBytes("hello"));
 				session.PostGetResponseDoc(p);
 				Assert.Equal("POST /upload|multipart/form-data; boundary=Boundary--25582325493365187563|"
-					+ strBnd + "\r\nContent-Disposition: form-data; name=\"title\"\r\n\r\nFoto\r\n"
+					+ strBnd + "\r\nContent-Disposition: form-data; name=\"title\"\r\n\r\nKůň\r\n"
 					+ strBnd + "\r\nContent-Disposition: form-data; name=\"f\"; filename=\"a.txt\"\r\nContent-Type: text/plain\r\n\r\nhello\r\n"
 					+ strBnd + "\r\nContent-Disposition: form-data; name=\"ok\"\r\n\r\nNahrat\r\n" + strBnd + "--\r\n", arrPosted[1]);
 
@@ -87,21 +87,6 @@ namespace ME.Tests.Http
 				p.PressButton();
 				session.PostGetResponseDoc(p);
 				Assert.Equal("POST /send|application/x-www-form-urlencoded|c=2&name=&news=y&ok=Odeslat&t=ahoj&terms=ano", arrPosted[0]);
-			}
-		}
-
-		[Fact]
-		public void MultipartTextKeepsCzechLetters()
-		{
-			List<string> arrPosted = new List<string>();
-			using (TestSite site = StartSite(arrPosted))
-			{
-				Session session = new Session();
-				PostData p = LoadForm(session, site, 2);
-				p["title"] = "Žluťoučký kůň";
-				p.SetFileValue("f", "a.txt", "a.txt", new byte[0]);
-				session.PostGetResponseDoc(p);
-				Assert.Contains("name=\"title\"\r\n\r\nŽluťoučký kůň\r\n", arrPosted[0]);
 			}
 		}
 	}

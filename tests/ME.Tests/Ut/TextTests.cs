@@ -13,15 +13,9 @@ namespace ME.Tests.Ut
 			Assert.Equal(new[] { "a", "b" }, Text.SplitToLinesNonEmpty(" a \r\n\r\n b"));
 			Assert.Equal("Prilis zlutoucky kun", Text.RemoveDiacritics("Příliš žluťoučký kůň"));
 			Assert.Equal("42", Text.ParseStringBetween("<b>42</b>", "<b>", "</b>"));
-			Assert.Equal("a-b-c", Text.ArrayToText(new[] { "a", "b", "c" }, "-"));
+			Assert.Equal("-a-b", Text.ArrayToText(new[] { "", "a", "b" }, "-"));
 			Assert.Equal(3, Text.CountWords("jedna dva  tri"));
 			Assert.Equal(4, Text.IndexOf(new StringBuilder("abcdbc"), "bc", 2));
-		}
-
-		[Fact]
-		public void ArrayToTextKeepsSeparatorAfterLeadingEmpty()
-		{
-			Assert.Equal(" a b", Text.ArrayToText(new[] { "", "a", "b" }, " "));
 		}
 
 		[Fact]

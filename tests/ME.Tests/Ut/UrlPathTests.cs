@@ -9,9 +9,10 @@ namespace ME.Tests.Ut
 		[Fact]
 		public void UrlAndPathStrings()
 		{
-			string strURL = "http://www.example.cz/dir/page.php?b=2&a=1";
+			string strURL = "http://www.example.cz/dir/page.php?b=2&a=1%262";
 			Assert.Equal("www.example.cz", UtFile.GetDomain(strURL));
-			Assert.Equal("1", UtFile.GetURLParameter(strURL, "a"));
+			// An escaped '&' stays inside the value.
+			Assert.Equal("1&2", UtFile.GetURLParameter(strURL, "a"));
 			Assert.Equal(".php", UtFile.GetExtension("dir/page.php?x=1.2"));
 			Assert.Equal("http://www.example.cz/dir/x/b.htm", UtFile.CompleteURL("x/../x/b.htm", "http://www.example.cz/dir/", ProtocolType.HTTP));
 			Assert.Equal("http://www.example.cz/img/a.gif", UtFile.CompleteURL("/img/a.gif", "http://www.example.cz/dir/", ProtocolType.HTTP));
