@@ -49,7 +49,7 @@ class State:
     store = None        # folder of webs/ and designs/
     logins = []         # dicts: LoginID, AgentNo, UserName, Password, FullName, email, ...
     webs = {}           # webcode (lower) -> dict: WebID, SubjectID, name, WebCode, Owner, rights
-    domains = {}        # domain (lower) -> dict: DomainID, Code, Owner
+    domains = {}        # domain (lower) -> dict: Code
     dns = {"primary": set(), "secondary": set()}
     attribs = {}        # (webcode lower, path lower) -> attrib sent with sendfile
     lock = threading.Lock()
@@ -276,7 +276,7 @@ class Admin:
         if sfun == "web-db":
             rows, names, tag = State.webs, ["WebID", "SubjectID", "name", "WebCode", "Owner"], "web"
         elif sfun == "domain-db":
-            rows, names, tag = State.domains, ["DomainID", "Code", "Owner"], "domain"
+            rows, names, tag = State.domains, ["Code"], "domain"
         elif sfun == "web-disk":
             return self.web_disk(a, code)
         elif sfun in ("domain-dns-primary", "domain-dns-secondary"):
@@ -290,7 +290,7 @@ class Admin:
                 rows[key] = {"WebID": len(rows) + 1, "SubjectID": 1, "name": code, "WebCode": code,
                              "Owner": State.logins[0]["FullName"], "rights": set()}
             else:
-                rows[key] = {"DomainID": len(rows) + 1, "Code": code, "Owner": State.logins[0]["FullName"]}
+                rows[key] = {"Code": code}
             return status(0, "%s %s vytvořen" % (tag, code))
         found = list(rows.values()) if a == "list" and sfun == "web-db" else [rows[key]] if key in rows else []
         return "<result>%s</result>" % "".join("<%s %s />" % (tag, attrs(r, names)) for r in found)
@@ -305,7 +305,7 @@ class Admin:
         row = ""
         if root and os.path.isdir(root):
             size = sum(st.st_size for _, st in file_list(root))
-            row = '<row WebCode="%s" Path="%s" Size="%d" />' % (escape(code), escape(root), size)
+            row = '<row Size="%d" />' % size
         return "<result>%s</result>" % row
 
     def zone(self, zones, a, key):
