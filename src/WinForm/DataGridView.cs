@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.Data;
 using System.Windows.Forms;
@@ -84,8 +85,18 @@ namespace ME.WinForm {
       dataView.AllowEdit=true;
       dataTable=new DataTable("Tabulka");
       dataView.Table=dataTable;
+      // Subscribed before the grid binds, so it runs ahead of the grid's own handler.
+      dataView.ListChanged+=new ListChangedEventHandler(dataView_ListChanged);
 
       DataSource=dataView;
+    }
+    private void dataView_ListChanged(object sender, ListChangedEventArgs e) {
+      // Under Mono a shown grid whose empty table gets its first row (as on every reload) never
+      // moves its current row again; bound anew first, it takes the row in.
+      if (e.ListChangedType==ListChangedType.ItemAdded && dataView.Count==1) {
+        DataSource=null;
+        DataSource=dataView;
+      }
     }
     public void StoreRowIndex() {
       nCurrentRowIndex=CurrentRowIndex;

@@ -181,6 +181,15 @@ namespace ME.WinForm
             return false;
         }
 
+        protected override void OnKeyPress(KeyPressEventArgs e)
+        {
+            // KeyPreview brings the key presses of the grid and of its cell edit box here first
+            if (CatchKeyPress(e))
+                e.Handled = true;
+            else
+                base.OnKeyPress(e);
+        }
+
         protected void EditFunction(object obj)
         {
             try

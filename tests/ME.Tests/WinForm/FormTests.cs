@@ -49,7 +49,7 @@ namespace ME.Tests.WinForm
 			dataGrid.AddTextColumn("Nazev", "Název", 100, false, true);
 			dataGrid.AddObjectColumn(typeof(Rec));
 			dataGrid.FinishDesignMode();
-			dataGrid.AddDataArray(new object[] { new Rec { ID = 1, Nazev = "a" }, new Rec { ID = 2, Nazev = "b" } });
+			dataGrid.AddDataArray(new object[] { new Rec { ID = 1, Nazev = "a" }, new Rec { ID = 2, Nazev = "b" }, new Rec { ID = 3, Nazev = "c" } });
 		}
 		protected override FormEditBase CreateEditingForm() { return new NotingEdit(arrCalls, bRepeatOnce); }
 		protected override void DeleteObjectsInternal(IDataObjectBase[] arrData) { arrCalls.Add("delete " + ((Rec)arrData[0]).Nazev); }
@@ -140,6 +140,30 @@ namespace ME.Tests.WinForm
 					form.ShowIt(where, "info");
 				Assert.Equal(new string[] { "new info", "edit a", "delete a" }, form.arrCalls);
 				Assert.Equal(new WhereCondition[] { where, where, where, where }, form.arrWheres);
+			}
+		}
+
+		[Fact]
+		public void FormDataGridView_ClickAfterReloadMakesRowCurrent()
+		{
+			using (ListTable form = new ListTable())
+			{
+				int nCurrent = -1;
+				using (new Ui<ListTable>(f => { Ui.Click(f, "Nový"); Ui.ClickCell(f.Grid, 2, 0); nCurrent = f.Grid.CurrentRowIndex; Ui.Click(f, "Otevřít"); f.Close(); }))
+					form.ShowIt(null, null);
+				Assert.Equal(2, nCurrent);
+				Assert.Equal(new string[] { "new ", "edit c" }, form.arrCalls);
+			}
+		}
+
+		[Fact]
+		public void FormFullDataGrid_SpaceOpensClickedRow()
+		{
+			using (ListFull form = new ListFull())
+			{
+				using (new Ui<ListFull>(f => { Ui.ClickCell(f.Grid, 1, 0); Ui.Press(((DataGridTextBoxColumn)f.Grid.TableStyles[0].GridColumnStyles[0]).TextBox, ' '); f.Close(); }))
+					form.ShowIt(null, null);
+				Assert.Equal(new string[] { "edit b" }, form.arrCalls);
 			}
 		}
 

@@ -112,6 +112,18 @@ namespace ME.Tests.WinForm
 			typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { msg });
 		}
 
+		/// <summary>Clicks the grid's cell with the left mouse button (WM_LBUTTONDOWN, WM_LBUTTONUP).</summary>
+		public static void ClickCell(DataGrid grid, int nRow, int nColumn)
+		{
+			System.Drawing.Rectangle rect = grid.GetCellBounds(nRow, nColumn);
+			IntPtr lParam = (IntPtr)(((rect.Y + 2) << 16) | (rect.X + 2));
+			foreach (int nMsg in new int[] { 0x0201, 0x0202 })
+			{
+				Message msg = Message.Create(grid.Handle, nMsg, nMsg == 0x0201 ? (IntPtr)1 : IntPtr.Zero, lParam);
+				typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { msg });
+			}
+		}
+
 		/// <summary>Clicks the toolbar button with the given text.</summary>
 		public static void Click(Form form, string strButton)
 		{
