@@ -221,24 +221,12 @@ namespace ME.Settings
         /// </summary>
         public static string ConnectorURL
         {
-            get
-            {
-                string strConnectorURL = GetRegistryKeyNoException("ConnectorURL");
-                if (strConnectorURL == null || strConnectorURL == "")
-                    return "https://203.0.113.10/connector/";
-                return strConnectorURL;
-            }
+            get { return GetRegistryKeyNoException("ConnectorURL", "https://203.0.113.10/connector/"); }
             set { SetRegistryKey("ConnectorURL", value); }
         }
         public static string ConnectorAdminURL
         {
-            get
-            {
-                string strConnectorAdminURL = GetRegistryKeyNoException("ConnectorAdminURL");
-                if (strConnectorAdminURL == null || strConnectorAdminURL == "")
-                    return "https://www.shop-admin.example/connector/admin.aspx";
-                return strConnectorAdminURL;
-            }
+            get { return GetRegistryKeyNoException("ConnectorAdminURL", "https://www.shop-admin.example/connector/admin.aspx"); }
             set { SetRegistryKey("ConnectorAdminURL", value); }
         }
 
@@ -247,13 +235,7 @@ namespace ME.Settings
         /// </summary>
         public static string DNSServer
         {
-            get
-            {
-                string strDNSServer = GetRegistryKeyNoException("DNSServer");
-                if (strDNSServer == null || strDNSServer == "")
-                    return "192.168.20.20";
-                return strDNSServer;
-            }
+            get { return GetRegistryKeyNoException("DNSServer", "192.168.20.20"); }
             set { SetRegistryKey("DNSServer", value); }
         }
 
@@ -293,6 +275,17 @@ namespace ME.Settings
             if (null == saveTo)
                 return null;
             return saveTo.GetValue(strName) as string;
+        }
+
+        /// <summary>
+        /// A missing or empty value gives strDefault.
+        /// </summary>
+        static string GetRegistryKeyNoException(string strName, string strDefault)
+        {
+            string strVal = GetRegistryKeyNoException(strName);
+            if (strVal == null || strVal == "")
+                return strDefault;
+            return strVal;
         }
 
         public static string GetRegistryKeyEncrypt(string strName)
