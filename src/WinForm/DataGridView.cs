@@ -192,6 +192,8 @@ namespace ME.WinForm {
       FinishDesignMode();
     }
     public void EnterDesignMode() {
+      // ends the current cell's edit, or under Mono its edit box stays shown over the grid
+      if (tableStyle!=null) foreach (DataGridColumnStyle column in tableStyle.GridColumnStyles) EndEdit(column,CurrentCell.RowNumber,true);
       dataTable.Rows.Clear();
       dataTable.Columns.Clear();
       typeObject=null;

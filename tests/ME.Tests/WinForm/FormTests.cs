@@ -46,6 +46,7 @@ namespace ME.Tests.WinForm
 		{
 			arrWheres.Add(where);
 			dataGrid.EnterDesignMode();
+			dataGrid.AddIntColumn("ID", 40, false, false);
 			dataGrid.AddTextColumn("Nazev", "Název", 100, false, true);
 			dataGrid.AddObjectColumn(typeof(Rec));
 			dataGrid.FinishDesignMode();
@@ -149,7 +150,7 @@ namespace ME.Tests.WinForm
 			using (ListTable form = new ListTable())
 			{
 				int nCurrent = -1;
-				using (new Ui<ListTable>(f => { Ui.Click(f, "Nový"); Ui.ClickCell(f.Grid, 2, 0); nCurrent = f.Grid.CurrentRowIndex; Ui.Click(f, "Otevřít"); f.Close(); }))
+				using (new Ui<ListTable>(f => { Ui.ClickCell(f.Grid, 2, 1); Ui.Click(f, "Nový"); Ui.ClickCell(f.Grid, 2, 1); nCurrent = f.Grid.CurrentRowIndex; Ui.Click(f, "Otevřít"); f.Close(); }))
 					form.ShowIt(null, null);
 				Assert.Equal(2, nCurrent);
 				Assert.Equal(new string[] { "new ", "edit c" }, form.arrCalls);

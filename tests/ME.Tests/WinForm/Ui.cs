@@ -112,15 +112,21 @@ namespace ME.Tests.WinForm
 			typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { msg });
 		}
 
-		/// <summary>Clicks the grid's cell with the left mouse button (WM_LBUTTONDOWN, WM_LBUTTONUP).</summary>
+		/// <summary>Clicks the grid's cell with the left mouse button (WM_LBUTTONDOWN, WM_LBUTTONUP);
+		/// as with the mouse, the click goes to a visible control that lies over the cell.</summary>
 		public static void ClickCell(DataGrid grid, int nRow, int nColumn)
 		{
 			System.Drawing.Rectangle rect = grid.GetCellBounds(nRow, nColumn);
-			IntPtr lParam = (IntPtr)(((rect.Y + 2) << 16) | (rect.X + 2));
+			System.Drawing.Point point = new System.Drawing.Point(rect.X + 2, rect.Y + 2);
+			Control target = grid;
+			foreach (Control child in grid.Controls)
+				if (child.Visible && child.Bounds.Contains(point)) target = child;
+			if (target != grid) point.Offset(-target.Left, -target.Top);
+			IntPtr lParam = (IntPtr)((point.Y << 16) | point.X);
 			foreach (int nMsg in new int[] { 0x0201, 0x0202 })
 			{
-				Message msg = Message.Create(grid.Handle, nMsg, nMsg == 0x0201 ? (IntPtr)1 : IntPtr.Zero, lParam);
-				typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { msg });
+				Message msg = Message.Create(target.Handle, nMsg, nMsg == 0x0201 ? (IntPtr)1 : IntPtr.Zero, lParam);
+				typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new object[] { msg });
 			}
 		}
 
