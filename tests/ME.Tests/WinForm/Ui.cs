@@ -108,7 +108,12 @@ namespace ME.Tests.WinForm
 		/// <summary>Types a character into the control (WM_CHAR), as the keyboard would.</summary>
 		public static void Press(Control control, char ch)
 		{
-			Message msg = Message.Create(control.Handle, 0x0102, (IntPtr)ch, IntPtr.Zero);
+			Send(control, 0x0102, (IntPtr)ch, IntPtr.Zero);
+		}
+
+		private static void Send(Control control, int nMsg, IntPtr wParam, IntPtr lParam)
+		{
+			Message msg = Message.Create(control.Handle, nMsg, wParam, lParam);
 			typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { msg });
 		}
 
@@ -123,11 +128,8 @@ namespace ME.Tests.WinForm
 				if (child.Visible && child.Bounds.Contains(point)) target = child;
 			if (target != grid) point.Offset(-target.Left, -target.Top);
 			IntPtr lParam = (IntPtr)((point.Y << 16) | point.X);
-			foreach (int nMsg in new int[] { 0x0201, 0x0202 })
-			{
-				Message msg = Message.Create(target.Handle, nMsg, nMsg == 0x0201 ? (IntPtr)1 : IntPtr.Zero, lParam);
-				typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new object[] { msg });
-			}
+			Send(target, 0x0201, (IntPtr)1, lParam);
+			Send(target, 0x0202, IntPtr.Zero, lParam);
 		}
 
 		/// <summary>Clicks the toolbar button with the given text.</summary>
