@@ -10,13 +10,10 @@ namespace ME.Tests
 {
 	public class InstallerTests
 	{
-		[Fact]
-		public void MainDownloadsExtractsAndStartsTheClient()
+		/// <summary>Runs the installer's Main for the given exe against the stand-in, reached as a proxy.</summary>
+		private static void RunMain(string strExe)
 		{
 			int nPort;
-			string strInstall = Path.Combine(Path.GetTempPath(), "inst-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(strInstall);
-			string strExe = Path.Combine(strInstall, "MarketKlient.exe");
 			using (System.Diagnostics.Process server = Stand.StartRemoteServers(out nPort,
 				"--client \"" + Path.Combine(Stand.OutDir, "MarketKlient.exe") + "\""))
 			{
@@ -37,11 +34,54 @@ namespace ME.Tests
 					server.Kill();
 				}
 			}
+		}
+
+		[Fact]
+		public void MainDownloadsExtractsAndStartsTheClient()
+		{
+			string strInstall = Path.Combine(Path.GetTempPath(), "inst-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(strInstall);
+			string strExe = Path.Combine(strInstall, "MarketKlient.exe");
+			RunMain(strExe);
 			Assert.True(File.Exists(strExe));
 			string strStarted = Path.Combine(strInstall, "started.txt");
 			for (int i = 0; i < 100 && !File.Exists(strStarted); ++i)
 				Thread.Sleep(100);
 			Assert.Contains("started", File.ReadAllText(strStarted));
+		}
+
+		[Fact]
+		public void StornoWhileTheClientRunsStopsTheInstall()
+		{
+			string strInstall = Path.Combine(Path.GetTempPath(), "inst-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(strInstall);
+			string strExe = Path.Combine(strInstall, "MarketKlient.exe");
+			File.WriteAllText(strExe, "old");
+			// The running client holds its exe; it ends after a while.
+			FileStream fsClient = File.Open(strExe, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+			using (new System.Threading.Timer(delegate { fsClient.Close(); }, null, 6000, Timeout.Infinite))
+			{
+				// Storno, confirmed, while the installer waits for the client to end
+				System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+				timer.Interval = 200;
+				timer.Tick += delegate
+				{
+					foreach (Form form in Application.OpenForms)
+					{
+						if (!(form is Form1) || !((Form1)form).Label.StartsWith("Prosíme")) continue;
+						timer.Stop();
+						Stand.AnswerNextDialog(DialogResult.Yes);
+						((Button)form.Controls["button_Cancel"]).PerformClick();
+						return;
+					}
+				};
+				timer.Start();
+				RunMain(strExe);
+				timer.Dispose();
+				fsClient.Close();
+			}
+			Assert.Equal("old", File.ReadAllText(strExe));
+			Assert.False(File.Exists(Path.Combine(strInstall, "started.txt")));
 		}
 
 		[Fact]

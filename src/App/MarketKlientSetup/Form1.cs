@@ -113,9 +113,10 @@ namespace ME.App.MarketKlientSetup
 					Application.DoEvents();
 					byte[] _byts = Http.Loader.LoadByteData(_applicationURL);
 					_form.Label = "Instalování souborů ...";
+					Application.DoEvents();
 					//check if the application is running, if it is insist on the user to exit it.
 					if(System.IO.File.Exists(_executablePath)) {
-						for(bool _flag=true; _flag; ) {
+						for(bool _flag=true; _flag && !_form.IsDisposed; ) {
 							try {
 								using(FileStream _fs = System.IO.File.Open(_executablePath, FileMode.OpenOrCreate,FileAccess.ReadWrite,FileShare.None)) {
 									_fs.Close();
@@ -127,6 +128,9 @@ namespace ME.App.MarketKlientSetup
 							}
 						}
 					}
+					//Storno potvrzené během stahování nebo čekání instalaci ukončí
+					if(_form.IsDisposed)
+						return;
 					//copy files from memory to path
 					_form.Label = "Kopírování souborů ...";
 					using(TempFile _tempFile = TempFile.Create(TempFile.TempDir, ".zip")) {
