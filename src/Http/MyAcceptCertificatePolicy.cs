@@ -4,7 +4,7 @@ using System.Security.Cryptography.X509Certificates;
 namespace ME.Http
 {
 	/// <summary>
-	/// Čtvrtek, červen 16, 2005 -- povoluje se v HTTP clientovi pracovat i s Expired Certifikáty
+	/// Přijme jen certifikát bez problému, běžné ověření certifikátu tedy platí
 	/// </summary>
 	public class MyAcceptCertificatePolicy : ICertificatePolicy
 	{
@@ -37,11 +37,6 @@ namespace ME.Http
 			switch(eProb)
 			{
 				case eCertificateProblem.CertNone:
-				case eCertificateProblem.CertEXPIRED:
-				
-				case eCertificateProblem.CertUNTRUSTEDROOT:
-				
-				case eCertificateProblem.CertCN_NO_MATCH:
 					return true;
 			}
 			

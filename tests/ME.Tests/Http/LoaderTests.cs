@@ -80,6 +80,16 @@ namespace ME.Tests.Http
 		}
 
 		[Fact]
+		public void CertificatePolicyAcceptsOnlyACertificateWithoutProblem()
+		{
+			MyAcceptCertificatePolicy policy = new MyAcceptCertificatePolicy();
+			Assert.True(policy.CheckValidationResult(null, null, null, 0));
+			Assert.False(policy.CheckValidationResult(null, null, null, unchecked((int)0x800B010F))); // other host name
+			Assert.False(policy.CheckValidationResult(null, null, null, unchecked((int)0x800B0109))); // untrusted root
+			Assert.False(policy.CheckValidationResult(null, null, null, unchecked((int)0x800B0101))); // expired
+		}
+
+		[Fact]
 		public void UrlBuilderEncodesAndSortsParams()
 		{
 			UrlBuilder ub = new UrlBuilder("http://www.example.cz/hledat");
