@@ -293,7 +293,10 @@ namespace ME.Http
 			{
 				ME.Settings.Manager.WriteToLog("ME.Http.Loader.SyncDownload - GetResponse() URL: "+content.URL+"  EXCEPTION: "+e.Message);
 				if (e.Response != null)
+				{
 					content.Init(strURL, null, e.Response as HttpWebResponse,  bArchive, objWorkingObject);
+					e.Response.Close();
+				}
 				else
 					content.StatusCode = HttpStatusCode.Unused;
 
