@@ -597,8 +597,10 @@ namespace ME.Http
 
                     if (pnv.FileData != null)
                         arrFilePacket = pnv.FileData;
-                    else
+                    else if (Text.IsNotEmpty(pnv.Value))
                         arrFilePacket = ME.Ut.File.ReadWholeFileToMemory(pnv.Value);
+                    else
+                        arrFilePacket = new byte[0];
 
                     arr.Add(strBnd);
                     arr.Add("Content-Disposition: form-data; name=\"" + pnv.Name + "\"; filename=\"" + strFileName + "\"\r\n");
@@ -715,6 +717,11 @@ namespace ME.Http
                                 // Unchecked checkboxes and radios are kept but disabled, so they
                                 // can be checked later with SetValue.
                                 bDisabled = !elem.HasAttribute("checked");
+                                break;
+
+                            // Soubor k odeslání volí jen volající (SetFileValue, SetValue), ne stránka
+                            case "file":
+                                strValue = null;
                                 break;
                         }
                         break;

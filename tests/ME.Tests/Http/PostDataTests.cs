@@ -15,7 +15,7 @@ namespace ME.Tests.Http
 			+ "<select name=\"c\"><option value=\"1\">1</option><option value=\"2\" selected>2</option></select><textarea name=\"t\">ahoj</textarea>"
 			+ "<input type=\"submit\" name=\"ok\" value=\"Odeslat\"><input type=\"submit\" name=\"cancel\" value=\"Zrušit\"></form>"
 			+ "<form action=\"upload\" method=\"post\" enctype=\"multipart/form-data\"><input type=\"text\" name=\"title\" value=\"\">"
-			+ "<input type=\"file\" name=\"f\"><input type=\"submit\" name=\"ok\" value=\"Nahrat\"></form>"
+			+ "<input type=\"file\" name=\"f\" value=\"a.txt\"><input type=\"submit\" name=\"ok\" value=\"Nahrat\"></form>"
 			+ "<form action=\"find\" method=\"get\"><input type=\"text\" name=\"q\" value=\"\"><input type=\"submit\" name=\"go\" value=\"Hledat\"></form>"
 			+ "</body></html>";
 
@@ -72,6 +72,21 @@ namespace ME.Tests.Http
 				p["q"] = "kůň";
 				session.PostGetResponseDoc(p);
 				Assert.Equal("GET /find?go=Hledat&q=k%C5%AF%C5%88||", arrPosted[2]);
+			}
+		}
+
+		[Fact]
+		public void FileInputLeftUnsetPostsNoFile()
+		{
+			List<string> arrPosted = new List<string>();
+			using (TestSite site = StartSite(arrPosted))
+			{
+				Session session = new Session();
+				session.PostGetResponseDoc(LoadForm(session, site, 2));
+				Assert.Equal("POST /upload|multipart/form-data; boundary=Boundary--25582325493365187563|"
+					+ strBnd + "\r\nContent-Disposition: form-data; name=\"title\"\r\n\r\n\r\n"
+					+ strBnd + "\r\nContent-Disposition: form-data; name=\"f\"; filename=\"\"\r\nContent-Type: application/octet-stream\r\n\r\n\r\n"
+					+ strBnd + "\r\nContent-Disposition: form-data; name=\"ok\"\r\n\r\nNahrat\r\n" + strBnd + "--\r\n", arrPosted[0]);
 			}
 		}
 
