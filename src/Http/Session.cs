@@ -322,9 +322,9 @@ namespace ME.Http {
 			if (strLocation == null)
 				return response;
 
-			response.Close();
 			// A relative Location is resolved against the responding URI (its port and directory).
 			strLocation = new Uri(response.ResponseUri, strLocation).AbsoluteUri;
+			response.Close();
 			return GetResponse(strLocation);
 		}
 
