@@ -167,15 +167,18 @@ namespace ME.Http
 			req.nTimeoutSecond = this.nTimeoutSecond;
 			req.bUseProxy = bUseProxy;
 
-			// Start
-			if ( nLoadingCount < nMaxLoadingCount )
+			// Start; under the lock of the workers' hand-over, so no request waits with no worker left
+			lock ( arrRequests )
 			{
-				Interlocked.Increment( ref this.nLoadingCount );
-				ThreadPool.QueueUserWorkItem( new WaitCallback( Action ), req );
-			}
-			else
-			{
-				arrRequests.Add( req );
+				if ( nLoadingCount < nMaxLoadingCount )
+				{
+					Interlocked.Increment( ref this.nLoadingCount );
+					ThreadPool.QueueUserWorkItem( new WaitCallback( Action ), req );
+				}
+				else
+				{
+					arrRequests.Add( req );
+				}
 			}
 		}
 
@@ -243,19 +246,20 @@ namespace ME.Http
 			}
 			finally
 			{
-				Interlocked.Decrement( ref nLoadingCount );
+				// A waiting request takes over this worker's count, which so stays above zero while
+				// requests wait
+				lock ( arrRequests )
+				{
+					req = (Request) arrRequests.GetFirstAndRemoveIt();
+					if ( req == null )
+						Interlocked.Decrement( ref nLoadingCount );
+				}
 			}
 
 			// Next thread if any exists
-			if (    arrRequests.Count > 0
-					 && nLoadingCount < nMaxLoadingCount )
+			if ( req != null )
 			{
-				req = (Request) arrRequests.GetFirstAndRemoveIt();
-				if ( req != null )
-				{
-					Interlocked.Increment( ref this.nLoadingCount );
-					ThreadPool.QueueUserWorkItem( new WaitCallback( Action ), req );
-				}
+				ThreadPool.QueueUserWorkItem( new WaitCallback( Action ), req );
 			}
 		}
 
