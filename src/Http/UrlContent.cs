@@ -344,21 +344,26 @@ namespace ME.Http
 			}
 
 			byte[] arrBuffer = new byte[65536];
-			while (true)
+			try
 			{
-				int nCount = streamSrc.Read(arrBuffer, 0,  arrBuffer.Length);
-				if (nCount <= 0) // EOF ci chybka
-					break;
-				streamDest.Write(arrBuffer, 0, nCount);
+				while (true)
+				{
+					int nCount = streamSrc.Read(arrBuffer, 0,  arrBuffer.Length);
+					if (nCount <= 0) // EOF ci chybka
+						break;
+					streamDest.Write(arrBuffer, 0, nCount);
+				}
 			}
-
-			if (bArchive)
+			finally
 			{
-				streamDest.Close();
-			}
-			else
-			{
-				tempFile.SoftClose();
+				if (bArchive)
+				{
+					streamDest.Close();
+				}
+				else
+				{
+					tempFile.SoftClose();
+				}
 			}
 		}
 		
