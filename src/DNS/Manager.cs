@@ -151,17 +151,16 @@ namespace ME.DNS
 			Response resp = AllRecords.Query(ipNS, strDomain, EDnsType.MX);
 			if (resp == null) return new string[] {};
 
-			// The keys are MX preferences, so the result is sorted from most to least preferred.
-			// Two records with the same preference keep only the last one read.
+			// The keys are the MX records, which compare by preference and then by name, so the
+			// result is sorted from most to least preferred and servers of the same preference all stay.
 			SortedList list = new SortedList();
 			for (int i = 0; i < resp.Answers.Length; i++)
 			{
 				if (resp.Answers[i].Record is MX)
 				{
 					MX mx = resp.Answers[i].Record as MX;
-					int nPreference = mx.Preference;
 					string strMail = mx.DomainName;
-					list[nPreference] = strMail;
+					list[mx] = strMail;
 				}
 			}
 

@@ -71,10 +71,11 @@ namespace ME.Tests.DNS
 		[Fact]
 		public void GetMailServers_ByPreference()
 		{
-			// The zone lists mail2 (20) before mail1 (10).
+			// The zone lists mail2 (20) before mail1 (10); shop has both at 10.
 			AtServer("127.0.0.1", delegate
 			{
 				Assert.Equal(new[] { "mail1.me.test", "mail2.me.test" }, Manager.GetMailServers("me.test"));
+				Assert.Equal(new[] { "mail1.me.test", "mail2.me.test" }, Manager.GetMailServers("shop.me.test"));
 			});
 		}
 
