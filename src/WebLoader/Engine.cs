@@ -493,6 +493,8 @@ namespace ME.WebLoader
 					return ".png";
 				case ("image/bmp"):
 					return ".bmp";
+				case ("image/x-icon"):
+					return ".ico";
 				case ("text/xml"):
 					return ".xml";
 				case ("text/rtf"):
@@ -593,7 +595,7 @@ namespace ME.WebLoader
 
 			if (bRebuildToLocalWeb) 
 			{
-				strPath = MakeFinePath(strPath, urlContent.ContentType);
+				strPath = MakeFinePath(strPath, urlContent.PureContentType);
 			}
 
 			string		strTarget = File.JoinPaths(strTargetDir, strPath);

@@ -100,6 +100,36 @@ namespace ME.Tests.WebLoader
 		}
 
 		[Fact]
+		public void LoadWebNamesFilesByTheirType()
+		{
+			string strDir = NewDir();
+			using (TestSite site = new TestSite())
+			{
+				site.Pages["/index.html"] = "<html><head><link rel=\"icon\" href=\"favicon.ico\"></head>"
+					+ "<body><a href=\"cenik.pdf\">ceník</a></body></html>";
+				site.Pages["/favicon.ico"] = "ICO";
+				site.ContentTypes["/favicon.ico"] = "image/x-icon";
+				site.Pages["/cenik.pdf"] = "%PDF-1.4";
+				site.ContentTypes["/cenik.pdf"] = "application/pdf; name=\"cenik.pdf\"";
+				FailListener listener = new FailListener();
+				Debug.Listeners.Add(listener);
+				try
+				{
+					new Engine().LoadWeb("127.0.0.1:" + site.Port, site.Root + "index.html", strDir, 1, true, null);
+				}
+				finally
+				{
+					Debug.Listeners.Remove(listener);
+				}
+				Assert.Empty(listener.Fails);
+				string strSite = Path.Combine(strDir, "127.0.0.1:" + site.Port);
+				Assert.Equal("ICO", File.ReadAllText(Path.Combine(strSite, "favicon.ico")));
+				Assert.Equal("%PDF-1.4", File.ReadAllText(Path.Combine(strSite, "cenik.pdf")));
+			}
+			Directory.Delete(strDir, true);
+		}
+
+		[Fact]
 		public void UpperCaseFolderMetAgainAsIndexIsSavedAndAnalysed()
 		{
 			string strDir = NewDir();
