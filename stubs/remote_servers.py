@@ -221,7 +221,7 @@ class Admin:
         if login is None or login["LoginID"] != 1:
             if fun == "mwebs":
                 return "<html><body><p>%s</p></body></html>" % DENIED
-            return data(1, DENIED) if sfun.endswith("-create") else status(1, DENIED)
+            return status(1, DENIED)
         if fun == "mwebs" and sfun == "mwebaddrights":
             return self.mwebaddrights()
         if sfun == "logins":
@@ -229,10 +229,7 @@ class Admin:
         if sfun == "web-rights":
             return self.web_rights()
         if sfun.endswith("-create"):
-            code = self.arg("Code")
-            reply = self.subject(sfun[:-len("-create")], "create", code)
-            ok = "<status>0</status>" in reply
-            return data(0 if ok else 1, "%s %s: %s" % (sfun, code, "vytvořeno" if ok else reply))
+            return self.subject(sfun[:-len("-create")], "create", self.arg("Code"))
         return self.subject(sfun, a, self.arg("code"))
 
     def logins(self, a):

@@ -732,7 +732,7 @@ namespace ME.MarketServer
 			url.AddParam("p", strPassword);
 			XmlDocument xmlDoc = ME.Http.Loader.LoadXML( url.URL );
 			
-			if ( Connector.AnalyzeResult(xmlDoc, out strResult) != 0 )
+			if ( Connector.AnalyzeResult_Text(xmlDoc, out strResult) != 0 )
 				throw new System.Exception("Chyba zápisu domény \""+strDomainName+"\" do databáze: "+strResult);
 		}
 		
@@ -754,7 +754,7 @@ namespace ME.MarketServer
 			url.AddParam("p", strPassword);
 			XmlDocument xmlDoc = ME.Http.Loader.LoadXML( url.URL );
 			
-			if ( Connector.AnalyzeResult(xmlDoc, out strResult) != 0 )
+			if ( Connector.AnalyzeResult_Text(xmlDoc, out strResult) != 0 )
 				throw new System.Exception("Chyba zápisu domény \""+strDomainName+"\" do primárního DNS: "+strResult);
 		}
 		
@@ -776,7 +776,7 @@ namespace ME.MarketServer
 			url.AddParam("p", strPassword);
 			XmlDocument xmlDoc = ME.Http.Loader.LoadXML( url.URL );
 			
-			if ( Connector.AnalyzeResult(xmlDoc, out strResult) != 0 )
+			if ( Connector.AnalyzeResult_Text(xmlDoc, out strResult) != 0 )
 				throw new System.Exception("Chyba zápisu domény \""+strDomainName+"\" do sekundárního DNS: "+strResult);
 		}
 

@@ -130,6 +130,8 @@ namespace ME.Tests.Connector
 				}
 				Assert.False(Conn.CheckDomainInDB("treti.cz", s.Account));
 				Assert.False(Conn.CheckDomainOnPrimaryDNS("treti.cz", s.Account));
+				Exception ex = Assert.Throws<Exception>(() => Conn.CreateDomain("priklad.cz", S.User, S.Password));
+				Assert.Contains("už existuje", ex.Message);
 			}
 		}
 
