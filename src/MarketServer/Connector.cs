@@ -104,7 +104,7 @@ namespace ME.MarketServer
 		{
 			if(  strLocalFilePath.Length >= 260 )
 				return;
-			string strCMD = strConnectorURL+"?fun=downloadfile&webcode="+strWebCode+"&file="+strRemoteFilePath+ SecurityParams(security);
+			string strCMD = strConnectorURL+"?fun=downloadfile&webcode="+strWebCode+"&file="+System.Web.HttpUtility.UrlEncode(strRemoteFilePath)+ SecurityParams(security);
 			byte[] arrData = ME.Http.Loader.LoadByteData(strCMD);
 			ME.Ut.File.Delete(strLocalFilePath);
 			ME.Ut.File.WriteToFile(strLocalFilePath, arrData);
@@ -145,7 +145,7 @@ namespace ME.MarketServer
 		/// <returns></returns>
 		public static byte[] DownloadFileRaw( Security security, string strWebCode, string strRemoteFilePath )
 		{
-			string strCMD = strConnectorURL+"?fun=downloadfile&webcode="+strWebCode+"&file="+strRemoteFilePath + SecurityParams( security );
+			string strCMD = strConnectorURL+"?fun=downloadfile&webcode="+strWebCode+"&file="+System.Web.HttpUtility.UrlEncode(strRemoteFilePath) + SecurityParams( security );
 			byte[] arrData = ME.Http.Loader.LoadByteData(strCMD);
 			return arrData;
 		}
@@ -882,7 +882,7 @@ namespace ME.MarketServer
 			
 			// Send file to server
 			string strURL = strConnectorURL+"?fun=sendfile&webcode={0}&FilePath={1}&attrib={2}";
-			strURL = String.Format( strURL, strWebCode, strFilePath, (int)attribs );
+			strURL = String.Format( strURL, strWebCode, System.Web.HttpUtility.UrlEncode(strFilePath), (int)attribs );
 			strURL = AddSecurityParams( strURL, security );
 			string strResult = Loader.Upload( strURL, arrData, Method.POST, true);
 
