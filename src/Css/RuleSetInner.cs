@@ -537,7 +537,7 @@ namespace ME.Css
 		}
 		
 		public string GetAttribute(string strName) {
-			strName = strName.ToLower();
+			strName = NormalizeName(strName.ToLower());
 			switch(strName) {
 				case "azimuth":
 					return strAzimuth;
@@ -580,12 +580,16 @@ namespace ME.Css
 					return arrBorderStyle[Right];
 				case "border-top-style":
 					return arrBorderStyle[Top];
+				case "border-color-bottom":
 				case "border-bottom-color":
 					return arrBorderColor[Bottom];
+				case "border-color-left":
 				case "border-left-color":
 					return arrBorderColor[Left];
+				case "border-color-right":
 				case "border-right-color":
 					return arrBorderColor[Right];
+				case "border-color-top":
 				case "border-top-color":
 					return arrBorderColor[Top];
 				case "border-bottom":
@@ -612,8 +616,8 @@ namespace ME.Css
 				case "cursor":
 					return strCursor;
 				case "margin":
-					// Null when every side is null; otherwise the shortest CSS form, for example
-					// 1px/2px/1px/2px gives "1px 2px".
+					// Null unless all four sides are set; otherwise the shortest CSS form, for
+					// example 1px/2px/1px/2px gives "1px 2px".
 					return Get4Value(arrMargin);
 				case "margin-bottom":
 					return arrMargin[2];
@@ -1012,7 +1016,8 @@ namespace ME.Css
 			if (arrData[Left] == arrData[Right] 
 				&& arrData[Top] != null && arrData[Bottom] != null && arrData[Left] != null) 
 				return arrData[Top] + " " + arrData[Left] + " " + arrData[Bottom];
-			// padding: 2em 1em 3em 4em
+			// padding: 2em 1em 3em 4em; with a side unset no shorthand fits
+			if (Array.IndexOf(arrData, null) >= 0) return null;
 			return arrData[Top] + " " + arrData[Right] + " " + arrData[Bottom] + " " + arrData[Left];
 		}
 		
@@ -1157,10 +1162,10 @@ namespace ME.Css
 				int nA = nPos;
 				// Pokud je to URL, tak tam mu chci podstrkovat rovnou všechno
 				if (nA+4 < nLen) {
-					if (strValue[nA] == 'u' || strValue[nA] == 'U' 
-						&& strValue[nA+1] == 'r' || strValue[nA+1] == 'R' 
-						&& strValue[nA+2] == 'l' || strValue[nA+2] == 'L' 
-						&& strValue[nA+3] == '(' || strValue[nA+3] == '(') {
+					if ((strValue[nA] == 'u' || strValue[nA] == 'U') 
+						&& (strValue[nA+1] == 'r' || strValue[nA+1] == 'R') 
+						&& (strValue[nA+2] == 'l' || strValue[nA+2] == 'L') 
+						&& strValue[nA+3] == '(') {
 						nA+=4;
 						while (nA < nLen && strValue[nA] != ')') nA++; // není dovolen odpad uprostřed
 					} 

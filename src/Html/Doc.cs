@@ -944,8 +944,8 @@ namespace ME.Html
             string strRef = elem["content"];
             if (strRef != null)
             {
-              // Only the upper-case "URL=" marker is found here, unlike GetMetaRefreshURL.
-              int n = strRef.IndexOf("URL=");
+              // The "URL=" marker is found in any case, as in GetMetaRefreshURL.
+              int n = strRef.IndexOf("URL=", StringComparison.OrdinalIgnoreCase);
               if (n >= 0) 
               {
                 strHRef = strRef.Substring(n + 4);

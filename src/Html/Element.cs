@@ -727,7 +727,7 @@ namespace ME.Html
 
 		public bool ContainsAttribute(string strName) {
 			ParseAttribs();
-			return this.arrAttribs.ContainsKey(strName);
+			return this.arrAttribs.ContainsKey(strName.ToLower());
 		}
 
 		public string GetAttribute(string strName) {
@@ -1369,14 +1369,7 @@ namespace ME.Html
 			string strAttrValue;
 			int nPos = 0;
 			while (ParseNextAttribute(this.strAttribs, out strAttrName, out strAttrValue, ref nPos)) {
-				switch (strAttrName.ToLower()) {
-				case "href":
-				case "src":
-					// href and src values are URL-decoded once here, so callers always see decoded
-					// URLs.
-					strAttrValue = System.Web.HttpUtility.UrlDecode(strAttrValue);
-					break;
-				}
+				// href and src stay as written, not URL-decoded.
 				Attrib attr = new Attrib(strAttrName, strAttrValue);
 				// Repeated attributes overwrite earlier ones, so the last occurrence wins.
 				this.arrAttribs[strAttrName.ToLower()] = attr;

@@ -79,8 +79,10 @@ namespace ME.Html
 			if (strName.Length >= 4 && strName[1] == '#')
 			{
 				string strNum = strName.Substring(2, strName.Length - 3);
-				// The cast keeps only the low 16 bits of the parsed number.
-				if (ME.Ut.Text.IsPureNumber(strNum)) return (char)int.Parse(strNum);
+				// The cast keeps only the low 16 bits of the parsed number; a number too long for
+				// an int is not recognised.
+				int nNum;
+				if (ME.Ut.Text.IsPureNumber(strNum) && int.TryParse(strNum, out nNum)) return (char)nNum;
 			}
 			// (char)0 means "not recognised"; "&#0;" gives the same result, so callers cannot tell
 			// the two apart.

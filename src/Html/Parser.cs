@@ -182,10 +182,9 @@ namespace ME.Html
                             StringContent stcContent = GetAttributeValue (stcAttribs, "content");
                             if (stcContent.Length > 0)
                             {
-                                // The match is case-sensitive, so "url=" in lower case is not
-                                // found. Returning here skips the remaining attributes of this
-                                // meta tag.
-                                int nUrlPos = stcContent.IndexOf ("URL=");
+                                // The match ignores case, so "url=" is found too. Returning here
+                                // skips the remaining attributes of this meta tag.
+                                int nUrlPos = stcContent.IndexOfNoCase ("URL=");
                                 if (nUrlPos >= 0)
                                 {
                                     Parameter parRefreshURL = new Parameter ();

@@ -389,7 +389,8 @@ namespace ME.Html
       if (nStart<0) throw new Exception("StringContent.IndexOfNoCase(): parametr mimo rozsah");
       // A match longer than the whole view returns -1, even if the searched range is shorter.
       if (strMatch == null || arrBase == null || strMatch.Length > this.Length) return -1;
-      // An empty strMatch throws here on strMatch[0].
+      // An empty strMatch is found at nStart.
+      if (strMatch.Length == 0) return nStart;
       char cFirst = ME.Ut.Text.ToLower(strMatch[0]);
       int nMatchLength = strMatch.Length;
       int nMaxStart = nStart + nLength - nMatchLength;

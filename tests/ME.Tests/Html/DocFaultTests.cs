@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ME.Tests.Html
 {
-	/// <summary>Faults of issue 3 in parsing, writing and editing a document.</summary>
+	/// <summary>Faults of issues 3 and 26 in parsing, writing and editing a document.</summary>
 	public class DocFaultTests
 	{
 		static Doc Load(string strHTML)
@@ -92,6 +92,29 @@ namespace ME.Tests.Html
 		{
 			Element p = Load("<p id=\"a\">t</p>").GetFirstElementOfType("p");
 			Assert.True(p.ContainsAttribute("id"));
+			Assert.True(p.ContainsAttribute("ID"));
+		}
+
+		[Fact]
+		public void LinksAreWrittenBackAsLoaded()
+		{
+			Element a = Load("<a href=\"p.php?q=a%26b+c\">x</a>").GetFirstElementOfType("a");
+			Assert.Equal("p.php?q=a%26b+c", a.HREF);
+			Assert.Equal("<a href=\"p.php?q=a%26b+c\">x</a>", a.OuterHTML);
+		}
+
+		[Fact]
+		public void TooLongNumericEntityStaysAsText()
+		{
+			Assert.Equal("a &#99999999999; b", ME.Html.Parser.ReplaceEntities("a &#99999999999; b"));
+		}
+
+		[Fact]
+		public void BoxShorthandNeedsAllSides()
+		{
+			Element p = Load("<p style=\"margin-top: 1px; padding: 1px 2px\">t</p>").GetFirstElementOfType("p");
+			Assert.Null(p.Style["margin"]);
+			Assert.Equal("1px 2px", p.Style["padding"]);
 		}
 
 		[Fact]

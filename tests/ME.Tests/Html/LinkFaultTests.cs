@@ -7,7 +7,7 @@ namespace ME.Tests.Html
 {
 	using Parser = ME.Html.Parser;
 
-	/// <summary>Faults of issue 3 in the fast link scan and in Doc's links.</summary>
+	/// <summary>Faults of issues 3 and 26 in the fast link scan and in Doc's links.</summary>
 	public class LinkFaultTests
 	{
 		static ParserData Scan(string strURL, string strHTML)
@@ -53,6 +53,15 @@ namespace ME.Tests.Html
 				"<script src=\"s.js\"></script><div style=\"background: url(a.gif); color: red; list-style-image: url('b.gif')\">x</div>");
 			Assert.Empty(data.ArrPages);
 			Assert.Equal(new[] { "http://127.0.0.1/s.js", "http://127.0.0.1/a.gif", "http://127.0.0.1/b.gif" }, Targets(data.ArrNonPages));
+		}
+
+		[Fact]
+		public void DocFindsLowerCaseRefreshURL()
+		{
+			Doc doc = new Doc();
+			doc.URL = "http://127.0.0.1/dir/page.htm";
+			doc.LoadFromString("<html><head><meta http-equiv=\"refresh\" content=\"0; url=next.htm\"></head><body></body></html>");
+			Assert.Equal(new[] { "http://127.0.0.1/dir/next.htm" }, Targets(doc.GetAllPageLinks()));
 		}
 
 		[Fact]
