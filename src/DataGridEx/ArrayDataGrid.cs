@@ -455,8 +455,9 @@ namespace ME.DataGridEx {
       table.Columns.Add(new DataColumn(type.FullName, type));
       table.TableName = "DefaultTable";
       
+      // a null item gives no row and is left out
       foreach(object obj in array) {
-        table.Rows.Add(MapObjectToRow(obj, table));
+        if(obj != null) table.Rows.Add(MapObjectToRow(obj, table));
       }
       
       return table;
@@ -525,9 +526,10 @@ namespace ME.DataGridEx {
         row[strName] = this.GetPropValue2(obj, strName);
       }
 
-      // Every row keeps the source object in a last column named after the object's full type
-      // name. ConvertDataTableToArray, FindRow and GetObject read it back from there.
-      row[obj.GetType().FullName] = obj;
+      // Every row keeps the source object in a last column named after the array element type's
+      // full name, which a subclass item shares. ConvertDataTableToArray, FindRow and GetObject
+      // read it back from there.
+      row[this.typArrayType.FullName] = obj;
       return row;
     }
 
@@ -594,9 +596,9 @@ namespace ME.DataGridEx {
       foreach(DataRow row in table.Rows) {
         // && binds tighter than ||. A row matches when Equals and GetHashCode both agree, or when
         // it holds the very same reference.
-        if(row[obj.GetType().FullName].Equals(obj) && 
-          row[obj.GetType().FullName].GetHashCode() == obj.GetHashCode() ||
-          row[obj.GetType().FullName] == obj) 
+        if(row[this.typArrayType.FullName].Equals(obj) && 
+          row[this.typArrayType.FullName].GetHashCode() == obj.GetHashCode() ||
+          row[this.typArrayType.FullName] == obj) 
           return row;
       }
       return null;

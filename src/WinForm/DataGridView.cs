@@ -226,11 +226,11 @@ namespace ME.WinForm {
 
     public void AddRow(params object[] arrObj) {
       try {
-        // Any row that fails to add is silently skipped here, for example a null in a non-nullable
-        // column. AddRows does not catch this.
+        // A row that fails to add, for example with a null in a non-nullable column, throws to the
+        // caller, as in AddRows.
         dataTable.Rows.Add(arrObj);
       }
-      catch (Exception) { }
+      catch (Exception) { throw; }
     }
     public void AddRows(ArrayList arrRows) {
       foreach (object[] arrObj in arrRows) {

@@ -109,6 +109,23 @@ namespace ME.Tests.WinForm
 			}
 		}
 
+		private class RecEx : Rec { }
+
+		[Fact]
+		public void ArrayDataGrid_TakesSubclassItemsAndLeavesOutNullItems()
+		{
+			using (Form form = new Form())
+			{
+				Rec recEx = new RecEx { ID = 2, Nazev = "b" };
+				Rec[] arrRecs = new Rec[] { new Rec { ID = 1, Nazev = "a" }, null, recEx };
+				ArrayDataGrid grid = ShowGrid(form, false, arrRecs);
+				Assert.Equal(2, grid.RowCount);
+				Assert.Same(recEx, grid[1]);
+				grid.RemoveRow(recEx);
+				Assert.Equal(new Rec[] { arrRecs[0] }, grid.DataSource);
+			}
+		}
+
 		/// <summary>A table grid with an editable text column, a bool column and the row objects.</summary>
 		private static ME.WinForm.DataGridView ShowTableGrid(Form form, Rec[] arrRecs)
 		{
@@ -145,6 +162,19 @@ namespace ME.Tests.WinForm
 				Assert.Equal("b", arrRecs[1].Nazev);
 				grid.RestoreRowIndex();
 				Assert.Same(arrRecs[1], grid.SelectedItem);
+			}
+		}
+
+		[Fact]
+		public void DataGridView_RowThatFailsToAddThrows()
+		{
+			using (ME.WinForm.DataGridView grid = new ME.WinForm.DataGridView())
+			{
+				grid.EnterDesignMode();
+				grid.AddTextColumn("Nazev", 100, false, false);
+				grid.FinishDesignMode();
+				Assert.Throws<NoNullAllowedException>(() => grid.AddDataArray(new object[] { new Rec { ID = 1 } }));
+				Assert.Equal(0, grid.Rows.Count);
 			}
 		}
 
