@@ -391,7 +391,7 @@ namespace ME.DB
 				catch (Exception e)
 				{
 					System.Diagnostics.Debug.WriteLine("ERROR InsertIfNotExists: " + e.Message);
-					return false;
+					throw;
 				}
 			}
 		}
