@@ -58,7 +58,8 @@ namespace ME.DataGridEx
 			if(e.Button == MouseButtons.Right) {
 				Point _pos = new Point(e.X, e.Y);
 				DataGrid.HitTestInfo _hit = this.HitTest(_pos);
-				this.CurrentRowIndex = _hit.Row;
+				// a click on the header or below the rows hits no row (-1) and moves nothing
+				if(_hit.Row >= 0) this.CurrentRowIndex = _hit.Row;
 				if(_hit.Row >= 0 && funEditRow != null) funEditRow(_hit.Row);
 			} else base.OnMouseUp(e);
 		}

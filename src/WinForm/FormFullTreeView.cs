@@ -144,14 +144,11 @@ namespace ME.WinForm
 			}
 			else
 			{
-#if DEBUG
 				// Najde property "ID", pokud je implementovano
 				System.Reflection.PropertyInfo info = tag.GetType().GetProperty("ID");
+				if (info == null) return 0;
 				object objId = info.GetValue(tag, null);
 				return (int)objId;
-#else
-				return 0;
-#endif
 			}
 		}
 
