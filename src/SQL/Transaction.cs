@@ -33,12 +33,20 @@ namespace ME.SQL
 
         /// <summary>
         /// The transaction is already running when the constructor returns. If opening or beginning
-        /// throws, no instance exists to dispose.
+        /// throws, no instance exists to dispose, so the connection is disposed here.
         /// </summary>
         public Transaction(Database database)
         {
             this.database = database;
-            Begin();
+            try
+            {
+                Begin();
+            }
+            catch (Exception)
+            {
+                Dispose();
+                throw;
+            }
         }
 
 
@@ -50,17 +58,22 @@ namespace ME.SQL
         /// </summary>
         public void Dispose()
         {
-            if (state == State.Running)
-                Rollback();
-
-            if (connection != null)
+            try
             {
-                connection.Dispose();
-                connection = null;
+                if (state == State.Running)
+                    Rollback();
             }
+            finally
+            {
+                if (connection != null)
+                {
+                    connection.Dispose();
+                    connection = null;
+                }
 
-            // Resetting to None with a null connection means a second Dispose does nothing.
-            state = State.None;
+                // Resetting to None with a null connection means a second Dispose does nothing.
+                state = State.None;
+            }
         }
 
         #endregion
