@@ -38,9 +38,11 @@ namespace ME.Settings
         {
             try 
             {
-                Dialog		dialog = new Dialog();
-				dialog.LoadData();
-                dialog.ShowDialog();
+                using (Dialog		dialog = new Dialog())
+                {
+					dialog.LoadData();
+                    dialog.ShowDialog();
+                }
             }
 			catch (System.Exception ex) { ME.Ut.Message.Error(ex); }
         }

@@ -262,6 +262,7 @@ namespace ME.Settings
             string strRetVal = saveTo.GetValue(strName) as string;
             if (null == strRetVal)
                 ME.Ut.Message.Error("Klíč \"" + strName + "\" nenalezen v registry " + saveTo.Name);
+            saveTo.Close();
 
             return strRetVal;
         }
@@ -274,7 +275,7 @@ namespace ME.Settings
             RegistryKey saveTo = GetUserAppDataRegistryKey();
             if (null == saveTo)
                 return null;
-            return saveTo.GetValue(strName) as string;
+            using (saveTo) return saveTo.GetValue(strName) as string;
         }
 
         /// <summary>
@@ -306,6 +307,7 @@ namespace ME.Settings
                 saveTo.DeleteValue(strName, false);
             else
                 saveTo.SetValue(strName, strValue);
+            saveTo.Close();
         }
         public static void SetRegistryKeyEncrypt(string strName, string strValue)
         { SetRegistryKey(strName, Encrypt(strValue)); }
@@ -398,7 +400,7 @@ namespace ME.Settings
             RegistryKey saveTo = GetUserAppDataRegistryKey();
             if (null == saveTo)
                 return null;
-            return saveTo.GetValue(strName) as string;
+            using (saveTo) return saveTo.GetValue(strName) as string;
         }
 
         /// <summary>
@@ -431,7 +433,10 @@ namespace ME.Settings
             {
                 strPath = strPath.Substring(strFirstSection.Length + 1);
                 strFirstSection = GetFirstPathSection(strPath);
+                // the key walked through is closed (closing a root key does nothing)
+                RegistryKey rkParentKey = rkStartKey;
                 rkStartKey = rkStartKey.OpenSubKey(strFirstSection, bWritable);
+                rkParentKey.Close();
             }
 
             return rkStartKey;
@@ -443,6 +448,7 @@ namespace ME.Settings
             // GetDirectoryName removes the last section of the key name, so settings are shared by
             // all versions of the application rather than tied to one version's key.
             string strUserAppDataRegistryKeyParent = System.IO.Path.GetDirectoryName(rkUserAppDataRegistryKey.Name);
+            rkUserAppDataRegistryKey.Close();
             return GetRegistryKey(strUserAppDataRegistryKeyParent, true);
         }
 
