@@ -49,9 +49,9 @@ namespace ME.Ut
     // ===================================================================    
     public static bool QuestionWarn(string strQuestion)
     {
-      // Shows Yes, No and Cancel. No, Cancel and closing the box all return false. No is the
-      // default button. Nothing is logged here, unlike the Warning methods.
-      return DialogResult.Yes == MessageBox.Show(strQuestion, "Upozornění", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2);
+      // Shows Yes and No only, since the answer is a bool. No is the default button. Nothing is
+      // logged here, unlike the Warning methods.
+      return DialogResult.Yes == MessageBox.Show(strQuestion, "Upozornění", MessageBoxButtons.YesNo, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2);
 	}
 	
     // ===================================================================    

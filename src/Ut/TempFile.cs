@@ -110,9 +110,9 @@ namespace ME.Ut
 		///<internalExclude/>
 		public override bool Equals(object obj)
 		{
-			// Equality, hash and text come from the inner FileStream, so these throw after Close
-			// or SoftClose, as do all forwarded members.
-			return file.Equals(obj);
+			// A TempFile equals only itself. Hash and text come from the inner FileStream, so these
+			// throw after Close or SoftClose, as do all forwarded members.
+			return base.Equals(obj);
 		}
 
 		///<internalExclude/>

@@ -57,9 +57,9 @@ namespace ME.Tests
 
 		/// <summary>
 		/// Answers the next modal dialog (a message box) with the given result, from a timer on
-		/// the UI thread, as a user would.
+		/// the UI thread, as a user would; actSeen, if given, first sees the dialog.
 		/// </summary>
-		public static void AnswerNextDialog(DialogResult result)
+		public static void AnswerNextDialog(DialogResult result, Action<Form> actSeen = null)
 		{
 			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
 			timer.Interval = 200;
@@ -69,6 +69,7 @@ namespace ME.Tests
 				{
 					if (!form.Modal) continue;
 					timer.Stop();
+					if (actSeen != null) actSeen(form);
 					form.DialogResult = result;
 					return;
 				}

@@ -97,6 +97,7 @@ namespace ME.Tests.Ut
 				Assert.StartsWith(TempFile.TempDir, strPath);
 				file.Write(new byte[] { 1, 2, 3 });
 				Assert.Equal(new byte[] { 1, 2, 3 }, file.ReadAllData());
+				Assert.True(new ArrayList { file }.Contains(file));
 			}
 			Assert.False(System.IO.File.Exists(strPath));
 		}

@@ -13,6 +13,15 @@ namespace ME.Tests.Ut
 			Assert.True(Message.Question("Pokračovat?"));
 			Stand.AnswerNextDialog(DialogResult.Cancel);
 			Assert.Equal(DialogResult.Cancel, Message.QuestionYNC("Uložit?"));
+			// A Yes/No warning offers no Cancel that would answer like No.
+			int nButtons = 0;
+			Stand.AnswerNextDialog(DialogResult.Yes, delegate(Form form)
+			{
+				foreach (Control control in form.Controls)
+					if (control is Button) nButtons++;
+			});
+			Assert.True(Message.QuestionWarn("Smazat?"));
+			Assert.Equal(2, nButtons);
 		}
 
 		[Fact]
