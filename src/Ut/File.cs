@@ -1388,7 +1388,7 @@ namespace ME.Ut
       string strSrcName = System.IO.Path.GetFileNameWithoutExtension(strBasePath);
       string strExt = System.IO.Path.GetExtension(strBasePath);
 
-      string strPath = strDir + @"\" + strSrcName + strExt;
+      string strPath = System.IO.Path.Combine(strDir,strSrcName + strExt);
       if(!System.IO.File.Exists(strPath)) return(strPath);
 
       // uz by to melo obsahovat nejake cislo jako: blablabla.12.txt
@@ -1410,7 +1410,7 @@ namespace ME.Ut
       // not exist. It never gives up.
       for(;;++iNo)
       {
-        strPath = strDir + @"\" + strSrcName + @"." + iNo + strExt;
+        strPath = System.IO.Path.Combine(strDir,strSrcName + @"." + iNo + strExt);
         if(!System.IO.File.Exists(strPath))
         {
           return(strPath);

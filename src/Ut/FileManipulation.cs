@@ -244,8 +244,8 @@ namespace ME.Ut
                 case TicketType.Memory:
                     return arrData;
                 case TicketType.LocalFile:
+                    using (FileStream stream = new FileStream(strLocalFilePath, FileMode.Open, FileAccess.Read))
                     {
-                        FileStream stream = new FileStream(strLocalFilePath, FileMode.Open, FileAccess.Read);
                         byte[] arrData = new byte[stream.Length];
                         // The whole file is read in one call, so its length must fit in an int.
                         int nRes = stream.Read(arrData, 0, (int)stream.Length);

@@ -30,12 +30,12 @@ namespace ME.Ut
 		}
 
 		/// <summary>
-		/// Compares the wrapped string with obj, so a reader equals a plain string with the same
-		/// text but not another reader.
+		/// Compares the wrapped string with obj, so a reader equals itself and a plain string with
+		/// the same text, but not another reader.
 		/// </summary>
 		public override bool Equals(object obj)
 		{
-			return strData.Equals(obj);
+			return ReferenceEquals(this, obj) || strData.Equals(obj);
 		}
 
 		public override int GetHashCode()

@@ -41,5 +41,12 @@ namespace ME.Tests.Ut
 			Assert.True(Text.Compare(new StringBuilder("ab"), new StringBuilder("a")) > 0);
 			Assert.True(Text.EqualNoCase(new StringBuilder("A"), 'a'));
 		}
+
+		[Fact]
+		public void MemoryReaderEqualsItself()
+		{
+			MemoryReader reader = new MemoryReader("ab");
+			Assert.True(new System.Collections.ArrayList { reader }.Contains(reader));
+		}
 	}
 }
