@@ -1036,9 +1036,9 @@ namespace ME.Ut
     {
       strPath = strPath.Replace('/',Path.DirectorySeparatorChar);
       strPath = strPath.Replace('\\',Path.DirectorySeparatorChar);
-      // One trailing backslash is dropped so that a folder path gives no empty last component.
+      // One trailing separator is dropped so that a folder path gives no empty last component.
       // "a/b/c.txt" gives [a, b, c.txt].
-      if(strPath.EndsWith("\\"))
+      if(strPath.EndsWith(Path.DirectorySeparatorChar.ToString()))
         strPath = strPath.Substring(0,strPath.Length-1);
 
       if(Text.IsEmpty(strPath)) return(new string[0]);

@@ -17,6 +17,8 @@ namespace ME.Tests.Ut
 			Assert.Equal("http://www.example.cz/dir/x/b.htm", UtFile.CompleteURL("x/../x/b.htm", "http://www.example.cz/dir/", ProtocolType.HTTP));
 			Assert.Equal("http://www.example.cz/img/a.gif", UtFile.CompleteURL("/img/a.gif", "http://www.example.cz/dir/", ProtocolType.HTTP));
 			Assert.Equal("../d/e.htm", UtFile.GetRelativePathFromTo("a/b/c.htm", "a/d/e.htm"));
+			// A folder given with its closing slash, as a cookie's path often is.
+			Assert.True(UtFile.IsPathInDir("/shop/cart.php", "/shop/"));
 			Assert.True(UtFile.IsDomainInURL("example.cz", "http://shop.example.cz/a"));
 		}
 
