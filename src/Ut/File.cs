@@ -1485,7 +1485,8 @@ namespace ME.Ut
     public static void CreateDirForFile(string strFilePath)
     {
       string strDir = System.IO.Path.GetDirectoryName(strFilePath);
-      CreateDirectoryIfNotExists(strDir);
+      // A bare file name has no folder to make; it lies in the current one.
+      if(Text.IsNotEmpty(strDir)) CreateDirectoryIfNotExists(strDir);
     }
     /// <summary>
     /// Cte binary stream ze souboru

@@ -49,6 +49,23 @@ namespace ME.Tests.Ut
 		}
 
 		[Fact]
+		public void WriteToFileTakesBareName()
+		{
+			Directory.CreateDirectory(strDir);
+			string strOldDir = Environment.CurrentDirectory;
+			Environment.CurrentDirectory = strDir;
+			try
+			{
+				UtFile.WriteToFile("bare.txt", "x");
+			}
+			finally
+			{
+				Environment.CurrentDirectory = strOldDir;
+			}
+			Assert.True(System.IO.File.Exists(Path.Combine(strDir, "bare.txt")));
+		}
+
+		[Fact]
 		public void CheckDBSizeRejectsTooBigDatabase()
 		{
 			string strDb = Path.Combine(strDir, "big.mdb");
