@@ -1036,9 +1036,9 @@ namespace ME.Ut
     {
       strPath = strPath.Replace('/',Path.DirectorySeparatorChar);
       strPath = strPath.Replace('\\',Path.DirectorySeparatorChar);
-      // One trailing backslash is dropped so that a folder path gives no empty last component.
+      // One trailing separator is dropped so that a folder path gives no empty last component.
       // "a/b/c.txt" gives [a, b, c.txt].
-      if(strPath.EndsWith("\\"))
+      if(strPath.EndsWith(Path.DirectorySeparatorChar.ToString()))
         strPath = strPath.Substring(0,strPath.Length-1);
 
       if(Text.IsEmpty(strPath)) return(new string[0]);
@@ -1388,7 +1388,7 @@ namespace ME.Ut
       string strSrcName = System.IO.Path.GetFileNameWithoutExtension(strBasePath);
       string strExt = System.IO.Path.GetExtension(strBasePath);
 
-      string strPath = strDir + @"\" + strSrcName + strExt;
+      string strPath = System.IO.Path.Combine(strDir,strSrcName + strExt);
       if(!System.IO.File.Exists(strPath)) return(strPath);
 
       // uz by to melo obsahovat nejake cislo jako: blablabla.12.txt
@@ -1410,7 +1410,7 @@ namespace ME.Ut
       // not exist. It never gives up.
       for(;;++iNo)
       {
-        strPath = strDir + @"\" + strSrcName + @"." + iNo + strExt;
+        strPath = System.IO.Path.Combine(strDir,strSrcName + @"." + iNo + strExt);
         if(!System.IO.File.Exists(strPath))
         {
           return(strPath);
@@ -1485,7 +1485,8 @@ namespace ME.Ut
     public static void CreateDirForFile(string strFilePath)
     {
       string strDir = System.IO.Path.GetDirectoryName(strFilePath);
-      CreateDirectoryIfNotExists(strDir);
+      // A bare file name has no folder to make; it lies in the current one.
+      if(Text.IsNotEmpty(strDir)) CreateDirectoryIfNotExists(strDir);
     }
     /// <summary>
     /// Cte binary stream ze souboru
