@@ -1146,8 +1146,8 @@ namespace ME.Css
 		}
 		
 		/// <summary>
-		/// Splits on whitespace, except that a token starting with url( runs to the closing
-		/// parenthesis, so spaces inside a URL stay in one token.
+		/// Splits on whitespace, except that a function token such as url( or rgb( runs to the closing
+		/// parenthesis, so spaces inside a URL or between a color's numbers stay in one token.
 		/// </summary>
 		protected ArrayList GetTokens(string strValue) {
 			ArrayList arrTokens = new ArrayList();
@@ -1160,15 +1160,12 @@ namespace ME.Css
 				while (nPos < nLen && Char.IsWhiteSpace(strValue[nPos])) nPos++;
 				if (nPos >= nLen) return arrTokens;
 				int nA = nPos;
-				// Pokud je to URL, tak tam mu chci podstrkovat rovnou všechno
-				if (nA+4 < nLen) {
-					if ((strValue[nA] == 'u' || strValue[nA] == 'U') 
-						&& (strValue[nA+1] == 'r' || strValue[nA+1] == 'R') 
-						&& (strValue[nA+2] == 'l' || strValue[nA+2] == 'L') 
-						&& strValue[nA+3] == '(') {
-						nA+=4;
-						while (nA < nLen && strValue[nA] != ')') nA++; // není dovolen odpad uprostřed
-					} 
+				// Pokud je to URL nebo jiná funkce (rgb(, rgba(...), tak tam mu chci podstrkovat rovnou všechno
+				int nName = nA;
+				while (nName < nLen && (Char.IsLetter(strValue[nName]) || strValue[nName] == '-')) nName++;
+				if (nName > nA && nName < nLen && strValue[nName] == '(') {
+					nA = nName;
+					while (nA < nLen && strValue[nA] != ')') nA++; // není dovolen odpad uprostřed
 				}
 				// najdi další mezeru
 				while (nA < nLen && ! Char.IsWhiteSpace(strValue[nA])) {

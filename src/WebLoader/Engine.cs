@@ -389,8 +389,8 @@ namespace ME.WebLoader
 	
 			// anchor se uchová a přidá na konec zpracovaného linku
 
-			// case insensitive je to tady nutno hledat
-			string	strNewPath = (string) arrOrigNewPath[strHRef.ToLower()];
+			// case insensitive je to tady nutno hledat, dekódované jako v MakeFinePath
+			string	strNewPath = (string) arrOrigNewPath[File.DecodeWebPath(strHRef).ToLower()];
 			if (strNewPath != null)
 				strHRef = strNewPath;
 			else 

@@ -33,7 +33,8 @@ namespace ME.Tests.WebLoader
 				+ "<a href=\"page2.html\">2</a> <a href=\"list.php\">list</a> <a href=\"sub/page3.html#frag\">3</a>"
 				+ "<a href=\"" + external.Root + "ext.html\">ext</a><img src=\"/img/logo.gif\">"
 				+ "<script>var s = 'img/s.gif';</script></body></html>";
-			site.Pages["/page2.html"] = "<html><body><a href=\"index.html\">home</a></body></html>";
+			site.Pages["/page2.html"] = "<html><body><a href=\"index.html\">home</a> <a href=\"c%20d.htm\">cd</a></body></html>";
+			site.Pages["/c%20d.htm"] = "<html><body>cd</body></html>";
 			site.Pages["/sub/page3.html"] = "<html><body><a name=\"frag\"></a><a href=\"../page2.html\">2</a>"
 				+ "<img src=\"/img/logo.gif\"></body></html>";
 			site.Pages["/list.php"] = "<html><body>list</body></html>";
@@ -63,11 +64,11 @@ namespace ME.Tests.WebLoader
 					delegate(ME.Http.UrlContent content, int nPercent) { arrReported.Add(content.URL); return true; });
 
 				string strSite = Path.Combine(strDir, strDomain);
-				foreach (string strFile in new string[] { "index.html", "page2.html", "list.php.html", "sub/page3.html", "style.css",
+				foreach (string strFile in new string[] { "index.html", "page2.html", "c d.html", "list.php.html", "sub/page3.html", "style.css",
 					"app.js", "img/bg.gif", "img/logo.gif", "img/s.gif", "img/c.gif", "img/j.gif" })
 					Assert.True(File.Exists(Path.Combine(strSite, strFile)), strFile);
 				Assert.Empty(external.Requested);
-				Assert.Equal(11, new HashSet<string>(arrReported).Count);
+				Assert.Equal(12, new HashSet<string>(arrReported).Count);
 				Assert.True(File.Exists(Path.Combine(strDir, "NEW-ORIG.XUF")));
 
 				FailListener listener = new FailListener();
@@ -87,9 +88,10 @@ namespace ME.Tests.WebLoader
 				string strIndex = File.ReadAllText(Path.Combine(strSite, "index.html"));
 				Assert.Contains("href=\"sub/page3.html#frag\"", strIndex);
 				Assert.Contains("href=\"list.php.html\"", strIndex);
+				Assert.Contains("href=\"c d.html\"", File.ReadAllText(Path.Combine(strSite, "page2.html")));
 
 				string strReport = engine.CreateHtmlOutput();
-				Assert.Contains("HTML stránky - 3", strReport);
+				Assert.Contains("HTML stránky - 4", strReport);
 				Assert.Contains("PHP stránky - 1", strReport);
 				Assert.Contains("GIF obrázky - 5", strReport);
 				Assert.Contains("JavaScript soubory - 1", strReport);
