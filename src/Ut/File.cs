@@ -47,7 +47,7 @@ namespace ME.Ut
       arrParams.Remove(strParam);
 
       // The URL is rebuilt from the parsed list, so the remaining parameters come back sorted and
-      // decoded.
+      // encoded anew.
       string strOutURL = File.MergeURL(strURLStart,arrParams);
       return(strOutURL);
     }
@@ -58,15 +58,15 @@ namespace ME.Ut
       sb.Append(strURL);
       bool bFirst = true;
       // SortedList orders keys with the default comparer, so the parameters come out sorted by
-      // name, not in the original order. Values are written as they are, without re-encoding.
+      // name, not in the original order. Names and values are URL-encoded, as GetURLParams decodes them.
       foreach(DictionaryEntry dicEntry in arrParams)
       {
         if(bFirst) sb.Append('?');
         else sb.Append('&');
         bFirst = false;
-        sb.Append(dicEntry.Key	as string);
+        sb.Append(System.Web.HttpUtility.UrlEncode(dicEntry.Key	as string));
         sb.Append('=');
-        sb.Append(dicEntry.Value as string);
+        sb.Append(System.Web.HttpUtility.UrlEncode(dicEntry.Value as string));
       }
       return(sb.ToString());
     }
@@ -774,7 +774,7 @@ namespace ME.Ut
 				string strValue = dicEntry.Value as string;
 				if(bIsFirstParam) bIsFirstParam = false;
 				else strURL += "&";
-				strURL += (strKey+"="+strValue);
+				strURL += (System.Web.HttpUtility.UrlEncode(strKey)+"="+System.Web.HttpUtility.UrlEncode(strValue));
 			}
 
 			return(strURL);

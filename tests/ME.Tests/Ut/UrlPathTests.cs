@@ -13,6 +13,9 @@ namespace ME.Tests.Ut
 			Assert.Equal("www.example.cz", UtFile.GetDomain(strURL));
 			// An escaped '&' stays inside the value.
 			Assert.Equal("1&2", UtFile.GetURLParameter(strURL, "a"));
+			// and written back escaped when the URL is rebuilt
+			Assert.Equal("http://www.example.cz/dir/page.php?a=1%262&b=2", UtFile.NormalizeURLParams(strURL));
+			Assert.Equal("http://www.example.cz/dir/page.php?a=1%262", UtFile.RemoveURLParam(strURL, "b"));
 			Assert.Equal(".php", UtFile.GetExtension("dir/page.php?x=1.2"));
 			Assert.Equal("http://www.example.cz/dir/x/b.htm", UtFile.CompleteURL("x/../x/b.htm", "http://www.example.cz/dir/", ProtocolType.HTTP));
 			Assert.Equal("http://www.example.cz/img/a.gif", UtFile.CompleteURL("/img/a.gif", "http://www.example.cz/dir/", ProtocolType.HTTP));
