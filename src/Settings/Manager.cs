@@ -262,7 +262,6 @@ namespace ME.Settings
             string strRetVal = saveTo.GetValue(strName) as string;
             if (null == strRetVal)
                 ME.Ut.Message.Error("Klíč \"" + strName + "\" nenalezen v registry " + saveTo.Name);
-            saveTo.Close();
 
             return strRetVal;
         }
@@ -275,7 +274,7 @@ namespace ME.Settings
             RegistryKey saveTo = GetUserAppDataRegistryKey();
             if (null == saveTo)
                 return null;
-            using (saveTo) return saveTo.GetValue(strName) as string;
+            return saveTo.GetValue(strName) as string;
         }
 
         /// <summary>
@@ -307,7 +306,6 @@ namespace ME.Settings
                 saveTo.DeleteValue(strName, false);
             else
                 saveTo.SetValue(strName, strValue);
-            saveTo.Close();
         }
         public static void SetRegistryKeyEncrypt(string strName, string strValue)
         { SetRegistryKey(strName, Encrypt(strValue)); }
@@ -400,7 +398,7 @@ namespace ME.Settings
             RegistryKey saveTo = GetUserAppDataRegistryKey();
             if (null == saveTo)
                 return null;
-            using (saveTo) return saveTo.GetValue(strName) as string;
+            return saveTo.GetValue(strName) as string;
         }
 
         /// <summary>
@@ -433,10 +431,7 @@ namespace ME.Settings
             {
                 strPath = strPath.Substring(strFirstSection.Length + 1);
                 strFirstSection = GetFirstPathSection(strPath);
-                // the key walked through is closed (closing a root key does nothing)
-                RegistryKey rkParentKey = rkStartKey;
                 rkStartKey = rkStartKey.OpenSubKey(strFirstSection, bWritable);
-                rkParentKey.Close();
             }
 
             return rkStartKey;
@@ -448,7 +443,6 @@ namespace ME.Settings
             // GetDirectoryName removes the last section of the key name, so settings are shared by
             // all versions of the application rather than tied to one version's key.
             string strUserAppDataRegistryKeyParent = System.IO.Path.GetDirectoryName(rkUserAppDataRegistryKey.Name);
-            rkUserAppDataRegistryKey.Close();
             return GetRegistryKey(strUserAppDataRegistryKeyParent, true);
         }
 
