@@ -111,16 +111,16 @@ namespace ME.App.MarketKlientSetup
 					_form.Label = "Stahuji instalační soubory ...";
 					_form.Show();
 					Application.DoEvents();
-					byte[] _byts = Http.Loader.LoadByteData(_applicationURL);
+					byte[] _zipData = Http.Loader.LoadByteData(_applicationURL);
 					_form.Label = "Instalování souborů ...";
 					Application.DoEvents();
 					//check if the application is running, if it is insist on the user to exit it.
 					if(System.IO.File.Exists(_executablePath)) {
-						for(bool _flag=true; _flag && !_form.IsDisposed; ) {
+						for(bool _exeLocked=true; _exeLocked && !_form.IsDisposed; ) {
 							try {
 								using(FileStream _fs = System.IO.File.Open(_executablePath, FileMode.OpenOrCreate,FileAccess.ReadWrite,FileShare.None)) {
 									_fs.Close();
-									_flag = false;
+									_exeLocked = false;
 								}
 							} catch(Exception) {
 								_form.Label = "Prosíme, ukončete všechny spuštěné instance programu Market Klient";
@@ -134,7 +134,7 @@ namespace ME.App.MarketKlientSetup
 					//copy files from memory to path
 					_form.Label = "Kopírování souborů ...";
 					using(TempFile _tempFile = TempFile.Create(TempFile.TempDir, ".zip")) {
-						_tempFile.Write(_byts);
+						_tempFile.Write(_zipData);
 						_tempFile.SoftClose();
 						FastZip _fastZip = new FastZip();
 						_fastZip.ExtractZip(_tempFile.FilePath, _installPath, "");
