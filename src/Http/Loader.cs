@@ -67,19 +67,19 @@ namespace ME.Http
 			strData = strData.Replace("<font color=red>", "<font color=\"red\">");
 			strData = strData.Replace("<br>", "<br />");
 
-			XmlDocument xdoc1 = new XmlDocument();
+			XmlDocument xdoc = new XmlDocument();
 			try
 			{
-				xdoc1.LoadXml(strData);
+				xdoc.LoadXml(strData);
 			}
 			catch (Exception ex)
 			{
 				strData = strData.Replace("& ", "&amp; ");
-				xdoc1.LoadXml(strData);
+				xdoc.LoadXml(strData);
 			}
 			#endregion
 
-			return xdoc1;
+			return xdoc;
 		}
 
 		// Pomocníci pro načtení dokumentu -------------------
@@ -265,11 +265,11 @@ namespace ME.Http
 
 				if (ME.Settings.Manager.ProxyUse)
 				{
-					string URI = ME.Settings.Manager.ProxyURI;
+					string strProxyURI = ME.Settings.Manager.ProxyURI;
 					int nPort = ME.Settings.Manager.ProxyPort;
 					string strUserName = ME.Settings.Manager.ProxyUserName;
 					string strPassword = ME.Settings.Manager.ProxyPassword;
-					request.Proxy = new WebProxy(URI, nPort);
+					request.Proxy = new WebProxy(strProxyURI, nPort);
 					request.Proxy.Credentials = new NetworkCredential(strUserName, strPassword);
 				}
 
@@ -359,11 +359,11 @@ namespace ME.Http
 					response = request.GetResponse() as HttpWebResponse;
 					ME.Settings.Manager.WriteToLog("ME.Http.Loader.Upload - GetResponse() SUCCESS: "+strURL);
 					Stream sResponse = response.GetResponseStream();
-					byte[] arrData2 = ME.Ut.File.ReadToBinary(sResponse);
+					byte[] arrResponseData = ME.Ut.File.ReadToBinary(sResponse);
 					switch(response.ContentType)
 					{
 						case "text/xml; charset=utf-8":
-							strRet = System.Text.Encoding.UTF8.GetString(arrData2);
+							strRet = System.Text.Encoding.UTF8.GetString(arrResponseData);
 							break;
 					}
 				}

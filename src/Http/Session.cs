@@ -70,9 +70,9 @@ namespace ME.Http {
 		public void Get(string strURL) {
 			Stream stream = GetResponseStream(strURL);
 			byte[] arr = new byte[65536];
-			int r = 0;
-			while ((r = stream.Read(arr, 0, arr.Length)) > 0)
-				this.nBytesLoaded += r;
+			int nRead = 0;
+			while ((nRead = stream.Read(arr, 0, arr.Length)) > 0)
+				this.nBytesLoaded += nRead;
 			stream.Close();
 		}
 

@@ -262,12 +262,12 @@ namespace ME.Http
 
 		// Slouží pro archivační obsah proudu
 		public void Init(string strURL, byte[] arrByteData, HttpWebResponse response, bool bArchive,
-			object WorkingObject)
+			object objWorkingObject)
 		{
 			URL = strURL;
 			this.arrByteData = arrByteData;
 			this.bArchive = bArchive;
-			this.WorkingObject = WorkingObject;
+			this.WorkingObject = objWorkingObject;
 
 			#region init
 			ContentType = response.ContentType;
@@ -410,10 +410,10 @@ namespace ME.Http
 		public string GetNewPath()
 		{
 			string strPath = Settings.Manager.PathInternetCache;
-			int ch = strURL.GetHashCode();
-			uint nFolder1 = ((uint)ch) % 100;
-			ch /= 100;
-			uint nFolder2 = (uint)ch % 100;
+			int nHash = strURL.GetHashCode();
+			uint nFolder1 = ((uint)nHash) % 100;
+			nHash /= 100;
+			uint nFolder2 = (uint)nHash % 100;
 
 			strPath +=  nFolder1 + @"//" + nFolder2 + @"//";
 			string strUniqueID = Ut.Random.GenerateUniqueID();
