@@ -234,7 +234,7 @@ namespace ME.Http
                 if (arr.Length > 1)
                     throw new ExceptionMessage("HTML dokument obsahuje více elementů <form>, nutno určit, který použít: " + doc.URL);
 
-                elemForm = (ME.Html.Element)arr[0];
+                elemForm = arr[0];
             }
 
             // Relative actions are resolved against the directory of the loaded page, not against
@@ -548,8 +548,7 @@ namespace ME.Http
         {
             string strVals = GetPostStringURLEncoded();
             // ASCII is enough here because URL encoding already escaped everything else.
-            byte[] arr = Encoding.ASCII.GetBytes(strVals);
-            return arr;
+            return Encoding.ASCII.GetBytes(strVals);
         }
 
         /// <summary>
@@ -630,7 +629,6 @@ namespace ME.Http
             }
             byte[] arrAll = Text.ArrayToBin(arr);
 
-            string strTest = Encoding.ASCII.GetString(arrAll);
             return arrAll;
         }
 
@@ -750,7 +748,6 @@ namespace ME.Http
 
                 if (bLoad)
                 {
-                    string strName = elem["name"];
                     PostNameValue pnv = new PostNameValue(elem);
                     pnv.Value = strValue;
 
