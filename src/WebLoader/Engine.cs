@@ -663,7 +663,6 @@ namespace ME.WebLoader
 				strURL = strURL.Replace("\"", "");
 				strURL = strURL.Replace("'", "");
 			}
-			string	strOrigURL = strURL;
 			strURL = File.CompleteURL(strURL, strBaseURL, ProtocolType.HTTP);
 
 			ProtocolType	protocol = File.GetProtocolType(strURL);
@@ -696,8 +695,7 @@ namespace ME.WebLoader
 			if (doc == null)
 				throw new Exception("Nelze načíst URL " + urlContent.URL);
 
-            string strBaseURLOld = File.GetDirectoryName(urlContent.ResponseUri.AbsoluteUri);
-			string strBaseURL = strBaseURLOld;
+			string strBaseURL = File.GetDirectoryName(urlContent.ResponseUri.AbsoluteUri);
 			Html.Element[]		arrElms = doc.GetAllElementsOfType("base");
 			foreach (Html.Element elm in arrElms) 
 			{
@@ -730,13 +728,13 @@ namespace ME.WebLoader
 				{
 					if (Text.ToLower(elm.GetAttribute("http-equiv")) == "refresh") 
 					{
-						string	strInnerHTML = elm.GetAttribute("content");
-						if (strInnerHTML != null) 
+						string	strContent = elm.GetAttribute("content");
+						if (strContent != null) 
 						{
-							int		nPos = strInnerHTML.IndexOf("URL=");
+							int		nPos = strContent.IndexOf("URL=");
 							if (nPos >= 0) 
 							{
-								strHRef = strInnerHTML.Substring(nPos + 4);
+								strHRef = strContent.Substring(nPos + 4);
 								RegisterURL(strHRef, strBaseURL);
 							}
 						}
@@ -794,8 +792,7 @@ namespace ME.WebLoader
 						case ".bmp":
 						case ".js":
 						case ".swf":
-							string	strOrigURL = str;
-							RegisterURL(strOrigURL, strBaseURL);
+							RegisterURL(str, strBaseURL);
 							break;
 						default:
 							continue;
@@ -839,9 +836,9 @@ namespace ME.WebLoader
 		{
 			string		strBaseURL = File.GetDirectoryName(urlContent.URL);
 			char[]		arrChars = urlContent.InnerEncoding.GetChars(urlContent.GetByteData());
-			string		strCSS = new string(arrChars);
+			string		strScript = new string(arrChars);
 
-			AnalyzeScript(strCSS, strBaseURL);
+			AnalyzeScript(strScript, strBaseURL);
 
 		}
 		void AnalyzeCss(UrlContent urlContent)
