@@ -118,8 +118,8 @@ namespace ME.Internet
 					string		strDomain = File.GetDomain(image.strImgSrc);
 					if (Text.IndexOfNoCase("www.", strDomain) == 0) strDomain = strDomain.Substring(4);
 
-					int			nI = image.strImgSrc.IndexOf(strDomain);
-					string		strShortImgSrc = image.strImgSrc.Substring(nI);
+					int			nDomainPos = image.strImgSrc.IndexOf(strDomain);
+					string		strShortImgSrc = image.strImgSrc.Substring(nDomainPos);
 					string		strName = System.IO.Path.GetFileName(strShortImgSrc);
 					// "nic.png" is never counted.
 					if (strName == "nic.png")
@@ -165,10 +165,10 @@ namespace ME.Internet
 				}
 			}
 
-			SortedList				arrFileTicktes = GetFileTicketList(xmlList);
+			SortedList				arrFileTickets = GetFileTicketList(xmlList);
 
 			MultiLoader				loader = new MultiLoader();
-			foreach (System.Collections.DictionaryEntry entry in arrFileTicktes)
+			foreach (System.Collections.DictionaryEntry entry in arrFileTickets)
 			{
 				string				strFileName = entry.Key as string;
 				string				strExt = System.IO.Path.GetExtension(strFileName);
@@ -244,13 +244,12 @@ namespace ME.Internet
 
 					string		strLink = "http://c1.navrcholu.cz/hit?site=";
 					if (!strSrc.StartsWith(strLink)) continue;
-					// nEnd is the ID length, not an end index: with a ';' at index 37 and a
-					// 32-character prefix, 5 digits are read. A missing ';' gives IndexOf -1, a
-					// negative length, and the image is skipped.
-					int			nEnd = strSrc.IndexOf(';') - strLink.Length;
-					if (nEnd <= 0) continue;
+					// With a ';' at index 37 and a 32-character prefix, 5 digits are read. A missing
+					// ';' gives IndexOf -1, a negative length, and the image is skipped.
+					int			nIDLength = strSrc.IndexOf(';') - strLink.Length;
+					if (nIDLength <= 0) continue;
 
-					string		strID = strSrc.Substring(strLink.Length, nEnd);
+					string		strID = strSrc.Substring(strLink.Length, nIDLength);
 
 					if (!Text.ContainsJustDigits(strID))
 					{
@@ -274,7 +273,7 @@ namespace ME.Internet
 				XmlElement			elem = Xml.GetElementFromIter(files);
 
 				FileTicket			file = new FileTicket();
-				InitiFileTicketFromXml(file, elem);
+				InitFileTicketFromXml(file, elem);
 
 				// Paths are lowercased before and after PurifyPath, so keys are case-insensitive.
 				// A duplicate normalized path makes Add throw.
@@ -287,7 +286,7 @@ namespace ME.Internet
 			return list;
 		}
 
-		private static void InitiFileTicketFromXml(FileTicket file, XmlElement elem)
+		private static void InitFileTicketFromXml(FileTicket file, XmlElement elem)
 		{
 			string		strPath = elem.GetAttribute("path");
 			string		strSize = elem.GetAttribute("size");
@@ -435,8 +434,7 @@ namespace ME.Internet
 
 				ProtocolType	pt = File.GetProtocolType(strURL);
 				if (pt == ProtocolType.MAILTO) Debug.Assert(false);
-				string				strAbsolute = File.CompleteURL(strURL, strBase, ProtocolType.HTTP);
-				strURL = strAbsolute;
+				strURL = File.CompleteURL(strURL, strBase, ProtocolType.HTTP);
 
 				// remove hash (point in html file)
 				int					iHash = strURL.IndexOf('#');
