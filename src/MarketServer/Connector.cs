@@ -280,17 +280,17 @@ namespace ME.MarketServer
 			ArrayList alLogins = new ArrayList();
 			foreach ( XmlElement xmlLogin in ME.Ut.Xml.SelectNodes(xmlResult, "/result/login") )
 			{
-				ME.MarketServer.Data.ServerLogin server = new ME.MarketServer.Data.ServerLogin();
-				server.nLoginID = Convert.ToInt32( xmlLogin.GetAttribute("LoginID") );
-				server.strAgentNo = xmlLogin.GetAttribute("AgentNo");
-				server.strUserName = xmlLogin.GetAttribute("UserName");
-				server.strPassword = xmlLogin.GetAttribute("Password");
-				server.strFullName = xmlLogin.GetAttribute("FullName");
-				server.strEmail = xmlLogin.GetAttribute("email");
-				server.strCodeEmail = xmlLogin.GetAttribute("CodeEmail");
-				server.strCreated = xmlLogin.GetAttribute("Created");
-				server.strLastAccess = xmlLogin.GetAttribute("LastAccess");
-				alLogins.Add( server );
+				ME.MarketServer.Data.ServerLogin login = new ME.MarketServer.Data.ServerLogin();
+				login.nLoginID = Convert.ToInt32( xmlLogin.GetAttribute("LoginID") );
+				login.strAgentNo = xmlLogin.GetAttribute("AgentNo");
+				login.strUserName = xmlLogin.GetAttribute("UserName");
+				login.strPassword = xmlLogin.GetAttribute("Password");
+				login.strFullName = xmlLogin.GetAttribute("FullName");
+				login.strEmail = xmlLogin.GetAttribute("email");
+				login.strCodeEmail = xmlLogin.GetAttribute("CodeEmail");
+				login.strCreated = xmlLogin.GetAttribute("Created");
+				login.strLastAccess = xmlLogin.GetAttribute("LastAccess");
+				alLogins.Add( login );
 			}
 			return alLogins.ToArray( typeof( ME.MarketServer.Data.ServerLogin ) ) as ME.MarketServer.Data.ServerLogin[];
 		}
@@ -409,8 +409,8 @@ namespace ME.MarketServer
 			XmlDocument xmlDoc = UniversalList( SubjectType.web_db, strUserName, strPassword );
 			
 			ArrayList alReturn = new ArrayList();
-			foreach ( XmlElement xmlLogin in ME.Ut.Xml.SelectNodes(xmlDoc, "/result/web") )
-				alReturn.Add( new ME.MarketServer.Data.WebDBInfo(xmlLogin) );
+			foreach ( XmlElement xmlWeb in ME.Ut.Xml.SelectNodes(xmlDoc, "/result/web") )
+				alReturn.Add( new ME.MarketServer.Data.WebDBInfo(xmlWeb) );
 			
 			return alReturn.ToArray( typeof( ME.MarketServer.Data.WebDBInfo ) ) as ME.MarketServer.Data.WebDBInfo[];
 		}
@@ -437,8 +437,8 @@ namespace ME.MarketServer
 		public static ME.MarketServer.Data.DomainDBInfo GetDomainDB( string strCode, Security security )
 		{
 			XmlDocument xmlDoc = Universal( SubjectType.domain_db, ActionType.check, strCode, security.UserName, security.Password );
-			foreach ( XmlElement xmlLogin in ME.Ut.Xml.SelectNodes(xmlDoc, "/result/domain") )
-				return new ME.MarketServer.Data.DomainDBInfo(xmlLogin);
+			foreach ( XmlElement xmlDomain in ME.Ut.Xml.SelectNodes(xmlDoc, "/result/domain") )
+				return new ME.MarketServer.Data.DomainDBInfo(xmlDomain);
 			
 			return null;
 		}
@@ -450,11 +450,11 @@ namespace ME.MarketServer
 		/// <param name="xmlDoc"></param>
 		public static void CheckResult( XmlDocument xmlDoc )
 		{
-			foreach ( XmlElement xmlLogin in ME.Ut.Xml.SelectNodes(xmlDoc, "/result/status") )
+			foreach ( XmlElement xmlStatus in ME.Ut.Xml.SelectNodes(xmlDoc, "/result/status") )
 			{
-				if ( xmlLogin.InnerText.Trim() != "0" )
+				if ( xmlStatus.InnerText.Trim() != "0" )
 				{
-					XmlElement xmlResultText = ME.Ut.Xml.GetFirstElement(xmlLogin, "/result/text");
+					XmlElement xmlResultText = ME.Ut.Xml.GetFirstElement(xmlStatus, "/result/text");
 					throw new ExceptionMessage( xmlResultText.InnerText );
 				}
 			}
@@ -533,9 +533,9 @@ namespace ME.MarketServer
 		public static bool CheckDomainOnPrimaryDNS(string strCode, Security security )
 		{
 			XmlDocument xmlDoc = Universal( SubjectType.domain_dns_primary, ActionType.check, strCode, security );
-			foreach ( XmlElement xmlLogin in ME.Ut.Xml.SelectNodes(xmlDoc, "/result/font/INSTANCE") )
+			foreach ( XmlElement xmlInstance in ME.Ut.Xml.SelectNodes(xmlDoc, "/result/font/INSTANCE") )
 			{
-				bool bEmpty = xmlLogin.IsEmpty;
+				bool bEmpty = xmlInstance.IsEmpty;
 				bEmpty = !bEmpty;
 				return true;
 			}
@@ -552,9 +552,9 @@ namespace ME.MarketServer
 		public static bool CheckDomainOnSecondaryDNS(string strCode, Security security )
 		{
 			XmlDocument xmlDoc = Universal( SubjectType.domain_dns_secondary, ActionType.check, strCode, security );
-			foreach ( XmlElement xmlLogin in ME.Ut.Xml.SelectNodes(xmlDoc, "/result/font/INSTANCE") )
+			foreach ( XmlElement xmlInstance in ME.Ut.Xml.SelectNodes(xmlDoc, "/result/font/INSTANCE") )
 			{
-				bool bEmpty = xmlLogin.IsEmpty;
+				bool bEmpty = xmlInstance.IsEmpty;
 				bEmpty = !bEmpty;
 				return true;
 			}
@@ -584,8 +584,8 @@ namespace ME.MarketServer
 		{
 			XmlDocument xmlDoc = Universal( SubjectType.web_db, ActionType.check, strCode, security );
 			
-			foreach ( XmlElement xmlLogin in ME.Ut.Xml.SelectNodes(xmlDoc, "/result/web") )
-				return new ME.MarketServer.Data.WebDBInfo(xmlLogin);
+			foreach ( XmlElement xmlWeb in ME.Ut.Xml.SelectNodes(xmlDoc, "/result/web") )
+				return new ME.MarketServer.Data.WebDBInfo(xmlWeb);
 			
 			return null;
 		}
@@ -613,8 +613,8 @@ namespace ME.MarketServer
 		{
 			XmlDocument xmlDoc = Universal( SubjectType.web_disk, ActionType.check, strCode, security );
 			
-			foreach ( XmlElement xmlLogin in ME.Ut.Xml.SelectNodes(xmlDoc, "/result/row") )
-				return new ME.MarketServer.Data.WebDiskInfo(xmlLogin);
+			foreach ( XmlElement xmlRow in ME.Ut.Xml.SelectNodes(xmlDoc, "/result/row") )
+				return new ME.MarketServer.Data.WebDiskInfo(xmlRow);
 			
 			return null;
 		}
@@ -999,8 +999,8 @@ namespace ME.MarketServer
 		/// </summary>
 		public static void SetAccessToWeb( string strDomena, int nCisloOZ )
 		{
-			int LoginID = Connector.GetLoginIDFromAgentNo( nCisloOZ.ToString() );
-			if ( LoginID <= 0 )
+			int nLoginID = Connector.GetLoginIDFromAgentNo( nCisloOZ.ToString() );
+			if ( nLoginID <= 0 )
 				throw new ExceptionMessage("Uživatel č. "+nCisloOZ+" nenalezen v databázi");
 
 			int nWebID = Connector.GetWebIDFromWebCode( strDomena );
@@ -1011,7 +1011,7 @@ namespace ME.MarketServer
 			url.AddParam("fun", "mwebs");
 			url.AddParam("sfun", "mwebaddrights");
 			url.AddParam("WebID", nWebID.ToString());
-			url.AddParam("LoginID",LoginID.ToString());
+			url.AddParam("LoginID",nLoginID.ToString());
 			url.AddParam("Submit", "Přidat");
 			url.AddParam("u", ME.Settings.Manager.ServerUcet);
 			url.AddParam("p", ME.Settings.Manager.ServerHeslo);
