@@ -159,8 +159,7 @@ namespace ME.DNS
 				if (resp.Answers[i].Record is MX)
 				{
 					MX mx = resp.Answers[i].Record as MX;
-					string strMail = mx.DomainName;
-					list[mx] = strMail;
+					list[mx] = mx.DomainName;
 				}
 			}
 

@@ -26,8 +26,7 @@ namespace ME.DNS
 
         public static Pointer operator +(Pointer pointer, int offset)
         {
-            Pointer nouveau = new Pointer(pointer.arrMessage, pointer.nPosition + offset);
-            return nouveau;
+            return new Pointer(pointer.arrMessage, pointer.nPosition + offset);
         }
 
         public byte Peek()
@@ -70,14 +69,14 @@ namespace ME.DNS
             // nLimit is lowered to each jump target, so every jump must go strictly backward. This
             // ends pointer loops such as a name pointing to itself.
             int nLimit = nPosition;
-            int lenght;
-            while ((lenght = reader.ReadByte()) != 0)
+            int nLength;
+            while ((nLength = reader.ReadByte()) != 0)
             {
                 // Top two bits set (0xC0) mark a compression pointer. Its low 14 bits are an
                 // offset: 0xC0 0x0C points to 12.
-                if ((lenght & (3 << 6)) == (3 << 6))
+                if ((nLength & (3 << 6)) == (3 << 6))
                 {
-                    int nTarget = ((lenght & ~(3 << 6)) << 8) | reader.ReadByte();
+                    int nTarget = ((nLength & ~(3 << 6)) << 8) | reader.ReadByte();
                     if (nTarget >= nLimit)
                         throw new FormatException("Invalid DNS name compression pointer: " + nTarget);
 
@@ -89,7 +88,7 @@ namespace ME.DNS
                     continue;
                 }
 
-                while (lenght-- > 0)
+                while (nLength-- > 0)
                     result.Append(reader.ReadChar());
 
                 // A dot is added only when another label follows. Peek does not see the end of a

@@ -8,12 +8,9 @@ namespace ME.DNS
 	[Serializable]
 	public class Question
 	{
-		/// <summary>
-		/// The type and class fields hold enum values despite their str prefix.
-		/// </summary>
 		private readonly string							strDomain;
-		private readonly EDnsType						strDnsType;
-		private readonly EDnsClass						strDnsClass;
+		private readonly EDnsType						eDnsType;
+		private readonly EDnsClass						eDnsClass;
 
 		/// <summary>
 		/// Gets the domain being queried for.
@@ -33,18 +30,18 @@ namespace ME.DNS
 		{
 			get
 			{
-				return strDnsType;
+				return eDnsType;
 			}
 		}
 
 		/// <summary>
-		/// Gets the DNS class being queried for. For most queries, this is going to be EDnsClass.Internet.
+		/// Gets the DNS class being queried for. For most queries, this is going to be EDnsClass.IN.
 		/// </summary>
 		public EDnsClass Class
 		{
 			get
 			{
-				return strDnsClass;
+				return eDnsClass;
 			}
 		}
 
@@ -52,7 +49,7 @@ namespace ME.DNS
 		/// Initializes a new instance of this class. An example, if you were querying
 		/// the mx record for hotmail, you would do something like:
 		/// 
-		/// <code>new Question("hotmail.com", EDnsType.MX, EDnsClass.Internet)</code>
+		/// <code>new Question("hotmail.com", EDnsType.MX, EDnsClass.IN)</code>
 		/// 
 		/// </summary>
 		/// <param name="domain">The domain to query for.</param>
@@ -66,8 +63,8 @@ namespace ME.DNS
 				throw new ArgumentNullException("domain");
 
 			strDomain = domain;
-			strDnsType = dnsType;
-			strDnsClass = dnsClass;
+			eDnsType = dnsType;
+			eDnsClass = dnsClass;
 		}
 		
 		/// <summary>
@@ -77,8 +74,8 @@ namespace ME.DNS
 		internal Question(Pointer pointer)
 		{
 			 strDomain = pointer.ReadDomain();
-			 strDnsType = (EDnsType)pointer.ReadShort();
-			 strDnsClass = (EDnsClass)pointer.ReadShort();
+			 eDnsType = (EDnsType)pointer.ReadShort();
+			 eDnsClass = (EDnsClass)pointer.ReadShort();
 		}
 	}
 }

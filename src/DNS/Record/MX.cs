@@ -48,7 +48,7 @@ namespace ME.DNS.Record
 		internal MX(Pointer pointer, ME.DNS.ResourceRecord.Base baseRec):
 			base(baseRec)
 		{
-			nPreference = (int) pointer.ReadShort();
+			nPreference = pointer.ReadShort();
 			strDomainName = pointer.ReadDomain();
 		}
 

@@ -94,7 +94,7 @@ namespace ME.DNS.ResourceRecord
             // The TTL is read as a signed int.
             this.nTtl = pointer.ReadInt();
             // The data length is used only for types not listed.
-            int Length = pointer.ReadShort();
+            int nLength = pointer.ReadShort();
 
             // Known types read their own data through the pointer. Record stays null for CNAME and
             // for any type not listed.
@@ -117,7 +117,7 @@ namespace ME.DNS.ResourceRecord
                     break;
                 default:
                     // Types not listed are passed over by their data length.
-                    while (Length-- > 0) pointer.ReadByte();
+                    while (nLength-- > 0) pointer.ReadByte();
                     break;
             }
         }
