@@ -95,8 +95,7 @@ namespace ME.Http
 					
 				try
 				{
-					Encoding enc = Encoding.GetEncoding(strEnc);
-					return enc;
+					return Encoding.GetEncoding(strEnc);
 				}
 				catch (Exception e)
 				{
@@ -147,8 +146,7 @@ namespace ME.Http
 				int n = strContentType.IndexOf(';');
 				if (n >= 0)
 				{
-					string s = strContentType.Substring(0, n);
-					return s;
+					return strContentType.Substring(0, n);
 				}
 				return strContentType;
 			}
