@@ -22,11 +22,11 @@ namespace ME.DNS.Record
         /// past the address data.
         /// </summary>
         internal AName(Pointer pointer, ME.DNS.ResourceRecord.Base baseRec) : base(baseRec) {
-            byte b1 = pointer.ReadByte();
-            byte b2 = pointer.ReadByte();
-            byte b3 = pointer.ReadByte();
-            byte b4 = pointer.ReadByte();
-            _ipAddress = System.Net.IPAddress.Parse(string.Format("{0}.{1}.{2}.{3}", b1, b2, b3, b4));
+            byte nOctet1 = pointer.ReadByte();
+            byte nOctet2 = pointer.ReadByte();
+            byte nOctet3 = pointer.ReadByte();
+            byte nOctet4 = pointer.ReadByte();
+            _ipAddress = System.Net.IPAddress.Parse(string.Format("{0}.{1}.{2}.{3}", nOctet1, nOctet2, nOctet3, nOctet4));
         }
     }
 }
