@@ -173,7 +173,7 @@ namespace ME.Http
 				if ( nLoadingCount < nMaxLoadingCount )
 				{
 					Interlocked.Increment( ref this.nLoadingCount );
-					ThreadPool.QueueUserWorkItem( new WaitCallback( Action ), req );
+					ThreadPool.QueueUserWorkItem( new WaitCallback( LoadRequest ), req );
 				}
 				else
 				{
@@ -217,10 +217,10 @@ namespace ME.Http
 		
 		
 		/// <summary>
-		/// Action
+		/// LoadRequest
 		/// </summary>
 		/// <param name="objParam"></param>
-		private void Action( object objParam )
+		private void LoadRequest( object objParam )
 		{
 			Request req = null;
 			
@@ -259,7 +259,7 @@ namespace ME.Http
 			// Next thread if any exists
 			if ( req != null )
 			{
-				ThreadPool.QueueUserWorkItem( new WaitCallback( Action ), req );
+				ThreadPool.QueueUserWorkItem( new WaitCallback( LoadRequest ), req );
 			}
 		}
 
