@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ME.Tests.Html
 {
-	/// <summary>Faults of issues 3 and 26 in parsing, writing and editing a document.</summary>
+	/// <summary>Faults in parsing, writing and editing a document.</summary>
 	public class DocFaultTests
 	{
 		static Doc Load(string strHTML)

@@ -7,7 +7,7 @@ namespace ME.Tests.Html
 {
 	using Parser = ME.Html.Parser;
 
-	/// <summary>Faults of issues 3 and 26 in the fast link scan and in Doc's links.</summary>
+	/// <summary>Faults in the fast link scan and in Doc's links.</summary>
 	public class LinkFaultTests
 	{
 		static ParserData Scan(string strURL, string strHTML)
@@ -73,7 +73,7 @@ namespace ME.Tests.Html
 				+ "<a href=\"mailto:a@b.cz\">m</a><a href=\"#top\">t</a><a href=\"x.htm\">x</a></body></html>");
 			Assert.Equal(new[] { "http://127.0.0.2/bg.gif", "http://127.0.0.1/dir/x.htm" }, Targets(doc.GetAllPageLinks()));
 
-			doc.TranslateURL(new JobTests.Prefixer(), "http://127.0.0.1/m/");
+			doc.TranslateURL(new UsageTests.Prefixer(), "http://127.0.0.1/m/");
 			Assert.Equal(new[] { "javascript:go()", "mailto:a@b.cz", "#top", "http://127.0.0.1/m/x.htm" },
 				doc.GetAllElementsOfType("a").Select(e => e.HREF).ToArray());
 		}

@@ -10,8 +10,8 @@ namespace ME.Tests.Html
 {
 	using Parser = ME.Html.Parser;
 
-	/// <summary>One test per job 2-8 of the guide, through the library's entry calls.</summary>
-	public class JobTests
+	/// <summary>One test per use of the library, through its entry calls.</summary>
+	public class UsageTests
 	{
 		public class Prefixer : ME.Html.Interface.ITranslateURL
 		{
@@ -22,7 +22,7 @@ namespace ME.Tests.Html
 		}
 
 		[Fact]
-		public void Job2_DecoderFindsCharsetFromMetaOrBytes()
+		public void DecoderFindsCharsetFromMetaOrBytes()
 		{
 			string strText = "Příliš žluťoučký kůň úpěl ďábelské ódy";
 			byte[] arrMeta = Encoding.GetEncoding(1250).GetBytes(
@@ -37,7 +37,7 @@ namespace ME.Tests.Html
 		}
 
 		[Fact]
-		public void Job3_ParseWriteBackAndXmlPaths()
+		public void ParseWriteBackAndXmlPaths()
 		{
 			Doc doc = new Doc();
 			doc.LoadFromString("<html><head><title>Ceník</title></head><body><!-- k --><p class=a>Ahoj <b>světe</b><br></p></body></html>");
@@ -55,7 +55,7 @@ namespace ME.Tests.Html
 		}
 
 		[Fact]
-		public void Job4_FindReadAndEditElements()
+		public void FindReadAndEditElements()
 		{
 			Doc doc = new Doc();
 			doc.LoadFromString("<html><body><div id=\"m\" style=\"color: red; margin: 1px 2px\">"
@@ -82,7 +82,7 @@ namespace ME.Tests.Html
 		}
 
 		[Fact]
-		public void Job5_LinksAbsoluteCollectedTranslatedAndScanned()
+		public void LinksAbsoluteCollectedTranslatedAndScanned()
 		{
 			string strHTML = "<html><body><a href=\"a.htm\" title=\"T\">Odkaz A</a><img src=\"img/p.gif\">"
 				+ "<div onclick=\"location='b.html'\">x</div></body></html>";
@@ -111,7 +111,7 @@ namespace ME.Tests.Html
 		}
 
 		[Fact]
-		public void Job6_EntitiesDecodeAndEncode()
+		public void EntitiesDecodeAndEncode()
 		{
 			// Decoded once: "&amp;lt;" gives "&lt;".
 			Assert.Equal("a < b &lt; é é ©", Parser.ReplaceEntities("a &lt; b &amp;lt; &eacute; &#233; &copy;"));
@@ -122,7 +122,7 @@ namespace ME.Tests.Html
 		}
 
 		[Fact]
-		public void Job7_RuleSetsParsedInALoopOverAStyleSheet()
+		public void RuleSetsParsedInALoopOverAStyleSheet()
 		{
 			string strCss = "h1, h2 { color: red; margin: 0 }\r\np.x{background: url(a.gif) no-repeat}\r\n";
 			List<string> arrRules = new List<string>();
@@ -135,7 +135,7 @@ namespace ME.Tests.Html
 		}
 
 		[Fact]
-		public void Job8_WriterReport()
+		public void WriterReport()
 		{
 			Writer w = new Writer();
 			w.StartDocument();
