@@ -172,42 +172,39 @@ namespace ME.Css
 			}
 		}
 
-		/// <summary>
-		/// Index 0 is Top, 1 Right, 2 Bottom, 3 Left, the same as the constants.
-		/// </summary>
 		public string BorderTopWidth {
 			get {
-				return arrBorderWidth[0];
+				return arrBorderWidth[Top];
 			}
 			set {
-				arrBorderWidth[0] = value;
+				arrBorderWidth[Top] = value;
 			}
 		}
 		
 		public string BorderLeftWidth {
 			get {
-				return arrBorderWidth[3];
+				return arrBorderWidth[Left];
 			}
 			set {
-				arrBorderWidth[3] = value;
+				arrBorderWidth[Left] = value;
 			}
 		}
 
 		public string BorderRightWidth {
 			get {
-				return arrBorderWidth[1];
+				return arrBorderWidth[Right];
 			}
 			set {
-				arrBorderWidth[1] = value;
+				arrBorderWidth[Right] = value;
 			}
 		}
 
 		public string BorderBottomWidth {
 			get {
-				return arrBorderWidth[2];
+				return arrBorderWidth[Bottom];
 			}
 			set {
-				arrBorderWidth[2] = value;
+				arrBorderWidth[Bottom] = value;
 			}
 		}
 
@@ -229,7 +226,7 @@ namespace ME.Css
 				return GetAttribute("border-top-color");
 			}
 			set {
-				arrBorderColor[0] = value;
+				arrBorderColor[Top] = value;
 			}
 		}
 		
@@ -238,7 +235,7 @@ namespace ME.Css
 				return GetAttribute("border-left-color");
 			}
 			set {
-				arrBorderColor[3] = value;
+				arrBorderColor[Left] = value;
 			}
 		}
 
@@ -247,7 +244,7 @@ namespace ME.Css
 				return GetAttribute("border-right-color");
 			}
 			set {
-				arrBorderColor[1] = value;
+				arrBorderColor[Right] = value;
 			}
 		}
 
@@ -256,7 +253,7 @@ namespace ME.Css
 				return GetAttribute("border-bottom-color");
 			}
 			set {
-				arrBorderColor[2] = value;
+				arrBorderColor[Bottom] = value;
 			}
 		}
 
@@ -271,37 +268,37 @@ namespace ME.Css
 
 		public string BorderTopStyle {
 			get {
-				return arrBorderStyle[0];
+				return arrBorderStyle[Top];
 			}
 			set {
-				arrBorderStyle[0] = value;
+				arrBorderStyle[Top] = value;
 			}
 		}
 		
 		public string BorderLeftStyle {
 			get {
-				return arrBorderStyle[3];
+				return arrBorderStyle[Left];
 			}
 			set {
-				arrBorderStyle[3] = value;
+				arrBorderStyle[Left] = value;
 			}
 		}
 
 		public string BorderRightStyle {
 			get {
-				return arrBorderStyle[1];
+				return arrBorderStyle[Right];
 			}
 			set {
-				arrBorderStyle[1] = value;
+				arrBorderStyle[Right] = value;
 			}
 		}
 
 		public string BorderBottomStyle {
 			get {
-				return arrBorderStyle[2];
+				return arrBorderStyle[Bottom];
 			}
 			set {
-				arrBorderStyle[2] = value;
+				arrBorderStyle[Bottom] = value;
 			}
 		}
 		
@@ -428,40 +425,40 @@ namespace ME.Css
 					LoadBorder(strValue);
 					break;
 				case "border-bottom-width":
-					arrBorderWidth[2] = strValue;
+					arrBorderWidth[Bottom] = strValue;
 					break;
 				case "border-left-width":
-					arrBorderWidth[3] = strValue;
+					arrBorderWidth[Left] = strValue;
 					break;
 				case "border-right-width":
-					arrBorderWidth[1] = strValue;
+					arrBorderWidth[Right] = strValue;
 					break;
 				case "border-top-width":
-					arrBorderWidth[0] = strValue;
+					arrBorderWidth[Top] = strValue;
 					break;
 				case "border-bottom-style":
-					arrBorderStyle[2] = strValue;
+					arrBorderStyle[Bottom] = strValue;
 					break;
 				case "border-left-style":
-					arrBorderStyle[3] = strValue;
+					arrBorderStyle[Left] = strValue;
 					break;
 				case "border-right-style":
-					arrBorderStyle[1] = strValue;
+					arrBorderStyle[Right] = strValue;
 					break;
 				case "border-top-style":
-					arrBorderStyle[0] = strValue;
+					arrBorderStyle[Top] = strValue;
 					break;
 				case "border-bottom-color":
-					arrBorderColor[2] = strValue;
+					arrBorderColor[Bottom] = strValue;
 					break;
 				case "border-left-color":
-					arrBorderColor[3] = strValue;
+					arrBorderColor[Left] = strValue;
 					break;
 				case "border-right-color":
-					arrBorderColor[1] = strValue;
+					arrBorderColor[Right] = strValue;
 					break;
 				case "border-top-color":
-					arrBorderColor[0] = strValue;
+					arrBorderColor[Top] = strValue;
 					break;
 				case "border-bottom":
 					LoadBorder3(strValue, Bottom);
@@ -496,31 +493,31 @@ namespace ME.Css
 					TokensToArray(strValue, arrMargin);
 					break;
 				case "margin-bottom":
-					arrMargin[2] = strValue;
+					arrMargin[Bottom] = strValue;
 					break;
 				case "margin-left":
-					arrMargin[3] = strValue;
+					arrMargin[Left] = strValue;
 					break;
 				case "margin-right":
-					arrMargin[1] = strValue;
+					arrMargin[Right] = strValue;
 					break;
 				case "margin-top":
-					arrMargin[0] = strValue;
+					arrMargin[Top] = strValue;
 					break;
 				case "padding":
 					TokensToArray(strValue, arrPadding);
 					break;
 				case "padding-bottom":
-					arrPadding[2] = strValue;
+					arrPadding[Bottom] = strValue;
 					break;
 				case "padding-left":
-					arrPadding[3] = strValue;
+					arrPadding[Left] = strValue;
 					break;
 				case "padding-right":
-					arrPadding[1] = strValue;
+					arrPadding[Right] = strValue;
 					break;
 				case "padding-top":
-					arrPadding[0] = strValue;
+					arrPadding[Top] = strValue;
 					break;
 				case "position":
 					strPosition = strValue;
@@ -620,23 +617,23 @@ namespace ME.Css
 					// example 1px/2px/1px/2px gives "1px 2px".
 					return Get4Value(arrMargin);
 				case "margin-bottom":
-					return arrMargin[2];
+					return arrMargin[Bottom];
 				case "margin-left":
-					return arrMargin[3];
+					return arrMargin[Left];
 				case "margin-right":
-					return arrMargin[1];
+					return arrMargin[Right];
 				case "margin-top":
-					return arrMargin[0];
+					return arrMargin[Top];
 				case "padding":
 					return Get4Value(arrPadding);
 				case "padding-bottom":
-					return arrPadding[2];
+					return arrPadding[Bottom];
 				case "padding-left":
-					return arrPadding[3];
+					return arrPadding[Left];
 				case "padding-right":
-					return arrPadding[1];
+					return arrPadding[Right];
 				case "padding-top":
-					return arrPadding[0];
+					return arrPadding[Top];
 				case "position":
 					return strPosition;
 				default:
