@@ -328,8 +328,7 @@ namespace ME.Css
 		/// form; for example cursor "auto" is not carried over.
 		/// </summary>
 		public RuleSetInner Clone(Element elem) {
-			RuleSetInner stylClone = new RuleSetInner(elem, StyleString);
-			return stylClone;
+			return new RuleSetInner(elem, StyleString);
 		} 
 
 		/// <summary>Vymaze vsechny deklarace, jako u nove instance.</summary>
@@ -559,8 +558,7 @@ namespace ME.Css
 					// four sides agree on width, style and color.
 					SortedList arrData = new SortedList();
 					StoreBorder(arrData);
-					string strBorder = arrData["border"] as string;
-					return strBorder;
+					return arrData["border"] as string;
 				case "border-bottom-width":
 					return BorderBottomWidth;
 				case "border-left-width":
@@ -645,8 +643,7 @@ namespace ME.Css
 		public void MergeFrom(RuleSetInner styl) {
 			// Goes through the other set's rendered text, so its values override ours property by
 			// property and our properties absent there are kept.
-			string str = styl.StyleString;
-			InitFromStyleString(str);
+			InitFromStyleString(styl.StyleString);
 		}
 		
 		/// <summary>
@@ -695,11 +692,11 @@ namespace ME.Css
 			// Starts from a copy so merging the shorthand parts never changes arrAttrs.
 			SortedList arrData = new SortedList(arrAttrs);
 			// Single-value fields held outside arrAttrs that must be copied in by name.
-			string[] arrLonly = {"azimuth", "border-spacing", "cursor"};
+			string[] arrSingleNames = {"azimuth", "border-spacing", "cursor"};
 			// V Atributech nic hromadného není
 			ResetStupidValues();
 			
-			foreach(string strName in arrLonly) {
+			foreach(string strName in arrSingleNames) {
 				string strValue = GetAttribute(strName);
 				if (strValue != null) arrData[strName] = strValue;
 			}
@@ -1077,15 +1074,14 @@ namespace ME.Css
 		}
 		
 		// <border-top-width> || <border-style> || <border-color>
-		private string GetBorderWSC(int nCorner) {
+		private string GetBorderWSC(int nSide) {
 			// Needs all three parts on the side; otherwise null.
-			if (arrBorderWidth[nCorner] == null 
-				|| arrBorderStyle[nCorner] == null 
-				|| arrBorderColor[nCorner] == null) return null;
-			string strPom = Ut.Text.SureString(arrBorderWidth[nCorner])
-				 	+ " " + Ut.Text.SureString(arrBorderStyle[nCorner])
-				 	+ " " + Ut.Text.SureString(arrBorderColor[nCorner]);
-			return strPom;
+			if (arrBorderWidth[nSide] == null 
+				|| arrBorderStyle[nSide] == null 
+				|| arrBorderColor[nSide] == null) return null;
+			return Ut.Text.SureString(arrBorderWidth[nSide])
+				 	+ " " + Ut.Text.SureString(arrBorderStyle[nSide])
+				 	+ " " + Ut.Text.SureString(arrBorderColor[nSide]);
 		}
 		
 		protected void TokensToArray(string strStyle, string[] arrData) {
@@ -1156,21 +1152,20 @@ namespace ME.Css
 				// nech mezery
 				while (nPos < nLen && Char.IsWhiteSpace(strValue[nPos])) nPos++;
 				if (nPos >= nLen) return arrTokens;
-				int nA = nPos;
+				int nTokenEnd = nPos;
 				// Pokud je to URL nebo jiná funkce (rgb(, rgba(...), tak tam mu chci podstrkovat rovnou všechno
-				int nName = nA;
+				int nName = nTokenEnd;
 				while (nName < nLen && (Char.IsLetter(strValue[nName]) || strValue[nName] == '-')) nName++;
-				if (nName > nA && nName < nLen && strValue[nName] == '(') {
-					nA = nName;
-					while (nA < nLen && strValue[nA] != ')') nA++; // není dovolen odpad uprostřed
+				if (nName > nTokenEnd && nName < nLen && strValue[nName] == '(') {
+					nTokenEnd = nName;
+					while (nTokenEnd < nLen && strValue[nTokenEnd] != ')') nTokenEnd++; // není dovolen odpad uprostřed
 				}
 				// najdi další mezeru
-				while (nA < nLen && ! Char.IsWhiteSpace(strValue[nA])) {
-					nA++;
+				while (nTokenEnd < nLen && ! Char.IsWhiteSpace(strValue[nTokenEnd])) {
+					nTokenEnd++;
 				}
-				string strTmp = strValue.Substring(nPos, nA-nPos);
-				arrTokens.Add(strTmp);
-				nPos = nA;
+				arrTokens.Add(strValue.Substring(nPos, nTokenEnd-nPos));
+				nPos = nTokenEnd;
 			}
 		}
 	}
