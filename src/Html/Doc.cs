@@ -1032,7 +1032,7 @@ namespace ME.Html
         // For UTF-8 a U+FEFF character is prepended unless already present, so the bytes start
         // with EF BB BF; empty output gets no BOM.
         if (strHTML.Length > 0)
-          if ((int)strHTML[0] != 0xFEFF) strHTML = "\uFEFF" + strHTML;
+          if (strHTML[0] != 0xFEFF) strHTML = "\uFEFF" + strHTML;
       }
 
       Encoding eco = Encoding.GetEncoding(nCodePage);

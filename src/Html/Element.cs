@@ -817,7 +817,7 @@ namespace ME.Html
 			foreach (Atom atom in this.arrAtoms) {
 				switch (atom.Typ) {
 				case AtomTyp.TypRemark:
-					arrData.Add((Remark) atom);
+					arrData.Add(atom);
 					break;
 				case AtomTyp.TypElement:
 					Element elem = atom as Element;
@@ -1469,7 +1469,7 @@ namespace ME.Html
 					case "script":
 						break;
 					default:
-						arr.Add(((Element)atom).InnerText);
+						arr.Add(elem.InnerText);
 						break;
 					}
 					if (bBreakSeparator) AppendSpaceSeparator(arr);

@@ -132,8 +132,7 @@ namespace ME.Html
 				}
 				if (nEncEnd <= nEnc)
 					return null;
-				string strEncoding = strContent.Substring (nEnc, nEncEnd - nEnc);
-				return strEncoding;
+				return strContent.Substring (nEnc, nEncEnd - nEnc);
 			}
 			else
 				return null;

@@ -187,10 +187,8 @@ namespace ME.Html
                                 int nUrlPos = stcContent.IndexOfNoCase ("URL=");
                                 if (nUrlPos >= 0)
                                 {
-                                    Parameter parRefreshURL = new Parameter ();
                                     // Skips the four characters of "URL=".
-                                    parRefreshURL.Value = stcContent.Substring (nUrlPos + 4);
-                                    parserData.AddPageLink (parRefreshURL.Value, bIsA);
+                                    parserData.AddPageLink (stcContent.Substring (nUrlPos + 4), bIsA);
                                     return;
                                 }
                             }
@@ -534,9 +532,8 @@ namespace ME.Html
                 char c = Entities.GetCharFromName (strEntity);
                 if (c != '\0')
                 {
-                    string str = c.ToString ();
                     // Only this occurrence is replaced.
-                    strData = strData.Remove (nPos, strEntity.Length).Insert (nPos, str);
+                    strData = strData.Remove (nPos, strEntity.Length).Insert (nPos, c.ToString ());
                     ++nPos;
                 }
                 else

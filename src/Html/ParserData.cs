@@ -330,12 +330,7 @@ namespace ME.Html
         // Fragment links such as "#top" are kept as they are and are not resolved against BaseURL.
         if (stcPath[0]=='#') return stcPath.Value;
 
-		string str;
-		
-		str = ME.Ut.File.CompleteURL(stcPath.Value, this.BaseURL, ME.Ut.ProtocolType.HTTP);
-		
-
-        return str;
+        return ME.Ut.File.CompleteURL(stcPath.Value, this.BaseURL, ME.Ut.ProtocolType.HTTP);
 
       }
       else

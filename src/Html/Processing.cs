@@ -16,11 +16,9 @@ namespace ME.Html
 		}
 		static void RemoveMsoStuff( Doc doc)
 		{
-			Element elem;
 			string strClass;
-			foreach( Element elem1 in doc.AllElements)
+			foreach( Element elem in doc.AllElements)
 			{
-				elem = (Element) elem1;
 				// Only attribute names that begin with lowercase "mso" are removed, while the
 				// class check below lowercases the value before testing.
 				foreach( string strAttr in elem.AttributeNames)

@@ -15,10 +15,8 @@ namespace ME.Html
 			get
 			{
 				ArrayList coll = new ArrayList();
-				Element elem;
-				foreach( Element elem1 in GetElementsOfType("option"))
+				foreach( Element elem in GetElementsOfType("option"))
 				{
-					elem = (Element) elem1;
                     coll.Add(elem.InnerText);
 				}
 				return coll.ToArray(typeof(string)) as string[];
@@ -55,10 +53,8 @@ namespace ME.Html
 		/// </summary>
 		public string GetOptionValue( string strName)
 		{
-			Element elem;
-			foreach( Element elem1 in GetElementsOfType("option"))
+			foreach( Element elem in GetElementsOfType("option"))
 			{
-				elem = (Element) elem1;
 				if( elem.InnerText == strName)
 					return elem["value"];
 			}
