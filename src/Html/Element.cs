@@ -813,15 +813,15 @@ namespace ME.Html
 		}
 
 		/// <summary>Najde rekurzivne vsechny komentare v tomto elementu.</summary>
-		public void GetAllRemarks(ArrayList arrData) {
+		public void GetAllRemarks(ArrayList arrRemarks) {
 			foreach (Atom atom in this.arrAtoms) {
 				switch (atom.Typ) {
 				case AtomTyp.TypRemark:
-					arrData.Add(atom);
+					arrRemarks.Add(atom);
 					break;
 				case AtomTyp.TypElement:
 					Element elem = atom as Element;
-					elem.GetAllRemarks(arrData);
+					elem.GetAllRemarks(arrRemarks);
 					break;
 				}
 			}
@@ -1012,48 +1012,48 @@ namespace ME.Html
 				if (Parser.IsItElementTag(arrHTML, nPos)) {
 					int nStartTemp = nPos;
 					int nEndTemp = Parser.FindTagEnd(arrHTML, nPos);
-					StringContent strName;
-					StringContent strAttribs;
+					StringContent stcName;
+					StringContent stcAttribs;
 					bool bSelfEnd;
-					Parser.ParseTag(arrHTML, nStartTemp, nEndTemp, out strName, out strAttribs, out bSelfEnd);
+					Parser.ParseTag(arrHTML, nStartTemp, nEndTemp, out stcName, out stcAttribs, out bSelfEnd);
 
 					// An inline or heading/paragraph element cannot contain a block element, so a
 					// block start tag is read as the missing close of this one, unless the
 					// document asks to keep incorrect input.
-					if ((bInline || bInside) && IsBlockLevelElement((string)strName) && !doc.PreserveIncorrectInput) {
+					if ((bInline || bInside) && IsBlockLevelElement((string)stcName) && !doc.PreserveIncorrectInput) {
 						break;	// chybi uzaviraci element
 					}
 					// A p never contains a table; the table becomes a sibling after the p.
 					if (Ut.Text.EqualNoCase(strTagName, "p") &&
-						Ut.Text.EqualNoCase(strName, "table"))
+						Ut.Text.EqualNoCase(stcName, "table"))
 					{
 						break;
 					}
 					// Links do not nest: a second "a" start tag closes the open one.
 					if (Ut.Text.EqualNoCase(strTagName, "a") &&
-						Ut.Text.EqualNoCase(strName, "a")) {
+						Ut.Text.EqualNoCase(stcName, "a")) {
 						break;
 					}
 					// Only the matching end tag is consumed (nPos moves past it); any other end
 					// tag is left in place for an ancestor to handle.
-					if (strName.Length > 0 && strName[0] == '/') {	// konec tagu
-						if (Ut.Text.EqualNoCase(strName, strEndTagName)) {
+					if (stcName.Length > 0 && stcName[0] == '/') {	// konec tagu
+						if (Ut.Text.EqualNoCase(stcName, strEndTagName)) {
 							nPos = nEndTemp;
 							break;
 						} else {
-							StringContent strContentName = strName.Substring(1);
+							StringContent stcClosedName = stcName.Substring(1);
 							// An end tag that matches an ancestor closes this element implicitly,
 							// so that "<div><b>x</div>" closes the b and then the div.
-							if (HasParentOfType(strContentName)) {
+							if (HasParentOfType(stcClosedName)) {
 								break;
-							} else if (bInline && IsBlockLevelElement((string)strName)) {
+							} else if (bInline && IsBlockLevelElement((string)stcName)) {
 								break;
 							}
 						}
 					}
 					// Tags such as li, td, tr and p end when a sibling of the same kind starts;
 					// see MustEndBefore.
-					if (MustEndBefore((string)strName)) {
+					if (MustEndBefore((string)stcName)) {
 						break;
 					}
 				}
