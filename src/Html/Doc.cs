@@ -349,9 +349,9 @@ namespace ME.Html
     {
       // The copy is made by reparsing OuterHTML, so URL, UserInfo, the code page and the loading
       // flags are not carried over, and a generated DOCTYPE becomes a real one in the copy.
-      Doc dlo = new Doc();
-      dlo.LoadFromString(OuterHTML);
-      return dlo;
+      Doc docCopy = new Doc();
+      docCopy.LoadFromString(OuterHTML);
+      return docCopy;
     }
 
     /// <summary>
@@ -401,23 +401,23 @@ namespace ME.Html
       elemAll = new Element("", this);
 
       // Postupně se vyrábějí atomy až do závěru
-      bool bError;
+      bool bIsEndTag;
       char[] collChars;
-      Atom dtmNext;
+      Atom atomNext;
       while (true)
       {
         collChars = strHTML.ToCharArray();
-        // A null atom with bError set does not end the loop; the parser is called again. Only a
-        // null atom without an error means the end of input.
-        dtmNext = Parser.ParseAtom(this, collChars, null, ref nPos, out bError, false);
-        if (dtmNext != null)
+        // A null atom with bIsEndTag set does not end the loop; the parser is called again. Only a
+        // null atom without an end tag means the end of input.
+        atomNext = Parser.ParseAtom(this, collChars, null, ref nPos, out bIsEndTag, false);
+        if (atomNext != null)
         {
-          elemAll.AddAtom(dtmNext);
+          elemAll.AddAtom(atomNext);
         }
         else
         {
           // This is the only exit from the loop.
-          if (!bError) break; // definitivní konec dokumentu
+          if (!bIsEndTag) break; // definitivní konec dokumentu
         }
       }
       
@@ -441,9 +441,9 @@ namespace ME.Html
 
       // Poznamenat html element, pokud existuje.
       coll = elemAll.ElementsOfType("html");
-      foreach (Element hcr in coll)
+      foreach (Element elem in coll)
       {
-        elemHTML = hcr;
+        elemHTML = elem;
         break;
       }
       }
@@ -594,11 +594,11 @@ namespace ME.Html
       // Round-trips the tree through its own output and checks element count and original tag
       // names; Debug.Assert only fires in debug builds.
       string strHTML2 = elemAll.OuterHTML;
-      Doc dlo = new Doc();
-      dlo.LoadFromString(strHTML2);
+      Doc docCopy = new Doc();
+      docCopy.LoadFromString(strHTML2);
       
       Element[] collEls1 = this.AllElements;
-      Element[] collEls2 = dlo.AllElements;
+      Element[] collEls2 = docCopy.AllElements;
       System.Diagnostics.Debug.Assert(collEls1.Length == collEls2.Length);
 
       for (int i = 0; i < collEls1.Length; i++)
@@ -637,14 +637,14 @@ namespace ME.Html
     public string GetTextBehind(string strMatch)
     {
       int nLen = strMatch.Length;
-      Atom[] arrAtoms2 = Body.AllAtoms;
-      int nCount = arrAtoms2.Length;
+      Atom[] arrBodyAtoms = Body.AllAtoms;
+      int nCount = arrBodyAtoms.Length;
       for (int i = 0; i < nCount; i++)
       {
-        Atom dta = arrAtoms2[i];
-        if (dta.Typ != AtomTyp.TypData) continue;
-        Data dd = dta as Data;
-        string strInnerHTML = dd.Text;
+        Atom atom = arrBodyAtoms[i];
+        if (atom.Typ != AtomTyp.TypData) continue;
+        Data data = atom as Data;
+        string strInnerHTML = data.Text;
         if (Ut.Text.IsEmpty(strInnerHTML)) continue;
         // The text following the match in the same Data atom is returned trimmed, e.g. "Price:
         // 100" with "Price:" gives "100".
@@ -666,10 +666,10 @@ namespace ME.Html
           i++;
           for (; i < nCount; i++)
           {
-            dta = arrAtoms2[i];
-            if (dta.Typ != AtomTyp.TypData) continue;
-            dd = dta as Data;
-            strInnerHTML = dd.Text;
+            atom = arrBodyAtoms[i];
+            if (atom.Typ != AtomTyp.TypData) continue;
+            data = atom as Data;
+            strInnerHTML = data.Text;
             if (Ut.Text.IsEmpty(strInnerHTML)) continue;
             return strInnerHTML.Trim();
           }
@@ -736,7 +736,7 @@ namespace ME.Html
     /// </summary>
     public Element FindFormBySubmitButtonText(string strButtonText)
     {
-      Element elemRCP = null;
+      Element elemFound = null;
 
       Element[] collForms = this.GetAllElementsOfType("form");
       foreach (Element elemForm in collForms)
@@ -749,16 +749,16 @@ namespace ME.Html
           {
             // The break below only leaves the button loop, so a second form with the same button
             // text reaches this throw, while two such buttons in one form do not.
-            if (elemRCP != null)
+            if (elemFound != null)
               throw new ExceptionMessage("Více formů obsahuje submit button \"" +
                 strButtonText + "\" na stránce " + this.URL);
-            elemRCP = elemForm;
+            elemFound = elemForm;
             break;
           }
         }
       }
 
-      return elemRCP;
+      return elemFound;
 
     }
 
@@ -778,14 +778,14 @@ namespace ME.Html
       string[] arr = Ut.Text.SplitToSectionsStr(strContent, ';');
       if (arr.Length == 2)
       {
-        string str2 = arr[1];
-        if (str2.ToLower().StartsWith("url")) 
+        string strPart = arr[1];
+        if (strPart.ToLower().StartsWith("url")) 
         {
-          str2 = str2.Substring(3).Trim();
-          if (str2.StartsWith("=")) 
+          strPart = strPart.Substring(3).Trim();
+          if (strPart.StartsWith("=")) 
           {
-            str2 = str2.Substring(1);
-            return Ut.Text.TrimQuotes(str2);
+            strPart = strPart.Substring(1);
+            return Ut.Text.TrimQuotes(strPart);
           }
         }
       }
@@ -853,15 +853,15 @@ namespace ME.Html
       GetAllLinksInternal(bTranslate, out arrPages, out arrNonPages, out arrScripts, fun, obj);
       // SortedList keys remove duplicate target URIs and sort the result, so the string arrays can
       // be shorter than the Link arrays.
-      SortedList lst0 = new SortedList();
-      SortedList lst1 = new SortedList();
-      SortedList lst2 = new SortedList();
-      foreach (Link lnk2 in arrPages) lst0[lnk2.TgtURIFine] = lnk2.TgtURIFine;
-      foreach (Link lnk2 in arrNonPages) lst1[lnk2.TgtURIFine] = lnk2.TgtURIFine;
-      foreach (Link lnk2 in arrScripts) lst2[lnk2.TgtURIFine] = lnk2.TgtURIFine;
-      arrPagesOut    = Ut.List.KeysToArray(lst0, typeof(string)) as string[];
-      arrNonPagesOut = Ut.List.KeysToArray(lst1, typeof(string)) as string[];
-      arrScriptsOut  = Ut.List.KeysToArray(lst2, typeof(string)) as string[];    
+      SortedList lstPages = new SortedList();
+      SortedList lstNonPages = new SortedList();
+      SortedList lstScripts = new SortedList();
+      foreach (Link lnk in arrPages) lstPages[lnk.TgtURIFine] = lnk.TgtURIFine;
+      foreach (Link lnk in arrNonPages) lstNonPages[lnk.TgtURIFine] = lnk.TgtURIFine;
+      foreach (Link lnk in arrScripts) lstScripts[lnk.TgtURIFine] = lnk.TgtURIFine;
+      arrPagesOut    = Ut.List.KeysToArray(lstPages, typeof(string)) as string[];
+      arrNonPagesOut = Ut.List.KeysToArray(lstNonPages, typeof(string)) as string[];
+      arrScriptsOut  = Ut.List.KeysToArray(lstScripts, typeof(string)) as string[];    
     }
 
     /// <summary>
@@ -955,9 +955,9 @@ namespace ME.Html
                   strHRef = fun.Translate(strHRef, obj);
                   // Everything up to and including "URL=" is kept, and the rest of the content is
                   // replaced by the translated address.
-                  string strPose2 = strRef.Substring(0, n + 4);
-                  strPose2 += strHRef;
-                  elem["content"] = strPose2;
+                  string strContent = strRef.Substring(0, n + 4);
+                  strContent += strHRef;
+                  elem["content"] = strContent;
                 }
                 else 
                 {
@@ -1106,25 +1106,25 @@ namespace ME.Html
       // The root must have exactly one child element, which acts as the single document root.
       if (elemXML.ChildElements.Length != 1)
         throw new ExceptionMessage("XML soubor má jiný počet hlavních elementů než jeden:\n" + URL);
-      ArrayList arr1 = new ArrayList();
-      arr1.Add(elemXML);
-      ArrayList arr2 = new ArrayList();
+      ArrayList arrLevel = new ArrayList();
+      arrLevel.Add(elemXML);
+      ArrayList arrNext = new ArrayList();
       for (int i = 0; i < arrSects.Length; i++)
       {
         string strName = arrSects[i];
-        arr2 = new ArrayList();
-        foreach (Element el1 in arr1)
+        arrNext = new ArrayList();
+        foreach (Element elemParent in arrLevel)
         {
-          foreach (Atom at1 in el1.ChildAtoms)
+          foreach (Atom atom in elemParent.ChildAtoms)
           {
-            Element el2 = at1 as Element;
-            if (el2 != null && ME.Ut.Text.EqualNoCase(el2.TagName, strName)) arr2.Add(el2);
+            Element elemChild = atom as Element;
+            if (elemChild != null && ME.Ut.Text.EqualNoCase(elemChild.TagName, strName)) arrNext.Add(elemChild);
           }
         }
-        arr1 = arr2;
+        arrLevel = arrNext;
       }
 
-      return arr2.ToArray(typeof(Element)) as Element[];
+      return arrNext.ToArray(typeof(Element)) as Element[];
     }
 
     /// <summary>
