@@ -19,8 +19,8 @@ namespace ME.Html
             ParserData parserData;
             GetAllLinks (strURL, arrHTML, out parserData);
             ArrayList alLinks = new ArrayList ();
-            foreach (Link plinkCur in parserData.ArrPages)
-                alLinks.Add (plinkCur);
+            foreach (Link linkCur in parserData.ArrPages)
+                alLinks.Add (linkCur);
             foreach (Link linkCur in parserData.ArrNonPages)
                 alLinks.Add (linkCur);
             foreach (Link linkCur in parserData.ArrScripts)
@@ -65,14 +65,14 @@ namespace ME.Html
                     }
                     else
                     {
-                        StringContent stcTagName1, stcAttribs;
+                        StringContent stcCurTagName, stcAttribs;
                         bool bIsSelfEnding;
                         int nTagEnd = FindTagEnd (arrHTML, nCurPos);
-                        ParseTag (arrHTML, nCurPos, nTagEnd, out stcTagName1, out stcAttribs, out bIsSelfEnding);
-                        AnalyzeTag (stcTagName1, stcAttribs, parserData);
+                        ParseTag (arrHTML, nCurPos, nTagEnd, out stcCurTagName, out stcAttribs, out bIsSelfEnding);
+                        AnalyzeTag (stcCurTagName, stcAttribs, parserData);
                         // Remembers the last tag name, so that the following text is known to be
                         // inside "title" when that tag was just opened.
-                        stcTagName = stcTagName1;
+                        stcTagName = stcCurTagName;
                         nCurPos = nTagEnd;
                     }
                 }
@@ -249,7 +249,7 @@ namespace ME.Html
         /// </summary>
         private static StringContent[] GetAllUrlFromStyle (StringContent stcStyle)
         {
-            ArrayList alData = new ArrayList ();
+            ArrayList alURLs = new ArrayList ();
             int nPos = 0;
             while (nPos < stcStyle.Length && nPos >= 0)
             {
@@ -257,17 +257,17 @@ namespace ME.Html
                 if (nPos < 0)
                     break;
                 // An unclosed url( ends the search, and nothing after it is collected.
-                int nPos2 = stcStyle.IndexOf (')', nPos);
-                if (nPos2 < 0)
+                int nUrlEnd = stcStyle.IndexOf (')', nPos);
+                if (nUrlEnd < 0)
                     break;
                 // The +4 and -4 skip the four characters of "url(".
-                StringContent stcURL = stcStyle.Substring (nPos + 4, nPos2 - nPos - 4);
+                StringContent stcURL = stcStyle.Substring (nPos + 4, nUrlEnd - nPos - 4);
                 stcURL.Trim ();
                 stcURL.TrimQuotes ();
-                alData.Add (stcURL);
-                nPos = nPos2 + 1;
+                alURLs.Add (stcURL);
+                nPos = nUrlEnd + 1;
             }
-            return alData.ToArray (typeof (StringContent)) as StringContent[];
+            return alURLs.ToArray (typeof (StringContent)) as StringContent[];
         }
         /// <summary>
         /// Returns the first attribute whose name matches, ignoring case. If there is no match, it

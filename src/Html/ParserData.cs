@@ -355,9 +355,9 @@ namespace ME.Html
       // Such links go into no list and, for an anchor, do not become current. Later AddText calls
       // therefore still feed the previous current link.
       if (stcLink.StartsWithNoCase("javascript:") || stcLink.StartsWithNoCase("mailto:")) return;
-      string stcLinkString = this.GetAbsolute(stcLink);
+      string strAbsURL = this.GetAbsolute(stcLink);
       // The Link records the absolute address.
-      Link link = new Link(this.URL, stcLinkString, stcLink);
+      Link link = new Link(this.URL, strAbsURL, stcLink);
 
        arrList.Add(link);
 

@@ -72,11 +72,11 @@ namespace ME.Html
       foreach (StringContent stcLine in arrLines)
       {
         StringContent[] arrMatch = GetStringLiterals(stcLine);
-        foreach (StringContent strMatch in arrMatch)
+        foreach (StringContent stcMatch in arrMatch)
         {
-          int nPos = strMatch.LastIndexOf('.');
+          int nPos = stcMatch.LastIndexOf('.');
           if (nPos < 0) continue;
-          string strSuffix = strMatch.Substring(nPos).Value.ToLower();
+          string strSuffix = stcMatch.Substring(nPos).Value.ToLower();
           switch (strSuffix)
           {
             case ".html":
@@ -88,7 +88,7 @@ namespace ME.Html
             case ".bmp":
             case ".js":
             case ".swf":
-              arrLinks.Add(strMatch);
+              arrLinks.Add(stcMatch);
               break;
           }
         }
@@ -120,8 +120,8 @@ namespace ME.Html
         if (stcLitUnchecked.CountChars('\'') > 0 || stcLitUnchecked.CountChars('"') > 0)
         {
           StringContent[] arrLiterals = GetStringLiterals(stcLitUnchecked);
-          foreach (StringContent strLit in arrLiterals)
-            arrLinks.Add(strLit);
+          foreach (StringContent stcLit in arrLiterals)
+            arrLinks.Add(stcLit);
         }
         // Scanning resumes after the closing quote, so quotes inside the literal are never taken
         // as openers at this level.
