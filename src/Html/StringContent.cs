@@ -346,18 +346,16 @@ namespace ME.Html
       {
         if (this[nPos] == strMatch[0])
         { // Začíná místo - jdeme porovnávat
-          bool bMatch = false;
+          bool bMismatch = false;
           for (int i = 1; i < nMatch; i++)
           {
             if (this[nPos + i] != strMatch[i])
             {
-              // bMatch is set on a mismatch, so it means "mismatch found"; a full match leaves it
-              // false.
-              bMatch = true;
+              bMismatch = true;
               break;
             }
           }
-          if (!bMatch) return nPos;
+          if (!bMismatch) return nPos;
         }
         nPos++;
       }

@@ -178,9 +178,9 @@ namespace ME.Html
       if (!bInTable)
         throw new ArgumentException("Tabulka není založena");
       TableRowStart(strStyle);
-      foreach (object strText in arrColumns)
+      foreach (object objCell in arrColumns)
       {
-        TableAddCell(strText);
+        TableAddCell(objCell);
       }
       // The flag is cleared before the closing tag is added, leaving the writer ready for the next
       // row.
