@@ -89,18 +89,18 @@ namespace ME
 		{
 			Parser.SkipWhiteSpaces(strData,ref nPos);
 
-			int		nStart=nPos;
+			int		nEnd=nPos;
 
-			for(int l=strData.Length ; nStart<l ; nStart++)
+			for(int l=strData.Length ; nEnd<l ; nEnd++)
 			{
-				if(!Char.IsDigit(strData[nStart]))
+				if(!Char.IsDigit(strData[nEnd]))
 					break;
 			}
 
-			if(nStart == nPos)
+			if(nEnd == nPos)
 				return nDefault;
 
-			string	strInt = strData.Substring(nPos,nStart-nPos);
+			string	strInt = strData.Substring(nPos,nEnd-nPos);
 
 			return Int32.Parse(strInt);
 		}
@@ -112,17 +112,17 @@ namespace ME
 		static public string GetThisWord(string strData , ref int nPos)
 		{
 			int			nLength = strData.Length;
-			int			nStart=nPos;
+			int			nEnd=nPos;
 
-			for(; nStart<nLength ; nStart++)
+			for(; nEnd<nLength ; nEnd++)
 			{
-				if(Char.IsWhiteSpace(strData[nStart]))
+				if(Char.IsWhiteSpace(strData[nEnd]))
 					break;
 			}
 
-			string	strWord =strData.Substring(nPos,nStart-nPos);
+			string	strWord =strData.Substring(nPos,nEnd-nPos);
 					
-			nPos = nStart;
+			nPos = nEnd;
 
 			return strWord;
 		}
