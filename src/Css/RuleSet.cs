@@ -49,10 +49,10 @@ namespace ME.Css
 			string strSelectorText = strData.Substring(nPos, nBlockBegin-nPos);
 			string[] arrParsedText = Text.SplitToSectionsStr(strSelectorText, ',');
 			foreach(string strSelector in arrParsedText) {
-				string strSelector2 = strSelector.Trim();
-				if (strSelector2.Length == 0) continue;
+				string strTrimmed = strSelector.Trim();
+				if (strTrimmed.Length == 0) continue;
 				Selector selector = new Selector();
-				selector.Parse(strSelector2);
+				selector.Parse(strTrimmed);
 				arrSelectors.Add(selector);
 			}
 			nPos = nBlockBegin;
