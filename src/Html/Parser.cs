@@ -358,7 +358,7 @@ namespace ME.Html
         {
             try
             {
-                // nGlobalDepth counts nested calls, because element parsing presumably recurses
+                // nGlobalDepth counts nested calls, because element parsing recurses
                 // back into this method. More than 800 levels is treated as a syntax error. The
                 // finally block undoes the increment on every exit path, including this throw.
                 ++nGlobalDepth;
