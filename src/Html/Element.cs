@@ -1254,11 +1254,11 @@ namespace ME.Html
 				strNextXPath = null;
 			}
 			ArrayList arrChild = new ArrayList();
-			foreach (Element elem0 in this.ChildElements) {
-				if (!Ut.Text.EqualNoCase(elem0.TagName, strElem)) continue;
-				if (strNextXPath == null) arrChild.Add(elem0);
-				else                      foreach (Element elem1 in elem0.XPathGetElements(strNextXPath))
-					arrChild.Add(elem1);
+			foreach (Element elemChild in this.ChildElements) {
+				if (!Ut.Text.EqualNoCase(elemChild.TagName, strElem)) continue;
+				if (strNextXPath == null) arrChild.Add(elemChild);
+				else                      foreach (Element elemFound in elemChild.XPathGetElements(strNextXPath))
+					arrChild.Add(elemFound);
 			}
 			return arrChild.ToArray(typeof(Element)) as Element[];
 		}
