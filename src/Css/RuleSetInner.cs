@@ -172,42 +172,39 @@ namespace ME.Css
 			}
 		}
 
-		/// <summary>
-		/// Index 0 is Top, 1 Right, 2 Bottom, 3 Left, the same as the constants.
-		/// </summary>
 		public string BorderTopWidth {
 			get {
-				return arrBorderWidth[0];
+				return arrBorderWidth[Top];
 			}
 			set {
-				arrBorderWidth[0] = value;
+				arrBorderWidth[Top] = value;
 			}
 		}
 		
 		public string BorderLeftWidth {
 			get {
-				return arrBorderWidth[3];
+				return arrBorderWidth[Left];
 			}
 			set {
-				arrBorderWidth[3] = value;
+				arrBorderWidth[Left] = value;
 			}
 		}
 
 		public string BorderRightWidth {
 			get {
-				return arrBorderWidth[1];
+				return arrBorderWidth[Right];
 			}
 			set {
-				arrBorderWidth[1] = value;
+				arrBorderWidth[Right] = value;
 			}
 		}
 
 		public string BorderBottomWidth {
 			get {
-				return arrBorderWidth[2];
+				return arrBorderWidth[Bottom];
 			}
 			set {
-				arrBorderWidth[2] = value;
+				arrBorderWidth[Bottom] = value;
 			}
 		}
 
@@ -229,7 +226,7 @@ namespace ME.Css
 				return GetAttribute("border-top-color");
 			}
 			set {
-				arrBorderColor[0] = value;
+				arrBorderColor[Top] = value;
 			}
 		}
 		
@@ -238,7 +235,7 @@ namespace ME.Css
 				return GetAttribute("border-left-color");
 			}
 			set {
-				arrBorderColor[3] = value;
+				arrBorderColor[Left] = value;
 			}
 		}
 
@@ -247,7 +244,7 @@ namespace ME.Css
 				return GetAttribute("border-right-color");
 			}
 			set {
-				arrBorderColor[1] = value;
+				arrBorderColor[Right] = value;
 			}
 		}
 
@@ -256,7 +253,7 @@ namespace ME.Css
 				return GetAttribute("border-bottom-color");
 			}
 			set {
-				arrBorderColor[2] = value;
+				arrBorderColor[Bottom] = value;
 			}
 		}
 
@@ -271,37 +268,37 @@ namespace ME.Css
 
 		public string BorderTopStyle {
 			get {
-				return arrBorderStyle[0];
+				return arrBorderStyle[Top];
 			}
 			set {
-				arrBorderStyle[0] = value;
+				arrBorderStyle[Top] = value;
 			}
 		}
 		
 		public string BorderLeftStyle {
 			get {
-				return arrBorderStyle[3];
+				return arrBorderStyle[Left];
 			}
 			set {
-				arrBorderStyle[3] = value;
+				arrBorderStyle[Left] = value;
 			}
 		}
 
 		public string BorderRightStyle {
 			get {
-				return arrBorderStyle[1];
+				return arrBorderStyle[Right];
 			}
 			set {
-				arrBorderStyle[1] = value;
+				arrBorderStyle[Right] = value;
 			}
 		}
 
 		public string BorderBottomStyle {
 			get {
-				return arrBorderStyle[2];
+				return arrBorderStyle[Bottom];
 			}
 			set {
-				arrBorderStyle[2] = value;
+				arrBorderStyle[Bottom] = value;
 			}
 		}
 		
@@ -331,8 +328,7 @@ namespace ME.Css
 		/// form; for example cursor "auto" is not carried over.
 		/// </summary>
 		public RuleSetInner Clone(Element elem) {
-			RuleSetInner stylClone = new RuleSetInner(elem, StyleString);
-			return stylClone;
+			return new RuleSetInner(elem, StyleString);
 		} 
 
 		/// <summary>Vymaze vsechny deklarace, jako u nove instance.</summary>
@@ -428,40 +424,40 @@ namespace ME.Css
 					LoadBorder(strValue);
 					break;
 				case "border-bottom-width":
-					arrBorderWidth[2] = strValue;
+					arrBorderWidth[Bottom] = strValue;
 					break;
 				case "border-left-width":
-					arrBorderWidth[3] = strValue;
+					arrBorderWidth[Left] = strValue;
 					break;
 				case "border-right-width":
-					arrBorderWidth[1] = strValue;
+					arrBorderWidth[Right] = strValue;
 					break;
 				case "border-top-width":
-					arrBorderWidth[0] = strValue;
+					arrBorderWidth[Top] = strValue;
 					break;
 				case "border-bottom-style":
-					arrBorderStyle[2] = strValue;
+					arrBorderStyle[Bottom] = strValue;
 					break;
 				case "border-left-style":
-					arrBorderStyle[3] = strValue;
+					arrBorderStyle[Left] = strValue;
 					break;
 				case "border-right-style":
-					arrBorderStyle[1] = strValue;
+					arrBorderStyle[Right] = strValue;
 					break;
 				case "border-top-style":
-					arrBorderStyle[0] = strValue;
+					arrBorderStyle[Top] = strValue;
 					break;
 				case "border-bottom-color":
-					arrBorderColor[2] = strValue;
+					arrBorderColor[Bottom] = strValue;
 					break;
 				case "border-left-color":
-					arrBorderColor[3] = strValue;
+					arrBorderColor[Left] = strValue;
 					break;
 				case "border-right-color":
-					arrBorderColor[1] = strValue;
+					arrBorderColor[Right] = strValue;
 					break;
 				case "border-top-color":
-					arrBorderColor[0] = strValue;
+					arrBorderColor[Top] = strValue;
 					break;
 				case "border-bottom":
 					LoadBorder3(strValue, Bottom);
@@ -496,31 +492,31 @@ namespace ME.Css
 					TokensToArray(strValue, arrMargin);
 					break;
 				case "margin-bottom":
-					arrMargin[2] = strValue;
+					arrMargin[Bottom] = strValue;
 					break;
 				case "margin-left":
-					arrMargin[3] = strValue;
+					arrMargin[Left] = strValue;
 					break;
 				case "margin-right":
-					arrMargin[1] = strValue;
+					arrMargin[Right] = strValue;
 					break;
 				case "margin-top":
-					arrMargin[0] = strValue;
+					arrMargin[Top] = strValue;
 					break;
 				case "padding":
 					TokensToArray(strValue, arrPadding);
 					break;
 				case "padding-bottom":
-					arrPadding[2] = strValue;
+					arrPadding[Bottom] = strValue;
 					break;
 				case "padding-left":
-					arrPadding[3] = strValue;
+					arrPadding[Left] = strValue;
 					break;
 				case "padding-right":
-					arrPadding[1] = strValue;
+					arrPadding[Right] = strValue;
 					break;
 				case "padding-top":
-					arrPadding[0] = strValue;
+					arrPadding[Top] = strValue;
 					break;
 				case "position":
 					strPosition = strValue;
@@ -562,8 +558,7 @@ namespace ME.Css
 					// four sides agree on width, style and color.
 					SortedList arrData = new SortedList();
 					StoreBorder(arrData);
-					string strBorder = arrData["border"] as string;
-					return strBorder;
+					return arrData["border"] as string;
 				case "border-bottom-width":
 					return BorderBottomWidth;
 				case "border-left-width":
@@ -620,23 +615,23 @@ namespace ME.Css
 					// example 1px/2px/1px/2px gives "1px 2px".
 					return Get4Value(arrMargin);
 				case "margin-bottom":
-					return arrMargin[2];
+					return arrMargin[Bottom];
 				case "margin-left":
-					return arrMargin[3];
+					return arrMargin[Left];
 				case "margin-right":
-					return arrMargin[1];
+					return arrMargin[Right];
 				case "margin-top":
-					return arrMargin[0];
+					return arrMargin[Top];
 				case "padding":
 					return Get4Value(arrPadding);
 				case "padding-bottom":
-					return arrPadding[2];
+					return arrPadding[Bottom];
 				case "padding-left":
-					return arrPadding[3];
+					return arrPadding[Left];
 				case "padding-right":
-					return arrPadding[1];
+					return arrPadding[Right];
 				case "padding-top":
-					return arrPadding[0];
+					return arrPadding[Top];
 				case "position":
 					return strPosition;
 				default:
@@ -648,8 +643,7 @@ namespace ME.Css
 		public void MergeFrom(RuleSetInner styl) {
 			// Goes through the other set's rendered text, so its values override ours property by
 			// property and our properties absent there are kept.
-			string str = styl.StyleString;
-			InitFromStyleString(str);
+			InitFromStyleString(styl.StyleString);
 		}
 		
 		/// <summary>
@@ -698,11 +692,11 @@ namespace ME.Css
 			// Starts from a copy so merging the shorthand parts never changes arrAttrs.
 			SortedList arrData = new SortedList(arrAttrs);
 			// Single-value fields held outside arrAttrs that must be copied in by name.
-			string[] arrLonly = {"azimuth", "border-spacing", "cursor"};
+			string[] arrSingleNames = {"azimuth", "border-spacing", "cursor"};
 			// V Atributech nic hromadného není
 			ResetStupidValues();
 			
-			foreach(string strName in arrLonly) {
+			foreach(string strName in arrSingleNames) {
 				string strValue = GetAttribute(strName);
 				if (strValue != null) arrData[strName] = strValue;
 			}
@@ -1080,15 +1074,14 @@ namespace ME.Css
 		}
 		
 		// <border-top-width> || <border-style> || <border-color>
-		private string GetBorderWSC(int nCorner) {
+		private string GetBorderWSC(int nSide) {
 			// Needs all three parts on the side; otherwise null.
-			if (arrBorderWidth[nCorner] == null 
-				|| arrBorderStyle[nCorner] == null 
-				|| arrBorderColor[nCorner] == null) return null;
-			string strPom = Ut.Text.SureString(arrBorderWidth[nCorner])
-				 	+ " " + Ut.Text.SureString(arrBorderStyle[nCorner])
-				 	+ " " + Ut.Text.SureString(arrBorderColor[nCorner]);
-			return strPom;
+			if (arrBorderWidth[nSide] == null 
+				|| arrBorderStyle[nSide] == null 
+				|| arrBorderColor[nSide] == null) return null;
+			return Ut.Text.SureString(arrBorderWidth[nSide])
+				 	+ " " + Ut.Text.SureString(arrBorderStyle[nSide])
+				 	+ " " + Ut.Text.SureString(arrBorderColor[nSide]);
 		}
 		
 		protected void TokensToArray(string strStyle, string[] arrData) {
@@ -1159,21 +1152,20 @@ namespace ME.Css
 				// nech mezery
 				while (nPos < nLen && Char.IsWhiteSpace(strValue[nPos])) nPos++;
 				if (nPos >= nLen) return arrTokens;
-				int nA = nPos;
+				int nTokenEnd = nPos;
 				// Pokud je to URL nebo jiná funkce (rgb(, rgba(...), tak tam mu chci podstrkovat rovnou všechno
-				int nName = nA;
+				int nName = nTokenEnd;
 				while (nName < nLen && (Char.IsLetter(strValue[nName]) || strValue[nName] == '-')) nName++;
-				if (nName > nA && nName < nLen && strValue[nName] == '(') {
-					nA = nName;
-					while (nA < nLen && strValue[nA] != ')') nA++; // není dovolen odpad uprostřed
+				if (nName > nTokenEnd && nName < nLen && strValue[nName] == '(') {
+					nTokenEnd = nName;
+					while (nTokenEnd < nLen && strValue[nTokenEnd] != ')') nTokenEnd++; // není dovolen odpad uprostřed
 				}
 				// najdi další mezeru
-				while (nA < nLen && ! Char.IsWhiteSpace(strValue[nA])) {
-					nA++;
+				while (nTokenEnd < nLen && ! Char.IsWhiteSpace(strValue[nTokenEnd])) {
+					nTokenEnd++;
 				}
-				string strTmp = strValue.Substring(nPos, nA-nPos);
-				arrTokens.Add(strTmp);
-				nPos = nA;
+				arrTokens.Add(strValue.Substring(nPos, nTokenEnd-nPos));
+				nPos = nTokenEnd;
 			}
 		}
 	}

@@ -330,12 +330,7 @@ namespace ME.Html
         // Fragment links such as "#top" are kept as they are and are not resolved against BaseURL.
         if (stcPath[0]=='#') return stcPath.Value;
 
-		string str;
-		
-		str = ME.Ut.File.CompleteURL(stcPath.Value, this.BaseURL, ME.Ut.ProtocolType.HTTP);
-		
-
-        return str;
+        return ME.Ut.File.CompleteURL(stcPath.Value, this.BaseURL, ME.Ut.ProtocolType.HTTP);
 
       }
       else
@@ -360,9 +355,9 @@ namespace ME.Html
       // Such links go into no list and, for an anchor, do not become current. Later AddText calls
       // therefore still feed the previous current link.
       if (stcLink.StartsWithNoCase("javascript:") || stcLink.StartsWithNoCase("mailto:")) return;
-      string stcLinkString = this.GetAbsolute(stcLink);
+      string strAbsURL = this.GetAbsolute(stcLink);
       // The Link records the absolute address.
-      Link link = new Link(this.URL, stcLinkString, stcLink);
+      Link link = new Link(this.URL, strAbsURL, stcLink);
 
        arrList.Add(link);
 
