@@ -217,8 +217,7 @@ namespace ME.DataGridEx {
     {
       if (this.funEdit != null)
       {
-        object o = this[nRow];
-        this.funEdit(o);
+        this.funEdit(this[nRow]);
       }
     }
     
@@ -327,11 +326,9 @@ namespace ME.DataGridEx {
       ArrayList arr = new ArrayList();
       foreach (string strText in arrStrings)
       {
-        TextHolder txt = new TextHolder(strText);
-        arr.Add(txt);
+        arr.Add(new TextHolder(strText));
       }
-      TextHolder[] textHolder = arr.ToArray(typeof(TextHolder)) as TextHolder[];
-      this.DataSource = textHolder;
+      this.DataSource = arr.ToArray(typeof(TextHolder));
     }
     
     #region Holder
@@ -387,7 +384,7 @@ namespace ME.DataGridEx {
       strTable = strLine  + "\r\n";
       
       // Rows come in table order, not in the sorted or filtered view order.
-      foreach (DataRow dataRow in (this.grid.DataSource as DataTable).Rows)
+      foreach (DataRow dataRow in data.Rows)
       {
         strLine = null;
         for(int i = 0; i < nIMax; i++)
@@ -646,9 +643,7 @@ namespace ME.DataGridEx {
         DataGridTableStyle tbls = grid.TableStyles[tbl.TableName];
         if (tbls != null) { 
           foreach(DataGridColumnStyle cs in tbls.GridColumnStyles) { 
-            string sMN    = cs.MappingName;          
-            int    nWidth = cs.Width;           
-            cws[sMN] = nWidth;
+            cws[cs.MappingName] = cs.Width;
           }
         }
       }

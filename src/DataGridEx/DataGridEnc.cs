@@ -22,12 +22,10 @@ namespace ME.DataGridEx
 
 		public int FirstVisibleRow {
 			get { 
-				Type _type            = typeof(System.Windows.Forms.DataGrid);
-				return (int)_type.InvokeMember(strFirstVisibleRow, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.GetField, null, this, null);
+				return (int)typeof(System.Windows.Forms.DataGrid).InvokeMember(strFirstVisibleRow, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.GetField, null, this, null);
 			}
 			set { 
-				Type _type            = typeof(System.Windows.Forms.DataGrid);
-				_type.InvokeMember(strFirstVisibleRow, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.SetField, null, this, new object[] {value});
+				typeof(System.Windows.Forms.DataGrid).InvokeMember(strFirstVisibleRow, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.SetField, null, this, new object[] {value});
 			}
 		}
 
@@ -56,8 +54,7 @@ namespace ME.DataGridEx
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
 			if(e.Button == MouseButtons.Right) {
-				Point _pos = new Point(e.X, e.Y);
-				DataGrid.HitTestInfo _hit = this.HitTest(_pos);
+				DataGrid.HitTestInfo _hit = this.HitTest(new Point(e.X, e.Y));
 				// a click on the header or below the rows hits no row (-1) and moves nothing
 				if(_hit.Row >= 0) this.CurrentRowIndex = _hit.Row;
 				if(_hit.Row >= 0 && funEditRow != null) funEditRow(_hit.Row);
