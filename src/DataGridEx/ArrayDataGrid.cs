@@ -470,8 +470,8 @@ namespace ME.DataGridEx {
       
       // props created by ColumnFormatter
       foreach(string name in ColumnNames) {
-        Type prop_type = this.GetPropType(this.typArrayType, name);
-        DataColumn column = table.Columns.Add(name, prop_type);
+        Type typProperty = this.GetPropType(this.typArrayType, name);
+        DataColumn column = table.Columns.Add(name, typProperty);
         column.ReadOnly = false;
       }
       return table;
@@ -540,10 +540,10 @@ namespace ME.DataGridEx {
       int nTecka = strName.IndexOf('.');
       if(nTecka > 0)
       {
-        string strName1 = strName.Substring(0, nTecka);
-        string strName2 = strName.Substring(nTecka + 1);
-        object obj1 = GetPropValue2(obj, strName1);
-        return GetPropValue2(obj1, strName2);
+        string strFirst = strName.Substring(0, nTecka);
+        string strRest = strName.Substring(nTecka + 1);
+        object objFirst = GetPropValue2(obj, strFirst);
+        return GetPropValue2(objFirst, strRest);
       }
 
       object objValue = Obj.GetProperty(obj, strName);
@@ -566,10 +566,10 @@ namespace ME.DataGridEx {
         int nTecka = strName.IndexOf('.');
         if(nTecka > 0)
         {
-          string strName1 = strName.Substring(0, nTecka);
-          string strName2 = strName.Substring(nTecka + 1);
-          Type type1 = GetPropType(type, strName1);
-          return GetPropType(type1, strName2);
+          string strFirst = strName.Substring(0, nTecka);
+          string strRest = strName.Substring(nTecka + 1);
+          Type typFirst = GetPropType(type, strFirst);
+          return GetPropType(typFirst, strRest);
         }
 
         return type.GetProperty(strName).PropertyType;
@@ -656,11 +656,11 @@ namespace ME.DataGridEx {
         DataGridTableStyle tbls = grid.TableStyles[tbl.TableName];
         if (tbls != null) { 
           foreach(DataGridColumnStyle cs in tbls.GridColumnStyles) { 
-            string sMN = cs.MappingName;            
+            string strMappingName = cs.MappingName;            
             // Only columns present both before and after keep their width. New columns keep the
             // width the formatter gave them.
-            if (arrColumnWidths.ContainsKey(sMN)) { 
-              cs.Width = (int)arrColumnWidths[sMN];
+            if (arrColumnWidths.ContainsKey(strMappingName)) { 
+              cs.Width = (int)arrColumnWidths[strMappingName];
             }
           }
         }
@@ -674,7 +674,7 @@ namespace ME.DataGridEx {
     /// Both are captured before it runs and set back after it.
     /// </summary>
     public override void Refresh() {    
-      int nFRI = this.grid.FirstVisibleRow;
+      int nFirstRow = this.grid.FirstVisibleRow;
       SortedList cws = GetColumnWidths();
       base.Refresh();
       if(this.formatter == null) this.formatter = new GridFormatter();
@@ -683,7 +683,7 @@ namespace ME.DataGridEx {
 
       DataTable dt = this.grid.DataSource as DataTable;
       if(dt != null) { 
-        if(dt.Rows.Count > nFRI) this.grid.FirstVisibleRow = nFRI;
+        if(dt.Rows.Count > nFirstRow) this.grid.FirstVisibleRow = nFirstRow;
       }
 
       SetColumnWidths(cws);
@@ -723,10 +723,10 @@ namespace ME.DataGridEx {
       // In single-select mode, a click on a cell selects that row at mouse-down.
       if(!this.bMultiSelect)
       {
-        DataGrid.HitTestInfo htvi = grid.HitTest(e.X, e.Y);
-        if (htvi.Type == DataGrid.HitTestType.Cell)
+        DataGrid.HitTestInfo hitInfo = grid.HitTest(e.X, e.Y);
+        if (hitInfo.Type == DataGrid.HitTestType.Cell)
         {
-          grid.Select(htvi.Row);
+          grid.Select(hitInfo.Row);
         }
       }
     }

@@ -54,10 +54,10 @@ namespace ME.DataGridEx
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
 			if(e.Button == MouseButtons.Right) {
-				DataGrid.HitTestInfo _hit = this.HitTest(new Point(e.X, e.Y));
+				DataGrid.HitTestInfo hitInfo = this.HitTest(new Point(e.X, e.Y));
 				// a click on the header or below the rows hits no row (-1) and moves nothing
-				if(_hit.Row >= 0) this.CurrentRowIndex = _hit.Row;
-				if(_hit.Row >= 0 && funEditRow != null) funEditRow(_hit.Row);
+				if(hitInfo.Row >= 0) this.CurrentRowIndex = hitInfo.Row;
+				if(hitInfo.Row >= 0 && funEditRow != null) funEditRow(hitInfo.Row);
 			} else base.OnMouseUp(e);
 		}
 	}

@@ -55,12 +55,12 @@ namespace ME.DataGridEx {
 			return AddColumnFormatter(columnName, caption, columnStyleType, nWidth, alignment, strFormat, false);
 		}
 		public ColumnFormatter AddColumnFormatter(string columnName, string caption, Type columnStyleType, int nWidth, System.Windows.Forms.HorizontalAlignment alignment, string strFormat, bool bEditable) {
-			ColumnFormatter cc = new ColumnFormatter(columnName, caption, columnStyleType, nWidth, alignment, strFormat, bEditable);
-			AddColumnFormatter(cc);
+			ColumnFormatter columnFormatter = new ColumnFormatter(columnName, caption, columnStyleType, nWidth, alignment, strFormat, bEditable);
+			AddColumnFormatter(columnFormatter);
 			// A repeated column name adds a second formatter, but its caption overwrites the first
 			// one in the lookup.
 			arrNameToCaption[columnName] = caption;
-			return cc;
+			return columnFormatter;
 		}
 
 		private void AddColumnFormatter(ColumnFormatter columnFormatter) {
