@@ -334,12 +334,12 @@ namespace ME.WinForm
         {
             // The grid's designer Y position (48) is the toolbar's reserved height; it is reused
             // as the top offset on every resize.
-            int TopOffset = dataGrid.Location.Y;
+            int nTop = dataGrid.Location.Y;
             if (!bUseToolbar)
-                TopOffset = 0;
+                nTop = 0;
 
-            int high = ClientSize.Height - TopOffset;
-            dataGrid.SetBounds(0, TopOffset, ClientSize.Width, high);
+            int nHeight = ClientSize.Height - nTop;
+            dataGrid.SetBounds(0, nTop, ClientSize.Width, nHeight);
 
             base.OnSizeChanged(e);
         }
@@ -351,9 +351,9 @@ namespace ME.WinForm
                 try
                 {
                     // Buttons without a ButtonTag, such as the separator, are ignored.
-                    ButtonTag bdg = e.Button.Tag as ButtonTag;
-                    if (bdg != null)
-                        bdg(objInfo);
+                    ButtonTag tag = e.Button.Tag as ButtonTag;
+                    if (tag != null)
+                        tag(objInfo);
                 }
                 catch (Exception ex)
                 {

@@ -137,10 +137,10 @@ namespace ME.WinForm
 		public virtual System.ValueType GetUniqueValue(TreeNode node)
 		{
 			object tag = node.Tag;
-			IDataObjectTreeBase objToId = tag as IDataObjectTreeBase;
-			if (objToId != null)
+			IDataObjectTreeBase objTreeBase = tag as IDataObjectTreeBase;
+			if (objTreeBase != null)
 			{
-				return objToId.ID;
+				return objTreeBase.ID;
 			}
 			else
 			{
@@ -167,14 +167,14 @@ namespace ME.WinForm
 		}
 		public virtual string GetName(Object obj)
 		{
-			IDataObjectTreeBase objToId = obj as IDataObjectTreeBase;
-			if (objToId == null)
+			IDataObjectTreeBase objTreeBase = obj as IDataObjectTreeBase;
+			if (objTreeBase == null)
 			{
 				System.Reflection.PropertyInfo info = obj.GetType().GetProperty("Nazev");
                 if (info == null) throw new ExceptionMessage("Vnitřní chyba: Není implementován IDataObjectTreeBase");
 				return info.GetValue(obj, null) as string;
 			}
-			return objToId.Nazev;
+			return objTreeBase.Nazev;
 		}
 		#endregion
 

@@ -217,10 +217,10 @@ namespace ME.WinForm
 		protected override void OnSizeChanged(EventArgs e)
 		{
 			// Keeps the tree's current top offset and fills the rest of the client area below it.
-			int x = treeView.Location.Y;
-			int height = this.ClientSize.Height-x;
+			int nTop = treeView.Location.Y;
+			int nHeight = this.ClientSize.Height-nTop;
 			
-			treeView.SetBounds( 0, x, this.ClientSize.Width, height);
+			treeView.SetBounds( 0, nTop, this.ClientSize.Width, nHeight);
 			
 			base.OnSizeChanged (e);
 		}

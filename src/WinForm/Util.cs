@@ -43,13 +43,13 @@ namespace ME.WinForm
 		{
 			bValue = ME.Ut.Obj.GetBool(record[strName]);
 		}
-		public static void Load(IDataRecord record, string strName, out int bValue)
+		public static void Load(IDataRecord record, string strName, out int nValue)
 		{
-			bValue = ME.Ut.Obj.GetInt(record[strName]);
+			nValue = ME.Ut.Obj.GetInt(record[strName]);
 		}
-		public static void Load(IDataRecord record, string strName, out decimal bValue)
+		public static void Load(IDataRecord record, string strName, out decimal decValue)
 		{
-			bValue = ME.Ut.Obj.GetDecimal(record[strName]);
+			decValue = ME.Ut.Obj.GetDecimal(record[strName]);
 		}
 	}
 }
