@@ -36,7 +36,7 @@ namespace ME.WinForm
             {
                 using (FormEditBase frm = CreateEditingForm())
                 {
-                    Object objTag = treeControl.SelectedTag as Object;
+                    Object objTag = treeControl.SelectedTag;
                     // "OK a nový" opens another blank record
                     while (frm.ShowNew(objTag)) { }
 
@@ -147,8 +147,7 @@ namespace ME.WinForm
 				// Najde property "ID", pokud je implementovano
 				System.Reflection.PropertyInfo info = tag.GetType().GetProperty("ID");
 				if (info == null) return 0;
-				object objId = info.GetValue(tag, null);
-				return (int)objId;
+				return (int)info.GetValue(tag, null);
 			}
 		}
 
