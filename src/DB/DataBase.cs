@@ -322,7 +322,6 @@ namespace ME.DB
 				foreach (ColumnInfo info in arrColInfo)
 				{
 					object o = readerSelect.GetValue(info.nDataBaseOrdinal);
-					string strTypeName = o.GetType().Name;
 					if (o.GetType().Name == "DBNull") o = null;
 
 					PropertyInfo member = typeObject.GetProperty(info.strName);
@@ -522,9 +521,8 @@ namespace ME.DB
 				string strSQL = "INSERT INTO " + strTable + " ( ";
 				bool bFirst = true;
 
-				foreach (object t in arrColInfo)
+				foreach (ColumnInfo info in arrColInfo)
 				{
-					ColumnInfo info = (ColumnInfo)t;
 					if (info.bIsAutoIncrement) continue;
 
 					if (bFirst) bFirst = false; else strSQL = strSQL + ", ";
@@ -534,9 +532,8 @@ namespace ME.DB
 				bFirst = true;
 
 
-				foreach (object n in arrColInfo)
+				foreach (ColumnInfo info in arrColInfo)
 				{
-					ColumnInfo info = (ColumnInfo)n;
 					if (info.bIsAutoIncrement) continue;
 
 					if (bFirst)
