@@ -428,17 +428,17 @@ namespace ME.DB
 			{
 				if (bIsArchived)
 				{
-					object o = Obj.GetProperty(obj, strPrimaryKey);
-					object oa = GetByKey(strPrimaryKey, o);
-					if (oa == null) throw new ArgumentException("DataBase.Update(): Aktualizovaný objekt v databázi neexistuje");
-					Archive archive = oa as Archive;
+					object objKey = Obj.GetProperty(obj, strPrimaryKey);
+					object objStored = GetByKey(strPrimaryKey, objKey);
+					if (objStored == null) throw new ArgumentException("DataBase.Update(): Aktualizovaný objekt v databázi neexistuje");
+					Archive archive = objStored as Archive;
 					bool bUpdate = archive.EqualsForArchive(obj);
 
 					if (bUpdate)
 					{
 						//Aktualizace časového zámku posledního použití
 						archive.DateLast = System.DateTime.Today;
-						UpdateInternal(oa, bVolatile);
+						UpdateInternal(objStored, bVolatile);
 					}
 					else
 					{
