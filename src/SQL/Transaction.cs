@@ -126,8 +126,7 @@ namespace ME.SQL
             {
                 try
                 {
-                    string strConnectionString = database.ConnectionString;
-                    connection = new SqlConnection(strConnectionString);
+                    connection = new SqlConnection(database.ConnectionString);
                     connection.Open();
                 }
                 catch (Exception E)
