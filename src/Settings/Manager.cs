@@ -195,11 +195,11 @@ namespace ME.Settings
         {
             get
             {
-                string strUseProxy = GetRegistryKeyNoException("ProxyPort");
-                if (strUseProxy == null || strUseProxy == "")
+                string strPort = GetRegistryKeyNoException("ProxyPort");
+                if (strPort == null || strPort == "")
                     return 0;
                 else
-                    return Convert.ToInt32(strUseProxy);
+                    return Convert.ToInt32(strPort);
             }
             set { SetRegistryKey("ProxyPort", value.ToString()); }
         }
@@ -255,13 +255,13 @@ namespace ME.Settings
             if (false == bUsePaths)
                 return null;
 
-            RegistryKey saveTo = GetUserAppDataRegistryKey();
-            if (null == saveTo)
+            RegistryKey rkUserAppData = GetUserAppDataRegistryKey();
+            if (null == rkUserAppData)
                 return null;
 
-            string strRetVal = saveTo.GetValue(strName) as string;
+            string strRetVal = rkUserAppData.GetValue(strName) as string;
             if (null == strRetVal)
-                ME.Ut.Message.Error("Klíč \"" + strName + "\" nenalezen v registry " + saveTo.Name);
+                ME.Ut.Message.Error("Klíč \"" + strName + "\" nenalezen v registry " + rkUserAppData.Name);
 
             return strRetVal;
         }
@@ -271,10 +271,10 @@ namespace ME.Settings
             if (false == bUsePaths)
                 return null;
 
-            RegistryKey saveTo = GetUserAppDataRegistryKey();
-            if (null == saveTo)
+            RegistryKey rkUserAppData = GetUserAppDataRegistryKey();
+            if (null == rkUserAppData)
                 return null;
-            return saveTo.GetValue(strName) as string;
+            return rkUserAppData.GetValue(strName) as string;
         }
 
         /// <summary>
@@ -395,10 +395,10 @@ namespace ME.Settings
 
         static string GetRegistryKeyNoThrow(string strName)
         {
-            RegistryKey saveTo = GetUserAppDataRegistryKey();
-            if (null == saveTo)
+            RegistryKey rkUserAppData = GetUserAppDataRegistryKey();
+            if (null == rkUserAppData)
                 return null;
-            return saveTo.GetValue(strName) as string;
+            return rkUserAppData.GetValue(strName) as string;
         }
 
         /// <summary>
