@@ -69,9 +69,9 @@ namespace ME.Settings
 			strExport   = CheckSeparator(textBox_PathExport.Text.Trim());
 			strWebLoad  = CheckSeparator(textBox_PathWebLoad.Text.Trim());
 
-			CheckDict(strDatabase);
-			CheckDict(strExport);
-			CheckDict(strWebLoad);
+			CheckDirectory(strDatabase);
+			CheckDirectory(strExport);
+			CheckDirectory(strWebLoad);
 			Settings.Manager.PathDatabase =	strDatabase;
 			Settings.Manager.PathExport =	strExport;
 			Settings.Manager.PathWebLoad =	strWebLoad;
@@ -347,25 +347,25 @@ namespace ME.Settings
         }
         #endregion
 
-		private string CheckSeparator(string strDict)
+		private string CheckSeparator(string strDir)
 		{
-			if (Ut.Text.IsEmpty(strDict)) return strDict;
+			if (Ut.Text.IsEmpty(strDir)) return strDir;
 
-			char		chLast = strDict[strDict.Length-1];
-			if (chLast != '\\' && chLast != '/') strDict += System.IO.Path.DirectorySeparatorChar;
+			char		chLast = strDir[strDir.Length-1];
+			if (chLast != '\\' && chLast != '/') strDir += System.IO.Path.DirectorySeparatorChar;
 
-			return strDict;
+			return strDir;
 		}
 
 
-		private void CheckDict(string strDict)
+		private void CheckDirectory(string strDir)
 		{
-			if (strDict == null || strDict.Length == 0) return;
+			if (strDir == null || strDir.Length == 0) return;
 
-			if (strDict.EndsWith("\\") ||
-				strDict.EndsWith("/")) strDict = strDict.Substring(0, strDict.Length-1);
+			if (strDir.EndsWith("\\") ||
+				strDir.EndsWith("/")) strDir = strDir.Substring(0, strDir.Length-1);
 
-			if (!System.IO.Directory.Exists(strDict)) throw new System.Exception("Složka \"" + strDict + "\" neexistuje");
+			if (!System.IO.Directory.Exists(strDir)) throw new System.Exception("Složka \"" + strDir + "\" neexistuje");
 		}
 
 		private void button_OK_Click(object sender, System.EventArgs e)
