@@ -17,7 +17,7 @@ namespace ShellLib
 			IShellFolder isf = (IShellFolder)psf;
 			ShellApi.STRRET ret;
 #pragma warning disable 168
-			int x = isf.GetDisplayNameOf(pidlItem,ShellApi.SHGNO.SHGDN_FORPARSING,out ret);
+			int hrName = isf.GetDisplayNameOf(pidlItem,ShellApi.SHGNO.SHGDN_FORPARSING,out ret);
 #pragma warning restore 168
 			string pszName;
 			ShellApi.StrRetToBSTR(ref ret,IntPtr.Zero,out pszName);
@@ -26,7 +26,7 @@ namespace ShellLib
 			// On input this is the mask of attributes asked for; on return only those set on the
 			// item remain.
 			UInt32 rgflnOut = (uint)ShellApi.SFGAO.SFGAO_ISSLOW;
-			int y = isf.GetAttributesOf(1,pidl,ref rgflnOut);
+			int hrAttributes = isf.GetAttributesOf(1,pidl,ref rgflnOut);
 			// Slow items, such as network ones, are shown without checking the name.
 			if((rgflnOut&(uint)ShellApi.SFGAO.SFGAO_ISSLOW)==(uint)ShellApi.SFGAO.SFGAO_ISSLOW)
 				return 0;
