@@ -8,7 +8,7 @@ namespace ME.DataGridEx
 	public class RowManager
 	{
 		System.Windows.Forms.DataGrid grid; // the grid whose data source holds the rows
-		ME.DataGridEx.ArrayDataGrid ArrGrid;
+		ME.DataGridEx.ArrayDataGrid arrayGrid;
 
 		// the type of object that each row stands for
 		Type arrayType;
@@ -33,9 +33,9 @@ namespace ME.DataGridEx
 		}
 
 		
-		internal RowManager(System.Windows.Forms.DataGrid grid, ME.DataGridEx.ArrayDataGrid arrGrid,  Type arrayType)
+		internal RowManager(System.Windows.Forms.DataGrid grid, ME.DataGridEx.ArrayDataGrid arrayGrid,  Type arrayType)
 		{
-			ArrGrid = arrGrid;
+			this.arrayGrid = arrayGrid;
 			this.grid = grid;
 			this.arrayType = arrayType;
 
@@ -50,7 +50,7 @@ namespace ME.DataGridEx
 				throw new ApplicationException( 
 					string.Format("obj is not a {0}.", arrayType.FullName) 
 					);
-			this.Table.Rows.Add(ArrGrid.MapObjectToRow(obj, Table));
+			this.Table.Rows.Add(arrayGrid.MapObjectToRow(obj, Table));
 		}
 		public void AddRows(System.Array objects)
 		{
@@ -62,7 +62,7 @@ namespace ME.DataGridEx
 		}
 		public void RemoveRow(object obj)
 		{
-			DataRow toRemove = ArrGrid.FindRow(obj, this.Table);
+			DataRow toRemove = arrayGrid.FindRow(obj, this.Table);
 			// Objects with no matching row are ignored rather than reported.
 			if(toRemove == null)
 				return;
