@@ -322,7 +322,6 @@ namespace ME.DB
 				foreach (ColumnInfo info in arrColInfo)
 				{
 					object o = readerSelect.GetValue(info.nDataBaseOrdinal);
-					string strTypeName = o.GetType().Name;
 					if (o.GetType().Name == "DBNull") o = null;
 
 					PropertyInfo member = typeObject.GetProperty(info.strName);
@@ -429,17 +428,17 @@ namespace ME.DB
 			{
 				if (bIsArchived)
 				{
-					object o = Obj.GetProperty(obj, strPrimaryKey);
-					object oa = GetByKey(strPrimaryKey, o);
-					if (oa == null) throw new ArgumentException("DataBase.Update(): Aktualizovaný objekt v databázi neexistuje");
-					Archive archive = oa as Archive;
+					object objKey = Obj.GetProperty(obj, strPrimaryKey);
+					object objStored = GetByKey(strPrimaryKey, objKey);
+					if (objStored == null) throw new ArgumentException("DataBase.Update(): Aktualizovaný objekt v databázi neexistuje");
+					Archive archive = objStored as Archive;
 					bool bUpdate = archive.EqualsForArchive(obj);
 
 					if (bUpdate)
 					{
 						//Aktualizace časového zámku posledního použití
 						archive.DateLast = System.DateTime.Today;
-						UpdateInternal(oa, bVolatile);
+						UpdateInternal(objStored, bVolatile);
 					}
 					else
 					{
@@ -522,9 +521,8 @@ namespace ME.DB
 				string strSQL = "INSERT INTO " + strTable + " ( ";
 				bool bFirst = true;
 
-				foreach (object t in arrColInfo)
+				foreach (ColumnInfo info in arrColInfo)
 				{
-					ColumnInfo info = (ColumnInfo)t;
 					if (info.bIsAutoIncrement) continue;
 
 					if (bFirst) bFirst = false; else strSQL = strSQL + ", ";
@@ -534,9 +532,8 @@ namespace ME.DB
 				bFirst = true;
 
 
-				foreach (object n in arrColInfo)
+				foreach (ColumnInfo info in arrColInfo)
 				{
-					ColumnInfo info = (ColumnInfo)n;
 					if (info.bIsAutoIncrement) continue;
 
 					if (bFirst)

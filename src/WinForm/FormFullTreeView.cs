@@ -36,7 +36,7 @@ namespace ME.WinForm
             {
                 using (FormEditBase frm = CreateEditingForm())
                 {
-                    Object objTag = treeControl.SelectedTag as Object;
+                    Object objTag = treeControl.SelectedTag;
                     // "OK a nový" opens another blank record
                     while (frm.ShowNew(objTag)) { }
 
@@ -137,18 +137,17 @@ namespace ME.WinForm
 		public virtual System.ValueType GetUniqueValue(TreeNode node)
 		{
 			object tag = node.Tag;
-			IDataObjectTreeBase objToId = tag as IDataObjectTreeBase;
-			if (objToId != null)
+			IDataObjectTreeBase objTreeBase = tag as IDataObjectTreeBase;
+			if (objTreeBase != null)
 			{
-				return objToId.ID;
+				return objTreeBase.ID;
 			}
 			else
 			{
 				// Najde property "ID", pokud je implementovano
 				System.Reflection.PropertyInfo info = tag.GetType().GetProperty("ID");
 				if (info == null) return 0;
-				object objId = info.GetValue(tag, null);
-				return (int)objId;
+				return (int)info.GetValue(tag, null);
 			}
 		}
 
@@ -167,14 +166,14 @@ namespace ME.WinForm
 		}
 		public virtual string GetName(Object obj)
 		{
-			IDataObjectTreeBase objToId = obj as IDataObjectTreeBase;
-			if (objToId == null)
+			IDataObjectTreeBase objTreeBase = obj as IDataObjectTreeBase;
+			if (objTreeBase == null)
 			{
 				System.Reflection.PropertyInfo info = obj.GetType().GetProperty("Nazev");
                 if (info == null) throw new ExceptionMessage("Vnitřní chyba: Není implementován IDataObjectTreeBase");
 				return info.GetValue(obj, null) as string;
 			}
-			return objToId.Nazev;
+			return objTreeBase.Nazev;
 		}
 		#endregion
 
