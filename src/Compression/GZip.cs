@@ -38,10 +38,10 @@ namespace ME.Compression
                         buf //buffer used for piping between the input and output streams
                     );
 
-                    byte[] right = new byte[outStream.Length];
+                    byte[] arrData = new byte[outStream.Length];
                     outStream.Seek(0, SeekOrigin.Begin);
-                    outStream.Read(right, 0, right.Length);
-                    return right;
+                    outStream.Read(arrData, 0, arrData.Length);
+                    return arrData;
                 }
             }
         }
