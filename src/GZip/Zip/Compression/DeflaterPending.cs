@@ -8,7 +8,7 @@ namespace ME.GZip.Zip.Compression
 		/// <summary>
 		/// Fixes the pending buffer at 65536 bytes; the base class gets no other size from here.
 		/// </summary>
-		public DeflaterPending() : base(65536)
+		public DeflaterPending() : base(global::ICSharpCode.SharpZipLib.Zip.Compression.DeflaterConstants.PENDING_BUF_SIZE)
         {
         }
     }
