@@ -156,7 +156,7 @@ namespace ME.Ut
 		// nothing, so s stays 0 and the result is 0xFFFFFFFF.
 		while (i > 0)
 		{
-			s = (s << 8) ^ posixtab[((uint)(s >> 24) ^ i) & 0xff];
+			s = (s << 8) ^ posixtab[((s >> 24) ^ i) & 0xff];
 			i >>= 8;
 		}
 
@@ -186,7 +186,7 @@ namespace ME.Ut
 	   	 data = b;
 		 // & binds tighter than ^, so the mask applies only to s >> 8. That value already fits in
 		 // 24 bits, so the step is the usual reflected table update.
-		 s = (UInt32)(crc32tab[(s ^ data) & 0xFF] ^ (s >> 8) & 0xFFFFFF);
+		 s = crc32tab[(s ^ data) & 0xFF] ^ (s >> 8) & 0xFFFFFF;
 	  }
 	
 	  return s ^ 0xFFFFFFFF;
@@ -329,7 +329,7 @@ namespace ME.Ut
 			// 8.
 			c = n;
 			for (k = 1; k < 9; k++)
-			if ((c & 1) == 1) c = (UInt32)((c >> 1) ^ 0xEDB88320);
+			if ((c & 1) == 1) c = (c >> 1) ^ 0xEDB88320;
 			else c >>= 1;
 			crc32tab[n] = c;
 		}
@@ -363,25 +363,25 @@ namespace ME.Ut
 			// Here k runs from 0 to 7, which is the same eight rounds.
 			crc64 = n;
 			for (k = 0; k < 8; k++)
-			if ((crc64 & 1) == 1) crc64 = (UInt64)((crc64 >> 1) ^ 0xD800000000000000);
+			if ((crc64 & 1) == 1) crc64 = (crc64 >> 1) ^ 0xD800000000000000;
 			else crc64 >>= 1;
 			crc64tab[n] = crc64;
 		}	
 		
 		// Init POSIX cksum table
 
-		t[0] = (UInt32)0x04c11db7;
+		t[0] = 0x04c11db7;
 		// t[n] is the polynomial after n further left shifts with reduction, one entry for each
 		// bit of a table index.
 		for (n = 1; n < 8; n++)
-		t[n] = (UInt32)((t[n-1] & 0x80000000) == 0x80000000 ? (t[n-1] << 1) ^ t[0] : t[n-1] << 1);
+		t[n] = (t[n-1] & 0x80000000) == 0x80000000 ? (t[n-1] << 1) ^ t[0] : t[n-1] << 1;
 
 		for (n = 0; n <= 255 ; n++) 
 		{
 			c = 0;
 			for (k = 0; k < 8; k++)
 			if ((1 << k & n) != 0) c ^= t[k];
-			posixtab[n] = (UInt32)(c & 0xffffffff);
+			posixtab[n] = c & 0xffffffff;
 		}
 
 		bInitialized = true;

@@ -140,7 +140,7 @@ namespace ME.Ut
 			// A missing key and a key stored with a null value are both treated as absent. An
 			// existing value must be a decimal or the cast throws.
 			if (arrList[objKey] != null)
-				arrList[objKey] = (decimal)decValue + (decimal)arrList[objKey];
+				arrList[objKey] = decValue + (decimal)arrList[objKey];
 			else
 				arrList[objKey] = decValue;
 		}

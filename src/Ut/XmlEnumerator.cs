@@ -33,7 +33,7 @@ namespace ME.Ut
 		/// </summary>
 		public IEnumerator GetEnumerator()
 		{
-			return (IEnumerator) this;
+			return this;
 		}	
 	}
 }
