@@ -79,11 +79,9 @@ namespace ME.Ut
 		// Starts at 0 and has no final xor, so an empty block returns 0.
 		ulong crc = 0;
 		ulong i, j;
-		byte b;
 		
-		foreach (byte x in arrData)
+		foreach (byte b in arrData)
 		{
-			b = x;
 			i = crc >> 8;
 			// Reflected step: the low byte of crc xor the data byte selects the entry, and crc
 			// moves right by a byte.
@@ -110,12 +108,9 @@ namespace ME.Ut
 		// a and b small enough that uint never overflows. Example: the single byte 0x61 gives a =
 		// 0x62 and b = 0x62, so the result is 0x00620062.
 		uint a = 1, b = 0;
-		byte data;
 		
-		foreach (byte c in arrData)
+		foreach (byte data in arrData)
 		{
-			data = c;
-
 			a += data;
 			b += a;
 
@@ -140,11 +135,9 @@ namespace ME.Ut
 		
 		long i = 0;
 		uint s = 0;
-		byte data;
 		
-		foreach (byte b in arrData)
+		foreach (byte data in arrData)
 		{
-			data = b;
 			i++;
 			// Most significant byte first: the top byte of s xor the data byte picks the table
 			// entry, and s moves left by a byte.
@@ -179,11 +172,9 @@ namespace ME.Ut
       // Because s starts at 0xFFFFFFFF and is xored with the same value at the end, an empty block
       // returns 0.
       UInt32 s = 0xFFFFFFFF;
-	  byte data;
 	
-	  foreach (byte b in arrData)
+	  foreach (byte data in arrData)
 	  {
-	   	 data = b;
 		 // & binds tighter than ^, so the mask applies only to s >> 8. That value already fits in
 		 // 24 bits, so the step is the usual reflected table update.
 		 s = crc32tab[(s ^ data) & 0xFF] ^ (s >> 8) & 0xFFFFFF;
@@ -215,11 +206,9 @@ namespace ME.Ut
       CrcTabsInit();
 	  
       ushort s = 0;
-      byte data;	
 		
-	  foreach (byte b in arrData)
+	  foreach (byte data in arrData)
 	  {
-	     data = b;
 		 // Rotates s right by one bit, moving bit 0 into bit 15. Example: s = 0x0003 becomes
 		 // 0x8001, and adding byte 0x10 gives 0x8011.
 		 if ((s & 1) == 1) s = (ushort)((s >> 1) + 0x8000);
@@ -248,11 +237,9 @@ namespace ME.Ut
       // The uint total wraps silently after about 16.8 million bytes of 0xFF (2^32 / 255). The
       // result is the total modulo 65535, so a total of exactly 65535 gives 0.
       uint s = 0;
-      byte data;
 		
-	  foreach (byte b in arrData)
+	  foreach (byte data in arrData)
 	  {
-	     data = b;
 		 s += data;	
       }
 	
@@ -277,11 +264,9 @@ namespace ME.Ut
       // the CCITT table, starts at 0xFFFF and xors with 0xFFFF at the end.
       UInt16 s = 0xffff;
 	  if (mode == 1) s = 0;
-	  byte data;
 	
-	  foreach (byte b in arrData)
+	  foreach (byte data in arrData)
 	  {
-	   	 data = b;
 		 // & binds tighter than ^, so only s >> 8 is masked before the xor with the table entry.
 		 if (mode == 1) s = (UInt16)((s >> 8) & 0xff ^ crc16tab[(s ^ data) & 0xff]);
 		 else s = (UInt16)((s >> 8) & 0xff ^ crc16tabnew[(s ^ data) & 0xff]);
