@@ -496,7 +496,6 @@ namespace ME.Ut
 			// tyto testy jsou potreba, jinak pokus o zmenu atributu
 			// soubarku pro zjisteni stavu readonly kdyz tento nastaven
 			// neni vrazi vyjimku (hidden smi zustat neovlyvnen)
-			FileAttributes faReadOnly = fa & FileAttributes.ReadOnly;
 			// Hidden files are left alone. When it does act, it sets Normal, which replaces every
 			// attribute, not only ReadOnly.
 			if((fa & FileAttributes.Hidden) != FileAttributes.Hidden &&
@@ -1225,7 +1224,6 @@ namespace ME.Ut
 
       // Convert the new byte[] into a char[] and then into a string.
       // This is a slightly different approach to convert to illegal characters to "?".
-      string strRes = arrAscii.ToString();
       char[] arrChars = new char[aEncAscii.GetCharCount(arrAscii,0,arrAscii.Length)];
       aEncAscii.GetChars(arrAscii,0,arrAscii.Length,arrChars,0);
       string strResult = new string(arrChars);
@@ -1271,7 +1269,6 @@ namespace ME.Ut
       // UrlDecode reads escaped bytes as ISO-8859-2 and also turns '+' into a space, so a literal
       // '+' in a file name is lost.
       strURL = System.Web.HttpUtility.UrlDecode(strURL,aEnc);
-      string strCouldBeUrl = System.Web.HttpUtility.UrlEncode(strURL);
       return(strURL);
     }
     /// <summary>

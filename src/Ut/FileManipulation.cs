@@ -176,8 +176,7 @@ namespace ME.Ut
             this.strPath = strPath;
             this.strLocalFilePath = strLocalFilePath;
 
-            FileInfo fi = null;
-            fi = new FileInfo(strLocalFilePath);
+            FileInfo fi = new FileInfo(strLocalFilePath);
 
             // The time and attributes are read before the existence check, so a missing file can
             // also fail on these calls.

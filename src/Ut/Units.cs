@@ -107,7 +107,6 @@ public class Units
         }
         else
         {
-            int nCount = strData.Length;
             int nStart1 = Text.SkipWhiteChars(strData, 0);
             int nEnd1 = Text.SkipNonWhiteChars(strData, nStart1);
             // Each Skip call starts where the previous one ended, so the second token is only
