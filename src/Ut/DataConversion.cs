@@ -78,8 +78,7 @@ namespace ME.Ut
 			// the use of GetCharCount/GetChars.
 			char[] charASCII = new char[encASCII.GetCharCount(temp, 0, temp.Length)];
 			encASCII.GetChars(temp, 0, temp.Length, charASCII, 0);
-			string strAscii = new string(charASCII);
-			return strAscii;
+			return new string(charASCII);
 		}
 
 		//------------

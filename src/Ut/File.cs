@@ -48,8 +48,7 @@ namespace ME.Ut
 
       // The URL is rebuilt from the parsed list, so the remaining parameters come back sorted and
       // encoded anew.
-      string strOutURL = File.MergeURL(strURLStart,arrParams);
-      return(strOutURL);
+      return(File.MergeURL(strURLStart,arrParams));
     }
     // MergeURL
     public static string MergeURL(string strURL,SortedList arrParams)
@@ -906,8 +905,7 @@ namespace ME.Ut
     {
       string strDomain = File.GetDomain(strURL);
       int iIndex = strURL.IndexOf(strDomain) + strDomain.Length;
-      string strResult = strURL.Substring(0,iIndex);
-      return(strResult);
+      return(strURL.Substring(0,iIndex));
     }
     /// <summary>
     /// Remove ../ and subcontent from the path of URL. Does not work with drives
@@ -1226,8 +1224,7 @@ namespace ME.Ut
       // This is a slightly different approach to convert to illegal characters to "?".
       char[] arrChars = new char[aEncAscii.GetCharCount(arrAscii,0,arrAscii.Length)];
       aEncAscii.GetChars(arrAscii,0,arrAscii.Length,arrChars,0);
-      string strResult = new string(arrChars);
-      return(strResult);
+      return(new string(arrChars));
     }
     /// <summary>
     /// Vola se po NET UrlDecode. 06-06-09 aby se korektne nacitaly certain stranky

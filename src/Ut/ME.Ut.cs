@@ -307,8 +307,7 @@ namespace ME.Ut
 					arr.Add( nd );
 			}
 
-			System.Xml.XmlElement[] values = arr.ToArray(typeof(System.Xml.XmlElement)) as System.Xml.XmlElement[];
-			return values;
+			return arr.ToArray(typeof(System.Xml.XmlElement)) as System.Xml.XmlElement[];
 		}
 		public static XmlNode GetUniqueNode( XmlDocument doc, string strNodePath )
 		{
@@ -382,8 +381,7 @@ namespace ME.Ut
 		public static XmlEnumerator SelectNodes( XmlElement elem, string strXPathSelect )
 		{
 			XPathNodeIterator it = GetNodes( elem, strXPathSelect );
-			XmlEnumerator enumerator = new XmlEnumerator( it );
-			return enumerator;
+			return new XmlEnumerator( it );
 		}
 	}
 
@@ -641,9 +639,7 @@ namespace ME.Ut
 			int nY = Int32.Parse( arr[0] );
 			int nM = Int32.Parse( arr[1] );
 
-			DateTime dtFirst = new DateTime( nY, nM, 1 ).Date;
-
-			return dtFirst;
+			return new DateTime( nY, nM, 1 ).Date;
 		}
 
 		public static string GetMonthIdent( DateTime date )
@@ -688,8 +684,7 @@ namespace ME.Ut
 			if( str.Length != 5 )
 				throw new ArgumentException( "Neexistující PSČ: " + str );
 
-			string strRet = str.Substring( 0, 3 ) + " " + str.Substring( 3 );
-			return strRet;
+			return str.Substring( 0, 3 ) + " " + str.Substring( 3 );
 		}
 
 		/// <summary>
@@ -722,8 +717,7 @@ namespace ME.Ut
 			if( ! Text.IsPureNumber( strText ) )
 				return 0;
 
-			int nPSC = Convert.ToInt32( strText );
-			return nPSC;
+			return Convert.ToInt32( strText );
 		}
 
 		/// <summary>
@@ -867,8 +861,7 @@ namespace ME.Ut
 			int nHour = nMin / 60;
 			int nMinut = nMin % 60;
 
-			TimeSpan span = new TimeSpan( nDayM, nHour, nMinut, 0 );
-			return span;
+			return new TimeSpan( nDayM, nHour, nMinut, 0 );
 		}
 
 		/// <summary>
@@ -1001,8 +994,7 @@ namespace ME.Ut
 
 		public static string ToHHMMSS( TimeSpan span )
 		{
-			string strToday = ToStringFill(span.Hours,2)+":"+ToStringFill(span.Minutes,2)+":"+ToStringFill(span.Seconds,2);
-			return strToday;
+			return ToStringFill(span.Hours,2)+":"+ToStringFill(span.Minutes,2)+":"+ToStringFill(span.Seconds,2);
 		}
 
 		public static string ToStringFill( int nNumber, int nMinSize )
@@ -1011,8 +1003,7 @@ namespace ME.Ut
 			int nLen = nMinSize - str.Length;
 			if( nLen > 0 )
 			{
-				string strRet = new string( '0', nLen );
-				return strRet + str;
+				return new string( '0', nLen ) + str;
 			}
 			else
 				return str;

@@ -63,8 +63,7 @@ namespace ME.Ut {
 
 			arrLines.Add("</urlset>\r\n");
 
-			string strText = ME.Ut.Text.ArrayToText(arrLines);
-			return strText;
+			return ME.Ut.Text.ArrayToText(arrLines);
 		}
 
 		/// <summary>

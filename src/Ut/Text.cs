@@ -25,8 +25,7 @@ namespace ME.Ut
 		{
 			string[] arrWords = SplitToWords(strText);
 			arrWords = RemoveWordNoCase(arrWords, strWordToRemove);
-			string strResult = ArrayToText(arrWords, " ");
-			return strResult;
+			return ArrayToText(arrWords, " ");
 		}
 
 		public static string[] RemoveWordNoCase(string[] arrWords, string strWordToRemove)
@@ -64,8 +63,7 @@ namespace ME.Ut
 				if(IsDigitOrLetter(strText[nEnd])) break;
 			}
 
-			string strNew = strText.Substring(nStart, nEnd-nStart + 1);
-			return strNew;
+			return strText.Substring(nStart, nEnd-nStart + 1);
 		}
 
 		public static bool IsHexadecimal(char c)
@@ -86,8 +84,7 @@ namespace ME.Ut
 
 		public static string GetCommonBeginPure(string[] arrTexts)
 		{
-			string strCommonBegin = GetCommonBegin(arrTexts);
-			return Text.TrimNonLetters(strCommonBegin);
+			return Text.TrimNonLetters(GetCommonBegin(arrTexts));
 		}
 
 		/// <summary>
@@ -308,8 +305,7 @@ namespace ME.Ut
 			try
 			{
 				strNumber = strNumber.Replace(".", ",").Trim();
-				decimal db = decimal.Parse(strNumber);
-				return db;
+				return decimal.Parse(strNumber);
 			}
 			catch(Exception)
 			{
@@ -582,8 +578,7 @@ namespace ME.Ut
                 if( strNew.Length > 0 ) arl.Add( strNew );
             }
 
-            string[] arrOut = arl.ToArray( typeof( string ) ) as string[];
-            return arrOut;
+            return arl.ToArray( typeof( string ) ) as string[];
         }
 
 		/// <summary>
@@ -600,8 +595,7 @@ namespace ME.Ut
 				if(strRow.TrimEnd('\r', '\n').Length > 0) arl.Add(strRow);
 			}
 
-			string[] arrOut = arl.ToArray(typeof(string)) as string[];
-			return arrOut;
+			return arl.ToArray(typeof(string)) as string[];
 		}
 
         public static string[] SplitToLinesTrimAll( string strText )
@@ -707,13 +701,11 @@ namespace ME.Ut
 
 		public static string[] SplitToSectionsStr(string strSrc, char cDelim)
 		{
-			ArrayList arl = SplitToSections(strSrc, cDelim);
-			return arl.ToArray(typeof(string)) as string[];
+			return SplitToSections(strSrc, cDelim).ToArray(typeof(string)) as string[];
 		}
 		public static string[] SplitToSectionsStr(string strSrc, string strDelim)
 		{
-			ArrayList arl = SplitToSections(strSrc, strDelim);
-			return arl.ToArray(typeof(string)) as string[];
+			return SplitToSections(strSrc, strDelim).ToArray(typeof(string)) as string[];
 		}
 
         /// <summary>
@@ -751,8 +743,7 @@ namespace ME.Ut
                 }
             }
 
-            ArrayList arl2 = SplitToSections( strSrc, cDelim );
-            return arl2.ToArray( typeof( string ) ) as string[];
+            return SplitToSections( strSrc, cDelim ).ToArray( typeof( string ) ) as string[];
         }
 
         /// <summary>
@@ -1217,8 +1208,7 @@ namespace ME.Ut
                 else break;
             }
 
-            string strInt = strText.Substring( nStart, nEnd - nStart + 1 );
-            return int.Parse( strInt );
+            return int.Parse( strText.Substring( nStart, nEnd - nStart + 1 ) );
         }
 
 		public static int GetFirstDigitPosition(string strSrc)
