@@ -749,7 +749,7 @@ namespace ME.Ut
 			{
 				if( _cDecimalPoint == '\0' )
 				{
-					string str = new decimal(1234, 0, 0, false, 2).ToString();
+					string str = 12.34m.ToString();
 
 					int iDots = Text.CountChars( str, '.' );
 					int iKommas = Text.CountChars( str, ',' );

@@ -50,7 +50,7 @@ namespace ME.Ut {
 
 			foreach (FileData fd in arrFiles) {
 				// The divisor is 100.0, so priority is given in percent: 70 gives 0.7.
-				dec = fd.Priority / new decimal(1000,0,0,false,1);
+				dec = fd.Priority / 100.0m;
 				// Cultures with a decimal comma would give "0,7"; the sitemap needs a dot.
 				strPriority = Convert.ToString(dec).Replace(",", ".");
 				dt = fd.LastModif;
