@@ -71,13 +71,13 @@ namespace ME.Ut
 			byte[] bUNICODE = encUNICODE.GetBytes(strUnicodeData);
 
 			// Chars outside ASCII come out as '?'.
-			byte[] temp = System.Text.Encoding.Convert(encUNICODE, encASCII, bUNICODE);
+			byte[] arrAscii = System.Text.Encoding.Convert(encUNICODE, encASCII, bUNICODE);
 
 			// Convert the new byte[] into a char[] and then into a string
 			// This is a slightly different approach to converting to illustrate
 			// the use of GetCharCount/GetChars.
-			char[] charASCII = new char[encASCII.GetCharCount(temp, 0, temp.Length)];
-			encASCII.GetChars(temp, 0, temp.Length, charASCII, 0);
+			char[] charASCII = new char[encASCII.GetCharCount(arrAscii, 0, arrAscii.Length)];
+			encASCII.GetChars(arrAscii, 0, arrAscii.Length, charASCII, 0);
 			return new string(charASCII);
 		}
 

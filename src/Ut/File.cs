@@ -472,19 +472,19 @@ namespace ME.Ut
       System.IO.FileInfo fiSrc = new FileInfo(strSourcePath);
 
       DirectoryInfo aDict = new DirectoryInfo(strCheckedDir);
-      ArrayList arrayList = new ArrayList();
+      ArrayList arrFound = new ArrayList();
       foreach(FileInfo file in aDict.GetFiles())
       {
         if(file.Length == fiSrc.Length)
         {
           if(File.CompareFiles(strSourcePath,file.FullName))
           {
-            arrayList.Add(file.FullName);
+            arrFound.Add(file.FullName);
           }
         }
       }
 
-      return(arrayList.ToArray(typeof(string)) as string[]);
+      return(arrFound.ToArray(typeof(string)) as string[]);
     }
     /// <summary>
     /// Pokud je cil readonly, odstrani readonly
