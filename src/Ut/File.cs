@@ -1157,22 +1157,22 @@ namespace ME.Ut
 		// JoinPaths
     public static string JoinPaths(string strDir,string strPath)
     {
-      char iWinSlash = Path.DirectorySeparatorChar;
-      char iUnixSlash = Path.AltDirectorySeparatorChar;
+      char chWinSlash = Path.DirectorySeparatorChar;
+      char chUnixSlash = Path.AltDirectorySeparatorChar;
 
       if(Text.IsEmpty(strDir)) return(strPath);
       if(Text.IsEmpty(strPath)) return(strDir);
 
-      int iWinSlashCount = Text.CountChars(strDir,iWinSlash) + Text.CountChars(strPath,iWinSlash);
-      int iUnixSlashCount = Text.CountChars(strDir,iUnixSlash) + Text.CountChars(strPath,iUnixSlash);
+      int iWinSlashCount = Text.CountChars(strDir,chWinSlash) + Text.CountChars(strPath,chWinSlash);
+      int iUnixSlashCount = Text.CountChars(strDir,chUnixSlash) + Text.CountChars(strPath,chUnixSlash);
 
       // Only one separator is trimmed on each side, so "a//" and "b" give "a/" + "/b".
       char chDir = strDir[strDir.Length-1];
-      if(chDir == iWinSlash || chDir == iUnixSlash) strDir = strDir.Substring(0,strDir.Length-1);
+      if(chDir == chWinSlash || chDir == chUnixSlash) strDir = strDir.Substring(0,strDir.Length-1);
       chDir = strPath[0];
-      if(chDir == iWinSlash || chDir == iUnixSlash) strPath = strPath.Substring(1);
+      if(chDir == chWinSlash || chDir == chUnixSlash) strPath = strPath.Substring(1);
 
-      char chUsedSlash = iWinSlashCount >= iUnixSlashCount ? iWinSlash : iUnixSlash;
+      char chUsedSlash = iWinSlashCount >= iUnixSlashCount ? chWinSlash : chUnixSlash;
 
 			// A query part is appended with no separator, so "page.htm" + "?x=1" gives
 			// "page.htm?x=1".

@@ -1035,11 +1035,11 @@ namespace ME.Ut
 			return -1;
 		}
 
-		public static int IndexOf(StringBuilder strData, char c)
+		public static int IndexOf(StringBuilder sbData, char c)
 		{
-			for(int nLength = strData.Length, i=0; i<nLength; i++)
+			for(int nLength = sbData.Length, i=0; i<nLength; i++)
 			{
-				if(strData[i] == c) return i;
+				if(sbData[i] == c) return i;
 			}
 			return -1;
 		}
@@ -1067,19 +1067,19 @@ namespace ME.Ut
 			return -1;
 		}
 
-		public static int LastIndexOf(StringBuilder strData, string strMatch)
+		public static int LastIndexOf(StringBuilder sbData, string strMatch)
 		{
 			char cFirst = strMatch[0];
 			int nMatchLength = strMatch.Length;
-			int nStart = strData.Length - nMatchLength;
+			int nStart = sbData.Length - nMatchLength;
 			for(int nPos = nStart; nPos >= 0; nPos--)
 			{
-				if(strData[nPos] == cFirst)
+				if(sbData[nPos] == cFirst)
 				{
 					int i=0;
 					for(;i<nMatchLength; i++)
 					{
-						if(strData[nPos+i] != strMatch[i]) break;
+						if(sbData[nPos+i] != strMatch[i]) break;
 					}
 					if(i == nMatchLength) 
 					{
@@ -1090,12 +1090,12 @@ namespace ME.Ut
 			return -1;
 		}
 
-		public static int LastIndexOf(StringBuilder strData, char c)
+		public static int LastIndexOf(StringBuilder sbData, char c)
 		{
-			int nStart = strData.Length;
+			int nStart = sbData.Length;
 			for(int nPos = nStart-1; nPos >= 0; nPos--)
 			{
-				if(strData[nPos] == c) return nPos;
+				if(sbData[nPos] == c) return nPos;
 			}
 			return -1;
 		}
@@ -1561,11 +1561,11 @@ namespace ME.Ut
 			for(int i=0; i<nLength; i++) if(ToLower(sbA[i]) != ToLower(sbB[i])) return false;
 			return true;
 		}
-		public static bool EqualNoCase(StringContent sbA, string sbB)
+		public static bool EqualNoCase(StringContent stcA, string strB)
 		{
-			int nLength = sbA.Length;
-			if(nLength != sbB.Length) return false; // musí mít stejnou délku
-			for(int i=0; i<nLength; i++) if(ToLower(sbA[i]) != ToLower(sbB[i])) return false;
+			int nLength = stcA.Length;
+			if(nLength != strB.Length) return false; // musí mít stejnou délku
+			for(int i=0; i<nLength; i++) if(ToLower(stcA[i]) != ToLower(strB[i])) return false;
 			return true;
 		}
 		public static bool EqualNoCase(StringBuilder sbA, char c)
