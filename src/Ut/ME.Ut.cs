@@ -1171,9 +1171,9 @@ namespace ME.Ut
 						// Text with only double quotes is wrapped in single quotes, anything else
 						// in double quotes.
 						if( nDblQuotes > 0 )
-							return "'" + Convert.ToString( strValue ) + "'";
+							return "'" + strValue + "'";
 						else
-							return "\"" + Convert.ToString( strValue ) + "\"";
+							return "\"" + strValue + "\"";
 					}
 
 					case "DateTime" :
@@ -1183,7 +1183,7 @@ namespace ME.Ut
 						if( dtVal == default(DateTime) )
 							return "null";
 
-						string strDate = GetDateStr( (DateTime)objValue );
+						string strDate = GetDateStr( dtVal );
 						return "\""+strDate+"\"";
 					}
 
