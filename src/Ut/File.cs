@@ -48,8 +48,7 @@ namespace ME.Ut
 
       // The URL is rebuilt from the parsed list, so the remaining parameters come back sorted and
       // encoded anew.
-      string strOutURL = File.MergeURL(strURLStart,arrParams);
-      return(strOutURL);
+      return(File.MergeURL(strURLStart,arrParams));
     }
     // MergeURL
     public static string MergeURL(string strURL,SortedList arrParams)
@@ -473,19 +472,19 @@ namespace ME.Ut
       System.IO.FileInfo fiSrc = new FileInfo(strSourcePath);
 
       DirectoryInfo aDict = new DirectoryInfo(strCheckedDir);
-      ArrayList arrayList = new ArrayList();
+      ArrayList arrFound = new ArrayList();
       foreach(FileInfo file in aDict.GetFiles())
       {
         if(file.Length == fiSrc.Length)
         {
           if(File.CompareFiles(strSourcePath,file.FullName))
           {
-            arrayList.Add(file.FullName);
+            arrFound.Add(file.FullName);
           }
         }
       }
 
-      return(arrayList.ToArray(typeof(string)) as string[]);
+      return(arrFound.ToArray(typeof(string)) as string[]);
     }
     /// <summary>
     /// Pokud je cil readonly, odstrani readonly
@@ -496,7 +495,6 @@ namespace ME.Ut
 			// tyto testy jsou potreba, jinak pokus o zmenu atributu
 			// soubarku pro zjisteni stavu readonly kdyz tento nastaven
 			// neni vrazi vyjimku (hidden smi zustat neovlyvnen)
-			FileAttributes faReadOnly = fa & FileAttributes.ReadOnly;
 			// Hidden files are left alone. When it does act, it sets Normal, which replaces every
 			// attribute, not only ReadOnly.
 			if((fa & FileAttributes.Hidden) != FileAttributes.Hidden &&
@@ -907,8 +905,7 @@ namespace ME.Ut
     {
       string strDomain = File.GetDomain(strURL);
       int iIndex = strURL.IndexOf(strDomain) + strDomain.Length;
-      string strResult = strURL.Substring(0,iIndex);
-      return(strResult);
+      return(strURL.Substring(0,iIndex));
     }
     /// <summary>
     /// Remove ../ and subcontent from the path of URL. Does not work with drives
@@ -1160,22 +1157,22 @@ namespace ME.Ut
 		// JoinPaths
     public static string JoinPaths(string strDir,string strPath)
     {
-      char iWinSlash = Path.DirectorySeparatorChar;
-      char iUnixSlash = Path.AltDirectorySeparatorChar;
+      char chWinSlash = Path.DirectorySeparatorChar;
+      char chUnixSlash = Path.AltDirectorySeparatorChar;
 
       if(Text.IsEmpty(strDir)) return(strPath);
       if(Text.IsEmpty(strPath)) return(strDir);
 
-      int iWinSlashCount = Text.CountChars(strDir,iWinSlash) + Text.CountChars(strPath,iWinSlash);
-      int iUnixSlashCount = Text.CountChars(strDir,iUnixSlash) + Text.CountChars(strPath,iUnixSlash);
+      int iWinSlashCount = Text.CountChars(strDir,chWinSlash) + Text.CountChars(strPath,chWinSlash);
+      int iUnixSlashCount = Text.CountChars(strDir,chUnixSlash) + Text.CountChars(strPath,chUnixSlash);
 
       // Only one separator is trimmed on each side, so "a//" and "b" give "a/" + "/b".
       char chDir = strDir[strDir.Length-1];
-      if(chDir == iWinSlash || chDir == iUnixSlash) strDir = strDir.Substring(0,strDir.Length-1);
+      if(chDir == chWinSlash || chDir == chUnixSlash) strDir = strDir.Substring(0,strDir.Length-1);
       chDir = strPath[0];
-      if(chDir == iWinSlash || chDir == iUnixSlash) strPath = strPath.Substring(1);
+      if(chDir == chWinSlash || chDir == chUnixSlash) strPath = strPath.Substring(1);
 
-      char chUsedSlash = iWinSlashCount >= iUnixSlashCount ? iWinSlash : iUnixSlash;
+      char chUsedSlash = iWinSlashCount >= iUnixSlashCount ? chWinSlash : chUnixSlash;
 
 			// A query part is appended with no separator, so "page.htm" + "?x=1" gives
 			// "page.htm?x=1".
@@ -1225,11 +1222,9 @@ namespace ME.Ut
 
       // Convert the new byte[] into a char[] and then into a string.
       // This is a slightly different approach to convert to illegal characters to "?".
-      string strRes = arrAscii.ToString();
       char[] arrChars = new char[aEncAscii.GetCharCount(arrAscii,0,arrAscii.Length)];
       aEncAscii.GetChars(arrAscii,0,arrAscii.Length,arrChars,0);
-      string strResult = new string(arrChars);
-      return(strResult);
+      return(new string(arrChars));
     }
     /// <summary>
     /// Vola se po NET UrlDecode. 06-06-09 aby se korektne nacitaly certain stranky
@@ -1271,7 +1266,6 @@ namespace ME.Ut
       // UrlDecode reads escaped bytes as ISO-8859-2 and also turns '+' into a space, so a literal
       // '+' in a file name is lost.
       strURL = System.Web.HttpUtility.UrlDecode(strURL,aEnc);
-      string strCouldBeUrl = System.Web.HttpUtility.UrlEncode(strURL);
       return(strURL);
     }
     /// <summary>

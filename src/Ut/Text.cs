@@ -25,8 +25,7 @@ namespace ME.Ut
 		{
 			string[] arrWords = SplitToWords(strText);
 			arrWords = RemoveWordNoCase(arrWords, strWordToRemove);
-			string strResult = ArrayToText(arrWords, " ");
-			return strResult;
+			return ArrayToText(arrWords, " ");
 		}
 
 		public static string[] RemoveWordNoCase(string[] arrWords, string strWordToRemove)
@@ -64,8 +63,7 @@ namespace ME.Ut
 				if(IsDigitOrLetter(strText[nEnd])) break;
 			}
 
-			string strNew = strText.Substring(nStart, nEnd-nStart + 1);
-			return strNew;
+			return strText.Substring(nStart, nEnd-nStart + 1);
 		}
 
 		public static bool IsHexadecimal(char c)
@@ -86,8 +84,7 @@ namespace ME.Ut
 
 		public static string GetCommonBeginPure(string[] arrTexts)
 		{
-			string strCommonBegin = GetCommonBegin(arrTexts);
-			return Text.TrimNonLetters(strCommonBegin);
+			return Text.TrimNonLetters(GetCommonBegin(arrTexts));
 		}
 
 		/// <summary>
@@ -308,8 +305,7 @@ namespace ME.Ut
 			try
 			{
 				strNumber = strNumber.Replace(".", ",").Trim();
-				decimal db = decimal.Parse(strNumber);
-				return db;
+				return decimal.Parse(strNumber);
 			}
 			catch(Exception)
 			{
@@ -582,8 +578,7 @@ namespace ME.Ut
                 if( strNew.Length > 0 ) arl.Add( strNew );
             }
 
-            string[] arrOut = arl.ToArray( typeof( string ) ) as string[];
-            return arrOut;
+            return arl.ToArray( typeof( string ) ) as string[];
         }
 
 		/// <summary>
@@ -600,8 +595,7 @@ namespace ME.Ut
 				if(strRow.TrimEnd('\r', '\n').Length > 0) arl.Add(strRow);
 			}
 
-			string[] arrOut = arl.ToArray(typeof(string)) as string[];
-			return arrOut;
+			return arl.ToArray(typeof(string)) as string[];
 		}
 
         public static string[] SplitToLinesTrimAll( string strText )
@@ -707,13 +701,11 @@ namespace ME.Ut
 
 		public static string[] SplitToSectionsStr(string strSrc, char cDelim)
 		{
-			ArrayList arl = SplitToSections(strSrc, cDelim);
-			return arl.ToArray(typeof(string)) as string[];
+			return SplitToSections(strSrc, cDelim).ToArray(typeof(string)) as string[];
 		}
 		public static string[] SplitToSectionsStr(string strSrc, string strDelim)
 		{
-			ArrayList arl = SplitToSections(strSrc, strDelim);
-			return arl.ToArray(typeof(string)) as string[];
+			return SplitToSections(strSrc, strDelim).ToArray(typeof(string)) as string[];
 		}
 
         /// <summary>
@@ -751,8 +743,7 @@ namespace ME.Ut
                 }
             }
 
-            ArrayList arl2 = SplitToSections( strSrc, cDelim );
-            return arl2.ToArray( typeof( string ) ) as string[];
+            return SplitToSections( strSrc, cDelim ).ToArray( typeof( string ) ) as string[];
         }
 
         /// <summary>
@@ -1044,11 +1035,11 @@ namespace ME.Ut
 			return -1;
 		}
 
-		public static int IndexOf(StringBuilder strData, char c)
+		public static int IndexOf(StringBuilder sbData, char c)
 		{
-			for(int nLength = strData.Length, i=0; i<nLength; i++)
+			for(int nLength = sbData.Length, i=0; i<nLength; i++)
 			{
-				if(strData[i] == c) return i;
+				if(sbData[i] == c) return i;
 			}
 			return -1;
 		}
@@ -1076,19 +1067,19 @@ namespace ME.Ut
 			return -1;
 		}
 
-		public static int LastIndexOf(StringBuilder strData, string strMatch)
+		public static int LastIndexOf(StringBuilder sbData, string strMatch)
 		{
 			char cFirst = strMatch[0];
 			int nMatchLength = strMatch.Length;
-			int nStart = strData.Length - nMatchLength;
+			int nStart = sbData.Length - nMatchLength;
 			for(int nPos = nStart; nPos >= 0; nPos--)
 			{
-				if(strData[nPos] == cFirst)
+				if(sbData[nPos] == cFirst)
 				{
 					int i=0;
 					for(;i<nMatchLength; i++)
 					{
-						if(strData[nPos+i] != strMatch[i]) break;
+						if(sbData[nPos+i] != strMatch[i]) break;
 					}
 					if(i == nMatchLength) 
 					{
@@ -1099,12 +1090,12 @@ namespace ME.Ut
 			return -1;
 		}
 
-		public static int LastIndexOf(StringBuilder strData, char c)
+		public static int LastIndexOf(StringBuilder sbData, char c)
 		{
-			int nStart = strData.Length;
+			int nStart = sbData.Length;
 			for(int nPos = nStart-1; nPos >= 0; nPos--)
 			{
-				if(strData[nPos] == c) return nPos;
+				if(sbData[nPos] == c) return nPos;
 			}
 			return -1;
 		}
@@ -1217,8 +1208,7 @@ namespace ME.Ut
                 else break;
             }
 
-            string strInt = strText.Substring( nStart, nEnd - nStart + 1 );
-            return int.Parse( strInt );
+            return int.Parse( strText.Substring( nStart, nEnd - nStart + 1 ) );
         }
 
 		public static int GetFirstDigitPosition(string strSrc)
@@ -1571,11 +1561,11 @@ namespace ME.Ut
 			for(int i=0; i<nLength; i++) if(ToLower(sbA[i]) != ToLower(sbB[i])) return false;
 			return true;
 		}
-		public static bool EqualNoCase(StringContent sbA, string sbB)
+		public static bool EqualNoCase(StringContent stcA, string strB)
 		{
-			int nLength = sbA.Length;
-			if(nLength != sbB.Length) return false; // musí mít stejnou délku
-			for(int i=0; i<nLength; i++) if(ToLower(sbA[i]) != ToLower(sbB[i])) return false;
+			int nLength = stcA.Length;
+			if(nLength != strB.Length) return false; // musí mít stejnou délku
+			for(int i=0; i<nLength; i++) if(ToLower(stcA[i]) != ToLower(strB[i])) return false;
 			return true;
 		}
 		public static bool EqualNoCase(StringBuilder sbA, char c)
